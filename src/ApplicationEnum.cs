@@ -1,0 +1,6 @@
+/// <summary>
+/// Has no members or behaviour of its own.
+/// </summary>
+public class ApplicationEnum
+{
+}

@@ -1,0 +1,167 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+using FrameWork.UI;
+using FrameWork;
+
+/// <summary>
+/// Shop screen for selling relics: each relic gets a sell button worth its Sell value, shown only
+/// while that relic is selected.
+/// </summary>
+public class SellRelicsView : ViewBase<SellRelicsView>
+{
+    GameObject NoRelicsTipTitle;
+    Transform horizontal;
+    Button confirmButton;
+    UnityAction CallBack;
+
+    SelectGroup SelectGroup;
+
+    List<Item> allShopItem;
+    public override void Refresh()
+    {
+
+        TipView.HideTip();
+        base.Refresh();
+    }
+
+
+    public void Open(Relics[] relicss, UnityAction CallBack)
+    {
+        // First-time setup only; a CallBack passed on a later Open is ignored and the first one
+        // stays.
+        if (!isInit)
+        {
+            NoRelicsTipTitle = transform.Find("BodyPanel/Text").gameObject;
+            transform.Find("BackgroundImage").GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("backgrounds_images", "Market_bk");
+            allShopItem = new List<Item>();
+            SelectGroup = gameObject.AddComponent<SelectGroup>();
+            SelectGroup.InitCompent(1, 1, TipView.OnUnselectElement, null);
+
+            horizontal = transform.Find("BodyPanel/Horizontal");
+            confirmButton = transform.Find("BodyPanel/CloseButton").GetComponent<Button>();
+            confirmButton.onClick.AddListener(OnCloseEvent);
+            // HideBottomButton is called only if the hero view is already initialised; the close
+            // handler calls it back with true.
+            if (ViewBase<HeroStateView>.isInit)
+            {
+                ViewBase<HeroStateView>.Instance.HideBottomButton(false);
+                HeroStateView.StaticRefresh();
+            }
+            if (CallBack != null)
+            {
+                this.CallBack = CallBack;
+            }
+        }
+
+        base.Open();
+
+
+        // With no relics only the empty-state text shows, and RefresItem is skipped.
+        if (relicss.Length == 0)
+        {
+            NoRelicsTipTitle.gameObject.SetActive(true);
+            return;
+        }
+        for (int i = 0; i < relicss.Length; i++)
+        {
+            NoRelicsTipTitle.gameObject.SetActive(false);
+            // Each entry is a slot holding the relic view and its sell button; SellRelics hides
+            // the whole slot through the relic's parent.
+            Transform obj = SingletonComponent<PrefabManager>.Instance.GetItemSetPrefab(Vector3.zero, Vector3.one, horizontal).transform;
+
+            RelicsView relicsView = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(new Vector3(0, 0, 0), Vector3.one, obj).AddComponent<RelicsView>();
+            relicsView.SetRelices(relicss[i]);
+            relicsView.gameObject.name = "Item";
+
+
+
+            relicsView.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 2, null, relicss[i]);
+
+            SelectComponent selectComponent = relicsView.gameObject.AddComponent<SelectComponent>();
+            selectComponent.canDoubleClick = false;
+            this.SelectGroup.AddElement(selectComponent);
+            selectComponent.OnSelected += relicsView.GetComponent<RelicsView>().OnSelected;
+            selectComponent.OnSelected += selectComponent.ChangeState;
+
+
+            GameObject buy = SingletonComponent<PrefabManager>.Instance.GetItemButtonPrefab(new Vector3(0, -230, 0), Vector3.one, obj);
+            buy.name = "ItemButton";
+            ItemButton itembuy = buy.AddComponent<ItemButton>();
+
+            Item item = new Item(2, null, relicsView, itembuy, false, relicss[i].Sell);
+
+
+
+            allShopItem.Add(item);
+
+            // Selection toggles that entry's sell button, on top of the visual state change.
+            selectComponent.OnSelected += (bool state) => OnSelectItem(state, item);
+        }
+        RefresItem();
+    }
+    void OnSelectItem(bool state, Item item)
+    {
+        item.ItemButton.SetActiveState(state);
+    }
+    public void RefresItem()
+    {
+
+        for (int i = 0; i < allShopItem.Count; i++)
+        {
+
+            Item item = allShopItem[i];
+            ItemButtonState buyButtonState1 = new ItemButtonState();
+            // Both button states show the same price; only the second, highlighted one carries the
+            // sell action.
+            buyButtonState1.text = "+" + item.Price + "[Icon_Coin]";
+            buyButtonState1.Color = Utils_Color.Yellow_Text;
+            buyButtonState1.BackGroundImageName = string.Empty;
+
+            ItemButtonState buyButtonState2 = new ItemButtonState();
+            buyButtonState2.text = "+" + item.Price + "[Icon_Coin]";
+            buyButtonState2.Color = Utils_Color.Black_Text;
+            buyButtonState2.BackGroundImageName = "Button_02";
+            buyButtonState2.ConfirmEvent = () =>
+            {
+                SellRelics(item);
+            };
+            buyButtonState2.needBig = true;
+
+
+            item.ItemButton.InitItemButton(buyButtonState1, buyButtonState2);
+            // Every button starts inactive until its relic is selected.
+            item.ItemButton.SetActiveState(false);
+        }
+    }
+    public void SellRelics(Item item)
+    {
+        // The relic is removed before the coins are paid, and the entry is dropped from the list
+        // so later refreshes skip it.
+        SingletonComponent<AdventureControl>.Instance.RemoveRelics(item.RelicsView.Relics);
+        SingletonComponent<AdventureControl>.Instance.ChangeCoin(item.RelicsView.Relics.Sell);
+        item.RelicsView.transform.parent.gameObject.SetActive(false);
+        allShopItem.Remove(item);
+        HeroStateView.StaticRefresh();
+
+    }
+    public void OnCloseEvent()
+    {
+        ViewBase<HeroStateView>.Instance.HideBottomButton(true);
+        Close();
+    }
+
+    public override void Close()
+    {
+
+        // CallBack runs on every close path, including closes done from other code.
+        if (CallBack != null)
+        {
+            CallBack();
+        }
+        TipView.HideTip();
+        base.Close();
+    }
+
+}
