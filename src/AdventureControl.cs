@@ -5,7 +5,6 @@ using UnityEngine.Events;
 using System;
 using System.Linq;
 using UnityEngine.UI;
-using EventHelper;
 using DG.Tweening;
 
 /// <summary>
@@ -484,7 +483,7 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
     /// 添加遗物，并调用对应遗物的事件，刷新全局遗物效果
     /// </summary>
     /// <param name="relics"></param>
-    public void AddRelics(Relics relics,UnityAction OnGetRelics,UnityAction OnCancel){
+    public void AddRelics(Relics relics,UnityAction OnGetRelics = null,UnityAction OnCancel = null){
         StartCoroutine(Ie_AddRelics(relics,OnGetRelics,OnCancel));
     }
     /// <summary>

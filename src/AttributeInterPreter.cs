@@ -87,7 +87,7 @@ public class AttributeInterPreter
     /// <param name="highAction"></param>
     /// <param name="triggerAction"></param>
     /// <returns></returns>
-    public static int ConvorStringToInt(string str, CharacterInBattleModel sourceCharacter, CharacterInBattleModel targetCharacter, BattleCardModel card, HighAction highAction, HighAction triggerAction = null)
+    public static int ConvorStringToInt(string str, CharacterInBattleModel sourceCharacter, CharacterInBattleModel targetCharacter, BattleCardModel card = null, HighAction highAction = null, HighAction triggerAction = null)
     {
         try
         {

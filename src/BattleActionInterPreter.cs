@@ -1619,7 +1619,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 targetCharacter.transform.Find("Character_Sprite").eulerAngles = new Vector3(0f, 180f, 0f);
                 targetCharacter.transform.Find("AcionIcon").gameObject.SetActive(value: false);
                 targetCharacter.healthBar.gameObject.SetActive(value: false);
-                ViewBase<BattleDeckView>.Instance.ChangeHandDeckCanvasGroupState(state: false);
+                ViewBase<BattleDeckView>.Instance.ChangeHandDeckCanvasGroupState(false);
                 targetCharacter.transform.DOLocalMoveX(-15f, 1f).OnComplete(delegate
                 {
                     // Ends the battle only after the hero has walked 15 units off to the left.
@@ -1633,7 +1633,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 {
                     enemyView.healthBar.gameObject.SetActive(value: false);
                 }
-                ViewBase<BattleDeckView>.Instance.ChangeHandDeckCanvasGroupState(state: false);
+                ViewBase<BattleDeckView>.Instance.ChangeHandDeckCanvasGroupState(false);
                 targetCharacter.transform.DOLocalMoveX(-15f, 1f).OnComplete(delegate
                 {
                     SingletonComponent<BattleControl>.Instance.m_battleProcess = BattleProcess.BattleEnd;

@@ -505,14 +505,14 @@ public class BattleControl : SingletonComponent<BattleControl> {
     /// 解释一个完整高级能力的功能树
     /// </summary>
     /// <param name="highActionTree"></param>
-    public void InterPreterHighActionTree(HighActionTree highActionTree, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card, UnityAction CallBack) {
+    public void InterPreterHighActionTree(HighActionTree highActionTree, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card, UnityAction CallBack = null) {
         SingletonComponent<BattleActionInterPreter>.Instance.InterPreterHighActionTree(highActionTree, sourceCharacter, targetCharacter, card, CallBack);
     }
     /// <summary>
     /// 解释一个人物全部高级能力
     /// </summary>
     /// <param name="highActions"></param>
-    public void InterPreterMultiHighAction(HighAction[] highActions, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card, UnityAction CallBack) {
+    public void InterPreterMultiHighAction(HighAction[] highActions, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card = null, UnityAction CallBack = null) {
         // With nothing to run, the callback is still called, so callers waiting on it go on.
         if (highActions == null || highActions.Length == 0) {
             if (CallBack != null)
@@ -525,7 +525,7 @@ public class BattleControl : SingletonComponent<BattleControl> {
     /// 解释一个具体的能力
     /// </summary>
     /// <param name="highAction"></param>
-    public void InterPreterHighAction(HighAction highAction, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card , UnityAction CallBack,HighAction TriggerAcion) {
+    public void InterPreterHighAction(HighAction highAction, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card = null, UnityAction CallBack = null,HighAction TriggerAcion = null) {
         if (highAction == null) {
             if (CallBack != null)
                 CallBack();

@@ -37,7 +37,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
     private int browseType;
     private int DrawCount;
 
-    public override void Open(UnityAction CallBack)
+    public override void Open(UnityAction CallBack = null)
     {
         // This is a copy, so reordering it leaves AdventureData.Cards untouched.
         List<BattleCardModel> cardlist = new List<BattleCardModel>(AdventureData.Cards);
@@ -758,7 +758,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
     /// </summary>
     /// <param name="card"></param>
     /// <param name="CallBack"></param>
-    public void AddOneNewCard(BattleCardModel card, BattleCardState nextState, UnityAction CallBack)
+    public void AddOneNewCard(BattleCardModel card, BattleCardState nextState, UnityAction CallBack = null)
     {
         StartCoroutine(IE_AddOneNewCard(card, nextState, CallBack));
     }

@@ -496,8 +496,8 @@ public class BattleHelper
     }
 
 
-    public static void CallAllCharacter(EventTriggerEnum eventTriggerEnum1, EventTriggerEnum eventTriggerEnum2, BattleCardModel card,
-                                        HighAction higherEffect)
+    public static void CallAllCharacter(EventTriggerEnum eventTriggerEnum1, EventTriggerEnum eventTriggerEnum2, BattleCardModel card = null,
+                                        HighAction higherEffect = null)
     {
         // The loops run over snapshot arrays so that a listener can add or remove views without
         // breaking the enumeration.

@@ -67,7 +67,7 @@ public class CardBrowseView : ViewBase<CardBrowseView>
         base.Open(OnInit);
     }
 
-    public void ShowCards(List<BattleCardModel> cardlist, UnityEngine.Events.UnityAction<SelectGroup> confirmEvent, UnityEngine.Events.UnityAction<bool, GameObject> OnSelectElementEvent, UnityEngine.Events.UnityAction closeEvent)
+    public void ShowCards(List<BattleCardModel> cardlist, UnityEngine.Events.UnityAction<SelectGroup> confirmEvent = null, UnityEngine.Events.UnityAction<bool, GameObject> OnSelectElementEvent = null, UnityEngine.Events.UnityAction closeEvent = null)
     {
         // Opening first makes sure the buttons and content are looked up before callbacks are
         // wired.

@@ -280,7 +280,7 @@ public class CharacterInBattleModel {
 		RefreshConditions ();
 	}
 
-	public void AddListener (HighAction highAction, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card, UnityAction CallBack) {
+	public void AddListener (HighAction highAction, CharacterView sourceCharacter = null, CharacterView targetCharacter = null, BattleCardModel card = null, UnityAction CallBack = null) {
 		bool hasContain = false;
 		if (highAction.Name.ToLower ().Contains ("alonehighaction") && card != null) {
 			// Conditions flagged as "alonehighaction" get an ID tied to the card and deck slot, so
@@ -349,7 +349,7 @@ public class CharacterInBattleModel {
 	/// <param name="targetCharacter">Target character.</param>
 	/// <param name="card">Card.</param>
 	/// <param name="CallBack">Call back.</param>
-	public void EventListener (EventTriggerEnum eventTrigger, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card, HighAction highAction, UnityAction CallBack) {
+	public void EventListener (EventTriggerEnum eventTrigger, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card = null, HighAction highAction = null, UnityAction CallBack = null) {
 		string triggerName = eventTrigger.ToString ();
 		HighAction[] highActions = list_CharacterCondition.ToArray ();
 		bool hasHightAction = false;

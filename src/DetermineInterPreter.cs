@@ -43,11 +43,11 @@ public class DetermineInterPreter
     public const string CalHitrate = "CalHitrate";
 
     public static bool InterPreter(Determine determine, 
-                                  CharacterInBattleModel sourceCharacter,
-                                  CharacterInBattleModel targetCharacter,
-                                  BattleCardModel card,
-                                  HighAction highAction,
-                                  HighAction triggerAction)
+                                  CharacterInBattleModel sourceCharacter = null,
+                                  CharacterInBattleModel targetCharacter = null,
+                                  BattleCardModel card = null,
+                                  HighAction highAction = null,
+                                  HighAction triggerAction = null)
     {
         bool result = false;
         // A missing condition, or a name that is blank or the literal text "null", means "no

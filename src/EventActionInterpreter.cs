@@ -87,9 +87,9 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
     /// after the last action.
     /// </summary>
     public IEnumerator IE_InterpreterEventEffect(BaseAction[] baseActions,
-                                  CharacterInBattleModel characterData,
-                                  BattleCardModel battlecard,
-                                UnityEngine.Events.UnityAction CallBack)
+                                  CharacterInBattleModel characterData = null,
+                                  BattleCardModel battlecard = null,
+                                UnityEngine.Events.UnityAction CallBack = null)
     {
         bool eventfinish = true;
         for (int i = 0; i < baseActions.Length; i++)
@@ -420,8 +420,8 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
     /// </summary>
     public void InterpreterOptions(EventOptionConfig eventOptionConfig,
                                    CharacterInBattleModel characterData,
-                                   BattleCardModel bcm,
-UnityEngine.Events.UnityAction CallBack)
+                                   BattleCardModel bcm = null,
+UnityEngine.Events.UnityAction CallBack = null)
     {
         // Sum of all weights. Weights 30 and 70 give 100.
         int cale = 0;

@@ -232,7 +232,7 @@ public class GameManager : SingletonComponent<GameManager> {
         if (!IsEndGame)
         {
             //加载背景颜色
-            Color backgroundcolor = WorldConfigDictionary.GetParam(Global.World).mainColor;
+            string backgroundcolor = WorldConfigDictionary.GetParam(Global.World).mainColor;
             SingletonComponent<BackgroundManager>.Instance.LoadSingleColorBackGround(backgroundcolor);
             IsEndGame = true;
             Utils_Transform.DeleteAllChild(Utils_Transform.GetCanvasRectTransform());

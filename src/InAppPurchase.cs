@@ -1,9 +1,50 @@
 using UnityEngine;
 
 /// <summary>
-/// Empty base type shared by the Apple and Google purchase classes.
+/// The purchase contract that the Apple, Google and Steam purchase classes implement.
+/// Every method returns nothing; results come back only as text through CallBack.
 /// </summary>
-public class InAppPurchase : MonoBehaviour {
+public interface InAppPurchase
+{
+    ///<summary>
+    /// 初始化IAP 传商品表
+    ///</summary>
+    void InitIAP(string ProductIDs, string ConsumeProductIDs);
+
+    /// <summary>
+    /// 购买商品
+    /// </summary>
+    /// <param name="id"></param>
+    void BuyProduct(string id);
+
+    /// <summary>
+    /// 消费指定Id商品
+    /// </summary>
+    /// <param name="id"></param>
+    void ConsumePurchase(string id);
+
+
+    /// <summary>
+    /// 获取所有商品
+    /// </summary>
+    /// <param name="ProductIDs"></param>
+    /// <param name="ConsumeProductIDs"></param>
+    void GetAllProduct(string ProductIDs, string ConsumeProductIDs);
+
+    
+    /// <summary>
+    /// 获取正在购买的商品列表
+    /// </summary>
+    void GetAllPurchase();
+ 
+
+    void UnFinishPurchase(); 
+
+    /// <summary>
+    /// 内购回调
+    /// </summary>
+    /// <param name="msg"></param>
+    void CallBack(string msg);
 
 }
 

@@ -4,14 +4,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine;
 using DG.Tweening;
-using RectDl;
-using Mogo.GameData;
-using Mogo.Network;
-using Mogo.FSM;
-using Mogo.Utils;
-using Mogo.Pool;
-using Mogo.Util;
-using GameLoader.Utils.Timer;
 
 /// <summary>
 /// Fills one shop tile from a MainShopItemInfo and wires its buy buttons; the tile is re-filled

@@ -178,7 +178,7 @@ public class MessageView : ViewBase<MessageView>
     /// Confirm-only message. The button is moved up to -170 to sit under the message text. Refresh
     /// restores it for the other layouts.
     /// </summary>
-    public void ShowConfirmMessage(string body, uint time, UnityEngine.Events.UnityAction CallBack)
+    public void ShowConfirmMessage(string body, uint time = 0, UnityEngine.Events.UnityAction CallBack = null)
     {
         Open();
         MessagePanel.gameObject.SetActive(true);
@@ -204,7 +204,7 @@ public class MessageView : ViewBase<MessageView>
     /// Yes/no prompt. Either event may be null. Each button runs its event first and then closes
     /// the dialog. Old listeners are removed first so repeated prompts don't stack their handlers.
     /// </summary>
-    public void ConfirmOrCancelMessage(string body, string confirmText, string cancelText, UnityEngine.Events.UnityAction ConfirmEvent, UnityEngine.Events.UnityAction CancelEvent)
+    public void ConfirmOrCancelMessage(string body, string confirmText, string cancelText, UnityEngine.Events.UnityAction ConfirmEvent, UnityEngine.Events.UnityAction CancelEvent = null)
     {
         Open();
         ConfirmOrCancel.gameObject.SetActive(true);
@@ -239,7 +239,7 @@ public class MessageView : ViewBase<MessageView>
     /// upgrade, and 6 is bought with gold at once, without a prompt. Any other type is bought for
     /// real money if Money &gt; 0, otherwise for gold after a yes/no prompt.
     /// </summary>
-    public static void BuyItem(MainShopItemInfo itemInfo, UnityEngine.Events.UnityAction ConfirmEvent)
+    public static void BuyItem(MainShopItemInfo itemInfo, UnityEngine.Events.UnityAction ConfirmEvent = null)
     {
         SDKHelper.Instance.Event("TryToBuy", itemInfo.ID.ToString());
         // The Money > 0 test is never reached for types 2, 3, 4 or 6. Their popups decide between

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using FrameWork.UI;
-using FrameWork;
 
 
 /// <summary>

@@ -93,7 +93,7 @@ public class PrefabManager : SingletonComponent<PrefabManager>
     }
 
     //获取预制体并初始化
-    public GameObject GetPrefabIns(string path, Vector3 position, Vector3 scale, Transform parent)
+    public GameObject GetPrefabIns(string path, Vector3 position, Vector3 scale, Transform parent = null)
     {
         GameObject goPrefab = null;
         if (prefabDictionart.ContainsKey(path))

@@ -21,7 +21,7 @@ public class PrefabPool
         get { return countAll - countInactive; } }
     public int countInactive { get { return m_Stack.Count; } }
     readonly Stack<GameObject> m_Stack = new Stack<GameObject>();
-    public PrefabPool(GameObject prefab, UnityAction<GameObject> actionOnGet, UnityAction<GameObject> actionOnRelease)
+    public PrefabPool(GameObject prefab, UnityAction<GameObject> actionOnGet, UnityAction<GameObject> actionOnRelease = null)
     {
         m_prefab = prefab;
         m_ActionOnGet = actionOnGet;

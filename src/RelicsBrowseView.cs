@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using FrameWork.UI;
-using FrameWork;
 using DG.Tweening;
-using FrameWork.Tween;
 
 /// <summary>
 /// Relic picker for a single relic; the confirm button reads "Leave" until a pick is made, and with

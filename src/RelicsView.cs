@@ -5,14 +5,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine;
 using DG.Tweening;
-using RectDl;
-using Mogo.GameData;
-using Mogo.Network;
-using Mogo.FSM;
-using Mogo.Utils;
-using Mogo.Pool;
-using Mogo.Util;
-using GameLoader.Utils.Timer;
 /// <summary>
 /// Shows one relic and handles its selected state, dropping the selection on a press elsewhere.
 /// </summary>

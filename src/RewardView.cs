@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using FrameWork.UI;
-using FrameWork;
 using DG.Tweening;
-using FrameWork.Tween;
 
 /// <summary>
 /// Post-battle reward picker: grants coins, then offers cards or relics; fixed rewards queue up and

@@ -19,7 +19,7 @@ public class SelectGroup : MonoBehaviour
     /// Must run before AddElement, since it creates both lists; calling it again drops all elements
     /// and picks.
     /// </summary>
-    public void InitCompent(int maxSelectCount, int limitSelectCount, UnityAction<bool, GameObject> OnElementSelected, UnityAction<bool> OnSelectEnough)
+    public void InitCompent(int maxSelectCount, int limitSelectCount, UnityAction<bool, GameObject> OnElementSelected = null, UnityAction<bool> OnSelectEnough = null)
     {
         selectElememts = new List<SelectComponent>();
         selectedList = new List<SelectComponent>();

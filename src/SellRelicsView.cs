@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using FrameWork.UI;
-using FrameWork;
 
 /// <summary>
 /// Shop screen for selling relics: each relic gets a sell button worth its Sell value, shown only

@@ -3,14 +3,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine;
 using DG.Tweening;
-using RectDl;
-using Mogo.GameData;
-using Mogo.Network;
-using Mogo.FSM;
-using Mogo.Utils;
-using Mogo.Pool;
-using Mogo.Util;
-using GameLoader.Utils.Timer;
 /// <summary>
 /// Shows one hero skin with its gold price, used mark and click behaviour.
 /// </summary>

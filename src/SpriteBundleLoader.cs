@@ -46,7 +46,7 @@ public class AssetbundleLoader: SingletonComponent<AssetbundleLoader>
         return result;
     }
 
-    public void LoadAsset(string assetName, bool isAsync)
+    public void LoadAsset(string assetName, bool isAsync = false)
     {
         if (AssetDir.ContainsKey(assetName))
         {

@@ -53,7 +53,7 @@ public enum BuiltInAudio
 }
 public enum CardTargetEnum
 {
-    Hero,Enemy_Melee,Enemy_Range,Any, All, Fix, DoNotNeed
+    Hero,Enemy_Melee,Enemy_Range,Any, All, Fix, DoNotNeed, TargetSelf
 }
 public enum CardTypeEnum
 {

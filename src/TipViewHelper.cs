@@ -32,7 +32,7 @@ public class TipViewHelper : MonoBehaviour, IPointerClickHandler
     /// <summary>
     /// Type 1 expects card to be set and type 2 expects relics to be set.
     /// </summary>
-    public void Init(GameFlow gameFlow, int type, Card card, Relics relics)
+    public void Init(GameFlow gameFlow, int type, Card card = null, Relics relics = null)
     {
         this.gameFlow = gameFlow;
         this.type = type;

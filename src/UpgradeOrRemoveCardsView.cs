@@ -252,7 +252,7 @@ public class UpgradeOrRemoveCardsView : ViewBase<UpgradeOrRemoveCardsView>
             RectTransform goRect = go.GetComponent<RectTransform>();
 
             // Only a card outside the scroll viewport scrolls the content and opens its tip.
-            if (!goRect.IsFallInContent(this.transform.Find("BodyPanel/ScrollView").GetComponent<RectTransform>()))
+            if (!Utils_Transform.IsFallInContent(goRect, this.transform.Find("BodyPanel/ScrollView").GetComponent<RectTransform>(), Vector2.zero))
             {
  
 
@@ -524,7 +524,7 @@ public class UpgradeOrRemoveCardsView : ViewBase<UpgradeOrRemoveCardsView>
             }
             cardBrowseGBs.Clear();
         }
-        contentTrans.DeleteAllChild();
+        Utils_Transform.DeleteAllChild(contentTrans);
     }
 
 

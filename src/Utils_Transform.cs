@@ -83,7 +83,7 @@ public class Utils_Transform : MonoBehaviour
     /// <param name="target">位置物体</param>
     /// <param name="content">界面</param>
     /// <param name="offset">偏差值</param>
-    public static bool IsFallInContent(RectTransform target, RectTransform Content, Vector2 offset)
+    public static bool IsFallInContent(RectTransform target, RectTransform Content, Vector2 offset = default(Vector2))
     {
         Vector2 WorldPos = ConvertUILocalPointToCanvasPoint(GetCanvas(), target);
         Vector2 ContentPos = ConvertUILocalPointToCanvasPoint(GetCanvas(), Content);

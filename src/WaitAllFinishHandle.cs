@@ -8,7 +8,7 @@ public class WaitAllFinishHandle
     UnityAction CallBack;
     public int TargetNum;
     public int CurrentNum;
-    public WaitAllFinishHandle(UnityAction CallBack, int TargetNum,int CurrentNum)
+    public WaitAllFinishHandle(UnityAction CallBack, int TargetNum,int CurrentNum = 0)
     {
         this.CallBack = CallBack;
         this.TargetNum = TargetNum;
