@@ -17,6 +17,7 @@ static class Program
     static readonly List<CardView> hand = new List<CardView>();
     static readonly List<CharacterView> characters = new List<CharacterView>();
     static readonly List<GameObject> slots = new List<GameObject>();
+    static bool covered;
 
     static void Main()
     {
@@ -45,8 +46,8 @@ static class Program
     static string lastViews = "";
 
     /// <summary>
-    /// Engine.RunUntilIdle, frame by frame, so that each change of the views under Canvas (a splash,
-    /// a loading screen) shows as a line while it happens.
+    /// Frames until idle, as Engine.RunUntilIdle, one by one, so that each change of the views under
+    /// Canvas (a splash, a loading screen) shows as a line while it happens.
     /// </summary>
     static void Run()
     {
@@ -55,7 +56,10 @@ static class Program
         while (after < 60)
         {
             Engine.Step();
-            if (after > 0 || Engine.IsIdle || Time.time - start >= 30f) after++;
+            // 60 frames in a row with nothing timed pending (a chain of waits can be idle for a
+            // frame between two links), or 30 s of simulated time.
+            if (Engine.IsIdle || Time.time - start >= 30f) after++;
+            else after = 0;
             GameObject canvas = GameObject.Find("Canvas");
             if (canvas == null) continue;
             string views = string.Join(", ", Children(canvas.transform).Where(v => v.gameObject.activeSelf).Select(v => v.name));
@@ -207,11 +211,15 @@ static class Program
         GameObject canvas = GameObject.Find("Canvas");
         if (canvas != null)
         {
-            foreach (Transform view in Children(canvas.transform))
+            // A full-screen overlay (the battle's MaskView, a tutorial hint's MaskImage) takes the
+            // clicks meant for the views below it, as its image does in the game's prefabs.
+            List<Transform> views = Children(canvas.transform).Where(v => v.gameObject.activeSelf).ToList();
+            int top = views.FindLastIndex(v => v.name == "MaskView" || (v.name == "TutorialView" && v.Find("MaskImage") != null && v.Find("MaskImage").gameObject.activeSelf));
+            for (int i = 0; i < views.Count; i++)
             {
-                if (!view.gameObject.activeSelf) continue;
-                sb.Append("[").Append(view.name).AppendLine("]");
-                PrintTree(sb, view, view, "  ");
+                sb.Append("[").Append(views[i].name).AppendLine(i < top ? "] (under an overlay)" : "]");
+                covered = i < top;
+                PrintTree(sb, views[i], views[i], "  ");
             }
         }
         PrintBattle(sb);
@@ -238,7 +246,7 @@ static class Program
         }
         if (go.name == "CardSlot" && view.name != "BattleDeckView") slots.Add(go);
         string label = Describe(go, card);
-        string item = ItemKind(go);
+        string item = covered ? null : ItemKind(go);
         if (item != null)
         {
             items.Add(go);

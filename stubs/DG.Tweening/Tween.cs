@@ -85,32 +85,21 @@ namespace DG.Tweening
             // Tweens made during this step (e.g. in an OnComplete) start in the next frame.
             foreach (Tween tween in tweens.ToArray())
             {
-                bool finished;
-                bool over;
+                bool finished = false;
+                bool over = true;
                 try
                 {
                     over = tween.Advance(dt, out finished);
                 }
                 catch (Exception e)
                 {
-                    tweens.Remove(tween);
-                    Debug.LogError(e);
-                    continue;
+                    Engine.LogException(e);
                 }
                 if (!over)
                     continue;
                 tweens.Remove(tween);
-                if (finished && tween.onComplete != null)
-                {
-                    try
-                    {
-                        tween.onComplete();
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogError(e);
-                    }
-                }
+                if (finished)
+                    Engine.Call(() => tween.onComplete?.Invoke());
             }
         }
     }

@@ -14,7 +14,8 @@
 //                         8. LateUpdate
 //                         9. end of frame: queued Destroy calls (OnDestroy on every script below,
 //                            their coroutines and invokes cancelled), then due timed destroys.
-//   RunUntilIdle()      frames until IsIdle (or 30 s of simulated time), then 60 more frames.
+//   RunUntilIdle()      frames until IsIdle, then 60 more frames (run on while anything timed
+//                       starts again within those), or 30 s of simulated time and 60 frames.
 //   IsIdle              nothing timed is pending: no coroutine waits on WaitForSeconds or a
 //                       request, no Invoke, no timed Destroy, no queued input, and every
 //                       PendingChecks entry returns false. WaitUntil and yield-null waits do not count.
@@ -109,15 +110,24 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Frames until idle or 30 s of simulated time, then 60 more frames.</summary>
+        /// <summary>
+        /// Frames until idle, then 60 more frames; a flow that starts something timed again
+        /// within those 60 frames (a chain of waits and tweens) is run on until idle again. Stops
+        /// anyway after 30 s of simulated time, then runs the 60 frames.
+        /// </summary>
         public static void RunUntilIdle()
         {
             float start = Time.s_Time;
-            do
+            int quiet = 0;
+            while (quiet < 60 && Time.s_Time - start < 30f)
             {
                 Step();
-            } while (!IsIdle && Time.s_Time - start < 30f);
-            for (int i = 0; i < 60; i++) Step();
+                quiet = IsIdle ? quiet + 1 : 0;
+            }
+            if (quiet < 60)
+            {
+                for (int i = 0; i < 60; i++) Step();
+            }
         }
 
         // ---- log ----

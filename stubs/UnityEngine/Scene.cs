@@ -17,14 +17,32 @@ namespace UnityEngine
 
         // ---- roots ----
 
-        internal static void AddRoot(GameObject go) { if (!s_Roots.Contains(go)) s_Roots.Add(go); }
-        internal static void RemoveRoot(GameObject go) { s_Roots.Remove(go); }
+        // Engine lists compare by reference: Unity's == makes every destroyed object equal to null.
+        internal static int IndexOfRef<T>(List<T> list, T item) where T : class
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                if (ReferenceEquals(list[i], item)) return i;
+            }
+            return -1;
+        }
+
+        internal static bool RemoveRef<T>(List<T> list, T item) where T : class
+        {
+            int i = IndexOfRef(list, item);
+            if (i < 0) return false;
+            list.RemoveAt(i);
+            return true;
+        }
+
+        internal static void AddRoot(GameObject go) { if (IndexOfRef(s_Roots, go) < 0) s_Roots.Add(go); }
+        internal static void RemoveRoot(GameObject go) { RemoveRef(s_Roots, go); }
         internal static List<GameObject> Roots() { return new List<GameObject>(s_Roots); }
-        internal static int RootIndex(GameObject go) { return s_Roots.IndexOf(go); }
+        internal static int RootIndex(GameObject go) { return IndexOfRef(s_Roots, go); }
 
         internal static void SetRootIndex(GameObject go, int index)
         {
-            if (!s_Roots.Remove(go)) return;
+            if (!RemoveRef(s_Roots, go)) return;
             if (index < 0) index = 0;
             if (index > s_Roots.Count) index = s_Roots.Count;
             s_Roots.Insert(index, go);
@@ -258,6 +276,13 @@ namespace UnityEngine
                 s_Timed.Add(new TimedDestroy { obj = obj, due = Time.s_Time + t });
                 return;
             }
+            Component asComponent = obj as Component;
+            GameObject owner = obj as GameObject ?? (asComponent == null ? null : asComponent.m_GameObject);
+            if (owner != null && !owner.m_InScene)
+            {
+                Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+                return;
+            }
             if (obj is Transform)
             {
                 Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
@@ -269,7 +294,7 @@ namespace UnityEngine
                 if (go.m_PendingDestroy) return;
                 go.m_PendingDestroy = true;
             }
-            if (!s_DestroyQueue.Contains(obj)) s_DestroyQueue.Add(obj);
+            if (IndexOfRef(s_DestroyQueue, obj) < 0) s_DestroyQueue.Add(obj);
         }
 
         /// <summary>End of frame: queued destroys, then the timed ones that are due.</summary>
@@ -322,7 +347,7 @@ namespace UnityEngine
             {
                 EndComponent(comp);
                 comp.m_Destroyed = true;
-                if (comp.m_GameObject != null) comp.m_GameObject.m_Components.Remove(comp);
+                if (comp.m_GameObject != null) RemoveRef(comp.m_GameObject.m_Components, comp);
                 return;
             }
             obj.m_Destroyed = true;
@@ -405,10 +430,10 @@ namespace UnityEngine
             foreach (Transform ch in rt.m_Children) ch.m_Parent = rt;
             if (old.m_Parent != null)
             {
-                int i = old.m_Parent.m_Children.IndexOf(old);
+                int i = IndexOfRef(old.m_Parent.m_Children, old);
                 old.m_Parent.m_Children[i] = rt;
             }
-            go.m_Components[go.m_Components.IndexOf(old)] = rt;
+            go.m_Components[IndexOfRef(go.m_Components, (Component)old)] = rt;
             go.m_Transform = rt;
             old.m_Children.Clear();
             old.m_Destroyed = true;

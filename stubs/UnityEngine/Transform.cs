@@ -50,7 +50,7 @@ namespace UnityEngine
 
         internal void Detach()
         {
-            if (m_Parent != null) m_Parent.m_Children.Remove(this);
+            if (m_Parent != null) Scene.RemoveRef(m_Parent.m_Children, this);
             else Scene.RemoveRoot(m_GameObject);
             m_Parent = null;
         }
@@ -150,14 +150,14 @@ namespace UnityEngine
         public int GetSiblingIndex()
         {
             List<Transform> s = Siblings();
-            return s == null ? Scene.RootIndex(m_GameObject) : s.IndexOf(this);
+            return s == null ? Scene.RootIndex(m_GameObject) : Scene.IndexOfRef(s, this);
         }
 
         public void SetSiblingIndex(int index)
         {
             List<Transform> s = Siblings();
             if (s == null) { Scene.SetRootIndex(m_GameObject, index); return; }
-            s.Remove(this);
+            Scene.RemoveRef(s, this);
             if (index < 0) index = 0;
             if (index > s.Count) index = s.Count;
             s.Insert(index, this);

@@ -45,9 +45,9 @@ namespace UnityEngine.UI
             get { return m_Group; }
             set
             {
-                if (m_Group != null) m_Group.m_Toggles.Remove(this);
+                if (m_Group != null) Scene.RemoveRef(m_Group.m_Toggles, this);
                 m_Group = value;
-                if (m_Group != null && !m_Group.m_Toggles.Contains(this)) m_Group.m_Toggles.Add(this);
+                if (m_Group != null && Scene.IndexOfRef(m_Group.m_Toggles, this) < 0) m_Group.m_Toggles.Add(this);
             }
         }
 
