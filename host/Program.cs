@@ -62,7 +62,7 @@ static class Program
             else after = 0;
             GameObject canvas = GameObject.Find("Canvas");
             if (canvas == null) continue;
-            string views = string.Join(", ", Children(canvas.transform).Where(v => v.gameObject.activeSelf).Select(v => v.name));
+            string views = string.Join(", ", Children(canvas.transform).Where(v => v.gameObject.activeSelf && !Floating(v)).Select(v => v.name));
             if (views != lastViews) Console.WriteLine("~ t=" + Time.time.ToString("0.0") + "s screen: " + views);
             lastViews = views;
         }
@@ -213,7 +213,11 @@ static class Program
         {
             // A full-screen overlay (the battle's MaskView, a tutorial hint's MaskImage) takes the
             // clicks meant for the views below it, as its image does in the game's prefabs.
-            List<Transform> views = Children(canvas.transform).Where(v => v.gameObject.activeSelf).ToList();
+            List<Transform> views = Children(canvas.transform).Where(v => v.gameObject.activeSelf && !Floating(v)).ToList();
+            foreach (Transform floating in Children(canvas.transform).Where(v => Floating(v) && shownFloating.Add(v.gameObject)))
+            {
+                sb.Append("floating: ").AppendLine(Describe(floating.gameObject, null) ?? floating.name);
+            }
             int top = views.FindLastIndex(v => v.name == "MaskView" || (v.name == "TutorialView" && v.Find("MaskImage") != null && v.Find("MaskImage").gameObject.activeSelf));
             for (int i = 0; i < views.Count; i++)
             {
@@ -227,6 +231,14 @@ static class Program
         Console.Write(sb.ToString());
     }
 
+    static readonly HashSet<GameObject> shownFloating = new HashSet<GameObject>();
+
+    /// <summary>A damage number or condition icon that floats over a character (shown once).</summary>
+    static bool Floating(Transform t)
+    {
+        return t.name == "DamageText(Clone)" || t.name == "AddConditionImage(Clone)";
+    }
+
     static IEnumerable<Transform> Children(Transform t)
     {
         List<Transform> list = new List<Transform>();
@@ -235,7 +247,7 @@ static class Program
     }
 
     /// <summary>Texts, then numbered items, of one view, depth first in sibling order.</summary>
-    static void PrintTree(StringBuilder sb, Transform view, Transform t, string indent)
+    static void PrintTree(StringBuilder sb, Transform view, Transform t, string indent, bool itemsOnly = false)
     {
         if (!t.gameObject.activeInHierarchy) return;
         GameObject go = t.gameObject;
@@ -245,7 +257,7 @@ static class Program
             return; // a hand card: printed with the battle
         }
         if (go.name == "CardSlot" && view.name != "BattleDeckView") slots.Add(go);
-        string label = Describe(go, card);
+        string label = itemsOnly ? null : Describe(go, card);
         string item = covered ? null : ItemKind(go);
         if (item != null)
         {
@@ -253,14 +265,15 @@ static class Program
             sb.Append(indent).Append('[').Append(items.Count).Append("] ").Append(item).Append(' ').Append(Path(view, t));
             if (label != null) sb.Append(" : ").Append(label);
             sb.AppendLine();
-            if (card != null || Own<RelicsView>(go) != null) return;
         }
         else if (label != null)
         {
             sb.Append(indent).Append(label).AppendLine();
         }
+        // A card's or relic's own texts are in its label; a button placed on it still shows.
+        if (card != null || Own<RelicsView>(go) != null) itemsOnly = true;
         if (go.name == "CardSlot" && view.name != "BattleDeckView") sb.Append(indent).Append("(slot ").Append(slots.Count).AppendLine(")");
-        foreach (Transform child in Children(t)) PrintTree(sb, view, child, indent);
+        foreach (Transform child in Children(t)) PrintTree(sb, view, child, indent, itemsOnly);
     }
 
     /// <summary>The object's own component, if it has one (GetComponent would add one to a placeholder).</summary>
