@@ -228,6 +228,7 @@ static class Program
         }
         PrintBattle(sb);
         foreach (string log in Engine.TakeLog()) sb.Append("log: ").AppendLine(log);
+        sb.AppendLine("----");
         Console.Write(sb.ToString());
     }
 
@@ -257,7 +258,7 @@ static class Program
             return; // a hand card: printed with the battle
         }
         if (go.name == "CardSlot" && view.name != "BattleDeckView") slots.Add(go);
-        string label = itemsOnly ? null : Describe(go, card);
+        string label = itemsOnly ? null : Describe(go, card) ?? MapPoint(view, t);
         string item = covered ? null : ItemKind(go);
         if (item != null)
         {
@@ -324,6 +325,21 @@ static class Program
         TextMesh mesh = Own<TextMesh>(go);
         if (mesh != null && !string.IsNullOrWhiteSpace(mesh.text)) return "\"" + mesh.text + "\"";
         return null;
+    }
+
+    /// <summary>A checkpoint's button on the map: its type, cost, and where it stands from the ship.</summary>
+    static string MapPoint(Transform view, Transform t)
+    {
+        if (view.name != "MapView" || t.name != "Image" || t.parent == null || AdventureData.Layers == null) return null;
+        string[] parts = t.parent.name.Split('_');
+        if (parts.Length != 2 || !int.TryParse(parts[0], out int layer) || !int.TryParse(parts[1], out int index)) return null;
+        CheckPoint cp = AdventureData.Layers.SelectMany(l => l.m_CheckPoints).FirstOrDefault(p => p != null && p.pointlayer == layer && p.pointIndex == index);
+        if (cp == null) return null;
+        string where = "";
+        CheckPoint ship = AdventureData.currentPoint;
+        if (ship != null && ship == cp) where = ", the ship is here";
+        else if (ship != null && cp.pointlayer == ship.pointlayer + 1 && ship.connectPointIndexs != null && ship.connectPointIndexs.Contains(cp.pointIndex)) where = ", next";
+        return "point " + layer + "_" + index + " " + (CheckPointType)cp.type + " cost " + cp.actionPoint + where;
     }
 
     static string CardName(CardView card)
