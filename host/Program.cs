@@ -257,7 +257,7 @@ static class Program
         {
             return; // a hand card: printed with the battle
         }
-        if (go.name == "CardSlot" && view.name != "BattleDeckView") slots.Add(go);
+        if (go.name == "CardSlot" && (view.name != "BattleDeckView" || Path(view, t).StartsWith("PickCardView/"))) slots.Add(go);
         string label = itemsOnly ? null : Describe(go, card) ?? MapPoint(view, t);
         string item = covered ? null : ItemKind(go);
         if (item != null)
@@ -273,7 +273,7 @@ static class Program
         }
         // A card's or relic's own texts are in its label; a button placed on it still shows.
         if (card != null || Own<RelicsView>(go) != null) itemsOnly = true;
-        if (go.name == "CardSlot" && view.name != "BattleDeckView") sb.Append(indent).Append("(slot ").Append(slots.Count).AppendLine(")");
+        if (go.name == "CardSlot" && (view.name != "BattleDeckView" || Path(view, t).StartsWith("PickCardView/"))) sb.Append(indent).Append("(slot ").Append(slots.Count).AppendLine(")");
         foreach (Transform child in Children(t)) PrintTree(sb, view, child, indent, itemsOnly);
     }
 
@@ -303,7 +303,7 @@ static class Program
         if (slider != null) return "slider " + slider.value.ToString("0.##");
         if (Own<InputField>(go) != null) return "input \"" + Own<InputField>(go).text + "\"";
         Button button = Own<Button>(go);
-        if (button != null)
+        if (button != null && (Engine.ListenerCount(button.onClick) > 0 || Own<SelectComponent>(go) == null))
         {
             return Engine.ListenerCount(button.onClick) > 0 && Engine.IsClickable(go) ? "button" : null;
         }

@@ -730,7 +730,7 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
     public bool UseCoin(int num){
         bool ret = false;
         if(CheckCoin(num)){
-            ChangeCoin(num);
+            ChangeCoin(-num);
             ret = true;
         }
 

@@ -194,7 +194,7 @@ public class HeroStateView : ViewBase<HeroStateView>
 		coinsText.text = num.ToString();
 	}
 
-	public void HideBottomButton(bool state = false)
+	public void HideBottomButton(bool state = true)
 	{
 		if (!state)
 		{

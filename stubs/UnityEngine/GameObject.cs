@@ -130,7 +130,11 @@ namespace UnityEngine
             }
             if (m_IsPlaceholder && Scene.MayAutoAdd(typeof(T)))
             {
-                return (T)(object)AddComponent(typeof(T));
+                // The prefab carried it since it was made, so its Awake has run even when the
+                // object is inactive now.
+                Component added = AddComponent(typeof(T));
+                if (m_InScene && added is MonoBehaviour) Scene.CallAwake((MonoBehaviour)added);
+                return (T)(object)added;
             }
             return default(T);
         }

@@ -330,13 +330,17 @@ namespace UnityEngine
             {
                 List<GameObject> all = new List<GameObject>();
                 Collect(go, all);
+                // A child that an OnDestroy above it moved elsewhere (a card returned to its pool)
+                // is no longer part of the destroyed hierarchy and lives on.
                 foreach (GameObject g in all)
                 {
+                    if (!Below(g, go)) continue;
                     foreach (Component c in g.m_Components.ToArray()) EndComponent(c);
                 }
                 go.m_Transform.Detach();
                 foreach (GameObject g in all)
                 {
+                    if (!Below(g, go)) continue;
                     foreach (Component c in g.m_Components) c.m_Destroyed = true;
                     g.m_Destroyed = true;
                 }
@@ -351,6 +355,15 @@ namespace UnityEngine
                 return;
             }
             obj.m_Destroyed = true;
+        }
+
+        static bool Below(GameObject g, GameObject root)
+        {
+            for (Transform t = g.m_Transform; t != null; t = t.m_Parent)
+            {
+                if (ReferenceEquals(t, root.m_Transform)) return true;
+            }
+            return false;
         }
 
         static void Collect(GameObject go, List<GameObject> all)
