@@ -152,7 +152,7 @@ static class Program
                     Slider slider = Own<Slider>(go);
                     if (slider == null) return "item " + w[1] + " is not a slider";
                     if (w.Length < 3 || !float.TryParse(w[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float value)) return "usage: slide N VALUE";
-                    if (!Engine.IsClickable(go)) return "item " + w[1] + " cannot be used now";
+                    if (!slider.interactable) return "item " + w[1] + " cannot be used now";
                     slider.value = value;
                     return null;
                 }

@@ -274,10 +274,10 @@ public class EndoftripView : ViewBase<EndoftripView>
             Global.SingleDatas.AddData("DefeatEnemies", Global.AdventureData.GetValue("EnemyCount"));
             Global.SingleDatas.AddData("DefeatBosses", Global.AdventureData.GetValue("BossCount"));
             Global.SingleDatas.AddData("Playtime", seconds);
-            // A stored value of 0 means no fastest time has been recorded yet.
-            if (seconds < Global.SingleDatas.GetValue("FastestVictory") || Global.SingleDatas.GetValue("FastestVictory") == 0)
+            // A stored value of 0 means no fastest time has been recorded yet; only a win counts.
+            if (isWin == 1 && (seconds < Global.SingleDatas.GetValue("FastestVictory") || Global.SingleDatas.GetValue("FastestVictory") == 0))
             {
-                Global.SingleDatas.AddData("FastestVictory", seconds);
+                Global.SingleDatas.SetData("FastestVictory", seconds);
             }
             if (isWin == 1)
             {

@@ -367,6 +367,7 @@ public class HeroSelectView : ViewBase<HeroSelectView>
         if (Global.UnlockDatas.GetValue("Skin_" + skin.ID) == 1 && Global.UnlockDatas.GetValue("Hero_" + skin.HeroID) == 1)
         {
             Global.SingleDatas.SetData("LastSkin_" + skin.HeroID, skin.ID);
+            Global.SingleDatas.SetData("LastSkin", skin.ID);
             Global.CurrentSelectSkin = skin;
         }
     }

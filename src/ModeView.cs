@@ -66,7 +66,7 @@ public class ModeView : ViewBase<ModeView>
 
         // All three conditions must hold, and the flag is set right after, so the prompt appears
         // at most once and only at exactly 10 games.
-        if (Global.SingleDatas.GetValue("ShowSupportOnce") == 0 && Global.SingleDatas.GetValue("Games") == 10 && Global.UnlockDatas.GetValue("Hero_1006") == 0)
+        if (Global.SingleDatas.GetValue("ShowSupportOnce") == 0 && Global.SingleDatas.GetValue("PlayGames") == 10 && Global.UnlockDatas.GetValue("Hero_1006") == 0)
         {
             ViewBase<SupportView>.Instance.Open();
             Global.SingleDatas.SetData("ShowSupportOnce", 1);

@@ -72,7 +72,8 @@ namespace UnityEngine
 
     /// <summary>
     /// A prefab description: a JSON object {"active":true,"size":[w,h],"tag":"...",
-    /// "components":["ToggleGroup",...],"children":[{"name":"BodyPanel",...}]}; every key is
+    /// "components":["ToggleGroup",...],"range":[min,max] (of its Slider),
+    /// "children":[{"name":"BodyPanel",...}]}; every key is
     /// optional. Components are named by simple type name, looked up in the loaded assemblies (the
     /// stand-in's and the game's). A Toggle joins the ToggleGroup on its own object or the nearest
     /// one above it. Whatever is not described is made on demand, as on any placeholder.
@@ -123,6 +124,12 @@ namespace UnityEngine
                     if (type == null) Debug.LogError("Prefab description: no component type named " + c);
                     else go.AddComponent(type);
                 }
+            }
+            if (desc.TryGetValue("range", out t))
+            {
+                UI.Slider slider = (UI.Slider)go.FindComponent(typeof(UI.Slider));
+                slider.minValue = (float)t[0];
+                slider.maxValue = (float)t[1];
             }
             if (desc.TryGetValue("children", out t))
             {

@@ -145,6 +145,15 @@ public class TutorialTests
 public static class Steps
 {
 
+    /// <summary>From the main menu: the first mode's button, the first world, set sail; the map opens.</summary>
+    public static void StartRun(HostProcess host)
+    {
+        host.Click("BodyPanel/Mode1/Button");
+        host.Click("worldElement1");
+        host.Click("WorldInfoPanel/GoButton");
+        Assert.Contains("[MapView]", host.Screen);
+    }
+
     /// <summary>Clicks a map point, then its confirm button.</summary>
     public static void Sail(HostProcess host, string point)
     {
