@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// The rules the battle and the map rest on, called in-process on the game's own classes.
+/// </summary>
+[Collection("InProcess")]
+public class RuleTests
+{
+    static CharacterInBattleModel Fighter(int health)
+    {
+        return new CharacterInBattleModel(new Character { Race = "hero" }, health, health);
+    }
+
+    [Fact]
+    public void ArmourTakesAHitFirstAndOnlyTheRestReachesHealth()
+    {
+        CharacterInBattleModel fighter = Fighter(30);
+        fighter.ChangeArmor(5);
+        fighter.Damage(3);
+        Assert.Equal(2, fighter.armor.GetValue());
+        Assert.Equal(30, fighter.health.GetValue());
+        fighter.Damage(2);
+        Assert.Equal(0, fighter.armor.GetValue());
+        Assert.Equal(30, fighter.health.GetValue());
+        fighter.ChangeArmor(4);
+        fighter.Damage(10);
+        Assert.Equal(0, fighter.armor.GetValue());
+        Assert.Equal(24, fighter.health.GetValue());
+        fighter.ChangeArmor(4);
+        fighter.Damage_True(5);
+        Assert.Equal(4, fighter.armor.GetValue());
+        Assert.Equal(19, fighter.health.GetValue());
+    }
+
+    [Fact]
+    public void AttackFactorsRoundHalfUp()
+    {
+        CharacterInBattleModel fighter = Fighter(30);
+        fighter.MeleeAttackbase = 2;
+        fighter.MeleeAttackFactor = 150;
+        Assert.Equal(12, fighter.GetMeleeAttackNum(6));
+        fighter.MeleeAttackFactor = 125;
+        Assert.Equal(13, fighter.GetMeleeAttackNum(8));
+    }
+
+    [Fact]
+    public void AFormulaResolvesItsTagsThenItsArithmetic()
+    {
+        CharacterInBattleModel source = Fighter(30);
+        CharacterInBattleModel target = Fighter(12);
+        target.Damage(4);
+        Assert.Equal(22, AttributeInterPreter.ConvorStringToInt("(<C_HealthCur:1>+3)*2", source, target));
+        Assert.Equal(33, AttributeInterPreter.ConvorStringToInt("<C_HealthCur:0>+<C_HealthCur:1>-5", source, target));
+    }
+
+    [Fact]
+    public void EveryGeneratedCheckpointIsReachableAndLeadsOn()
+    {
+        List<StageConfig> generated = StageConfigDictionary.GetParamList().FindAll(s => s.FixedMapIDs.Length == 0);
+        Assert.NotEmpty(generated);
+        foreach (StageConfig stage in generated)
+        {
+            AdventureData.layerConfigs = LayerConfigDictionary.GetParamList().FindAll(x => x.MapID == stage.ID);
+            List<Layer> layers = MapGenerator.CreateMap(stage);
+            for (int i = 0; i < layers.Count; i++)
+            {
+                foreach (CheckPoint cp in layers[i].m_CheckPoints)
+                {
+                    if (i < layers.Count - 1)
+                    {
+                        Assert.NotEmpty(cp.connectPointIndexs);
+                        Assert.All(cp.connectPointIndexs, n => Assert.Contains(layers[i + 1].m_CheckPoints, next => next.pointIndex == n));
+                    }
+                    if (i > 0)
+                    {
+                        Assert.Contains(layers[i - 1].m_CheckPoints, prev => prev.connectPointIndexs.Contains(cp.pointIndex));
+                    }
+                }
+            }
+            string saved = MapGenerator.SerializableMap(layers);
+            Assert.Equal(saved, MapGenerator.SerializableMap(MapGenerator.DeSerializableMap(saved)));
+        }
+    }
+}
