@@ -55,6 +55,26 @@ public class RuleTests
         Assert.Equal(33, AttributeInterPreter.ConvorStringToInt("<C_HealthCur:0>+<C_HealthCur:1>-5", source, target));
     }
 
+    static bool Holds(string name, CharacterInBattleModel source, CharacterInBattleModel target, params string[] values)
+    {
+        return DetermineInterPreter.InterPreter(new Determine { name = name, values = values }, source, target);
+    }
+
+    [Fact]
+    public void ConditionsCompareTheirResolvedValuesWithInclusiveBounds()
+    {
+        CharacterInBattleModel hero = Fighter(30);
+        CharacterInBattleModel enemy = Fighter(12);
+        Assert.True(DetermineInterPreter.InterPreter(null));
+        Assert.True(DetermineInterPreter.InterPreter(new Determine { name = "null" }));
+        Assert.True(Holds("Between", hero, enemy, "<C_HealthCur:1>", "12", "20"));
+        Assert.True(Holds("Between", hero, enemy, "<C_HealthCur:1>", "5", "12"));
+        Assert.False(Holds("Between", hero, enemy, "<C_HealthCur:1>", "13", "20"));
+        Assert.True(Holds("LessThan", hero, enemy, "<C_HealthCur:1>", "<C_HealthCur:0>"));
+        Assert.False(Holds("GreaterThan", hero, enemy, "<C_HealthCur:1>", "12"));
+        Assert.True(Holds("NotEqualsThan", hero, enemy, "<C_HealthCur:0>", "<C_HealthCur:1>"));
+    }
+
     [Fact]
     public void EveryGeneratedCheckpointIsReachableAndLeadsOn()
     {
