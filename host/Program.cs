@@ -389,7 +389,7 @@ static class Program
             if (side == "enemy")
             {
                 sb.Append(" intent ").Append(view.EnemyIntentions);
-                if (view.actionNum != null && !string.IsNullOrEmpty(view.actionNum.text)) sb.Append(' ').Append(view.actionNum.text);
+                if (view.actionNum != null && view.actionNum.gameObject.activeSelf && !string.IsNullOrEmpty(view.actionNum.text)) sb.Append(' ').Append(view.actionNum.text);
             }
             sb.AppendLine();
         }

@@ -1369,7 +1369,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     // value3 0 lets the player choose through the dialog, and the callback is
                     // passed to it; but the callback is also fired just below, before the player
                     // has chosen.
-                    if (value3 == 0)
+                    if (value3 == 0 && list6.Count > 0)
                     {
                         if (value0 > list6.Count)
                         {

@@ -737,6 +737,8 @@ public class BattleDeckView : ViewBase<BattleDeckView>
         UpdateCardState(cardView2.GetBattleCardModel(), cardView2, BattleCardState.M_CONSUME);
         CommonPlayAnimation("Fusion");
         yield return new WaitForSeconds(0.65f);
+        SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(cardView1.gameObject);
+        SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(cardView2.gameObject);
         AddCardToAllCard(FusionCard);
         CardView cardView = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(FusionCard, Vector3.zero, Vector3.one, CommonCard);
         cardView.transform.localPosition = Vector3.zero;

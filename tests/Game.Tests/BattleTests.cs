@@ -5,7 +5,8 @@ using Xunit;
 /// <summary>
 /// Issue 15: battle. Playing cards (damage, ammo, a pick-card effect that discards and draws), a card
 /// that cannot be played going back to the hand, ending the turn (the enemy acts, a new hand is
-/// dealt), winning (the reward screen) and losing (the end of the trip).
+/// dealt), winning (the reward screen) and losing (the end of the trip); the other pick-card effects
+/// (clone, free ammo, transform, fuse) and running away, which also ends a battle.
 /// </summary>
 public class BattleTests
 {
@@ -99,6 +100,72 @@ public class BattleTests
             Assert.Contains("[EndoftripView]", host.Screen);
             Assert.DoesNotContain("[Battle]", host.Screen);
             Assert.Empty(Steps.ReadSave(losing).BattleDatas);
+        }
+    }
+
+    [Fact]
+    public void PickCardEffectsAndRunningAway()
+    {
+        string dir = RunSetup.StartedRun();
+        string running = TutorialTests.CopyDataDir(dir);
+        RunSetup.Edit(dir, save =>
+        {
+            RunSetup.SetMap(save, RunSetup.Map, 0);
+            RunSetup.SetDeck(save, 3009, 3012, 3011, 3010, 2002);
+        });
+        using (HostProcess host = new HostProcess(dir))
+        {
+            Steps.Sail(host, "1_1");
+            Assert.Equal(5, Hand(host));
+
+            // Counterfeit: the Heavy Blow picked into the slot comes back with a copy.
+            host.Send("play " + host.Hand("Counterfeit") + " none");
+            host.Send("drag " + host.Hand("Heavy Blow") + " 1");
+            host.Click("PickCardView/BodyPanel/Button");
+            Assert.Equal(5, Hand(host));
+            Assert.Equal(2, Regex.Matches(host.Screen, @"hand \d+: card Heavy Blow \(Melee, ammo 1\)").Count);
+
+            // Powder Monkey: the attack chosen in the list costs no ammo this turn.
+            host.Send("play " + host.Hand("Powder Monkey") + " none");
+            host.Click("Content/Card(Clone) : card Heavy Blow");
+            host.Click("BodyPanel/ConfirmButton");
+            Assert.DoesNotContain("[UpgradeOrRemoveCardsView]", host.Screen);
+            Assert.Contains("card Heavy Blow (Melee, ammo 0)", host.Screen);
+
+            // Sea Change turns the other Heavy Blow into an attack; Salvage fuses the two left into one
+            // card, and the fused pair leaves the screen.
+            host.Send("play " + host.Hand("Sea Change") + " none");
+            host.Send("drag " + host.Hand("Heavy Blow (Melee, ammo 1)") + " 1");
+            host.Click("PickCardView/BodyPanel/Button");
+            Assert.Equal(3, Hand(host));
+            Assert.Matches(@"hand \d+: card .* \((Melee|Range), ammo \d\)", host.Screen);
+            host.Send("play " + host.Hand("Salvage") + " none");
+            host.Send("drag 1 1");
+            host.Send("drag 1 2");
+            host.Click("PickCardView/BodyPanel/Button");
+            Assert.Equal(1, Hand(host));
+            Assert.DoesNotContain("CommonAnimator/", host.Screen);
+            Assert.Equal("4", RunSetup.Shown(host, "DisCardDeck/Deck_Back1"));
+            Assert.Contains("EndTurnButton", host.Screen);
+        }
+
+        // Powder Monkey with no attack in hand opens nothing; Cut and Run ends the battle once the
+        // hero has run off, and the reward screen opens.
+        RunSetup.Edit(running, save =>
+        {
+            RunSetup.SetMap(save, RunSetup.Map, 0);
+            RunSetup.SetDeck(save, 3012, 3013, 3002, 3002, 3001);
+        });
+        using (HostProcess host = new HostProcess(running))
+        {
+            Steps.Sail(host, "1_1");
+            host.Send("play " + host.Hand("Powder Monkey") + " none");
+            Assert.DoesNotContain("[UpgradeOrRemoveCardsView]", host.Screen);
+            Assert.Equal(4, Hand(host));
+            host.Send("play " + host.Hand("Cut and Run") + " none");
+            Assert.DoesNotContain("[Battle]", host.Screen);
+            Assert.Contains("[RewardView]", host.Screen);
+            Assert.Contains("hp=55/55 ", host.Screen);
         }
     }
 
