@@ -46,26 +46,19 @@ static class Program
     static string lastViews = "";
 
     /// <summary>
-    /// Frames until idle, as Engine.RunUntilIdle, one by one, so that each change of the views under
-    /// Canvas (a splash, a loading screen) shows as a line while it happens.
+    /// Frames until idle (Engine.RunUntilIdle), so that each change of the views under Canvas (a
+    /// splash, a loading screen) shows as a line while it happens.
     /// </summary>
     static void Run()
     {
-        float start = Time.time;
-        int after = 0;
-        while (after < 60)
+        Engine.RunUntilIdle(() =>
         {
-            Engine.Step();
-            // 60 frames in a row with nothing timed pending (a chain of waits can be idle for a
-            // frame between two links), or 30 s of simulated time.
-            if (Engine.IsIdle || Time.time - start >= 30f) after++;
-            else after = 0;
             GameObject canvas = GameObject.Find("Canvas");
-            if (canvas == null) continue;
+            if (canvas == null) return;
             string views = string.Join(", ", Children(canvas.transform).Where(v => v.gameObject.activeSelf && !Floating(v)).Select(v => v.name));
             if (views != lastViews) Console.WriteLine("~ t=" + Time.time.ToString("0.0") + "s screen: " + views);
             lastViews = views;
-        }
+        });
     }
 
     /// <summary>The objects the scene holds before the first frame (engine.md 1.1).</summary>
@@ -257,7 +250,8 @@ static class Program
         {
             return; // a hand card: printed with the battle
         }
-        if (go.name == "CardSlot" && (view.name != "BattleDeckView" || Path(view, t).StartsWith("PickCardView/"))) slots.Add(go);
+        bool slot = go.name == "CardSlot" && (view.name != "BattleDeckView" || Path(view, t).StartsWith("PickCardView/"));
+        if (slot) slots.Add(go);
         string label = itemsOnly ? null : Describe(go, card) ?? MapPoint(view, t);
         string item = covered ? null : ItemKind(go);
         if (item != null)
@@ -273,7 +267,7 @@ static class Program
         }
         // A card's or relic's own texts are in its label; a button placed on it still shows.
         if (card != null || Own<RelicsView>(go) != null) itemsOnly = true;
-        if (go.name == "CardSlot" && (view.name != "BattleDeckView" || Path(view, t).StartsWith("PickCardView/"))) sb.Append(indent).Append("(slot ").Append(slots.Count).AppendLine(")");
+        if (slot) sb.Append(indent).Append("(slot ").Append(slots.Count).AppendLine(")");
         foreach (Transform child in Children(t)) PrintTree(sb, view, child, indent, itemsOnly);
     }
 
@@ -301,13 +295,14 @@ static class Program
         if (toggle != null) return Engine.IsClickable(go) ? "toggle " + (toggle.isOn ? "on" : "off") : null;
         Slider slider = Own<Slider>(go);
         if (slider != null) return "slider " + slider.value.ToString("0.##");
-        if (Own<InputField>(go) != null) return "input \"" + Own<InputField>(go).text + "\"";
+        InputField input = Own<InputField>(go);
+        if (input != null) return "input \"" + input.text + "\"";
         Button button = Own<Button>(go);
-        if (button != null && (Engine.ListenerCount(button.onClick) > 0 || Own<SelectComponent>(go) == null))
+        SelectComponent select = Own<SelectComponent>(go);
+        if (button != null && (Engine.ListenerCount(button.onClick) > 0 || select == null))
         {
             return Engine.ListenerCount(button.onClick) > 0 && Engine.IsClickable(go) ? "button" : null;
         }
-        SelectComponent select = Own<SelectComponent>(go);
         if (select != null && select.enabled && Engine.IsClickable(go)) return select.selectState ? "selected" : "select";
         TipViewHelper tip = Own<TipViewHelper>(go);
         if (tip != null && tip.enabled && Engine.IsClickable(go)) return "tip";

@@ -10,10 +10,6 @@ public class DataRegister
     private Dictionary<string, stringIntKV> Table = new Dictionary<string, stringIntKV>();
     private List<stringIntKV> ParamList = new List<stringIntKV>();
 
-    public DataRegister()
-    {
-    }
-
     public int GetValue(string key)
     {
         stringIntKV kv;

@@ -10,11 +10,11 @@ using UnityEngine;
 public static class Utils_File
 {
     /// <summary>
-    /// Lines of a StreamingAssets table (UTF-8 text).
+    /// Lines of a StreamingAssets table; the tables here are plain UTF-8 text.
     /// </summary>
     public static string[] ReadAllLinesAndDecode(string path)
     {
-        return File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, path), Encoding.UTF8);
+        return ReadStreamingAssetAllLines(path);
     }
 
     /// <summary>

@@ -12,13 +12,14 @@ public class VolumeGradient : MonoBehaviour
     private float duration;
     private float elapsed;
     private bool fading;
+    private AudioSource audioSource;
 
     /// <summary>
     /// Fades from the current volume to targetVolume (0..1) over seconds.
     /// </summary>
     public void VolumeGradientControl(float targetVolume, float seconds)
     {
-        AudioSource audioSource = GetComponent<AudioSource>();
+        audioSource = GetComponent<AudioSource>();
         this.targetVolume = targetVolume;
         if (seconds <= 0)
         {
@@ -47,7 +48,6 @@ public class VolumeGradient : MonoBehaviour
             return;
         }
         elapsed += Time.deltaTime;
-        AudioSource audioSource = GetComponent<AudioSource>();
         if (elapsed >= duration)
         {
             audioSource.volume = targetVolume;

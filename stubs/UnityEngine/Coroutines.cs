@@ -2,8 +2,8 @@
 // WaitUntil, WaitForFixedUpdate and AsyncOperation, and the scheduler behind
 // MonoBehaviour.StartCoroutine. A routine runs at once up to its first yield; a yielded
 // IEnumerator runs nested (at once, the outer one goes on when it ends); everything else resumes
-// in a later frame: null and WaitForFixedUpdate the next frame, WaitForSeconds once the simulated
-// clock has passed, WaitUntil once its predicate holds, an AsyncOperation once it is done.
+// in a later frame: null, WaitForFixedUpdate and an AsyncOperation (done at once) the next frame,
+// WaitForSeconds once the simulated clock has passed, WaitUntil once its predicate holds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,10 +35,6 @@ namespace UnityEngine
     /// <summary>Requests of the stand-in finish at once; a coroutine waiting on one still resumes in the next frame.</summary>
     public class AsyncOperation : YieldInstruction
     {
-        internal bool m_IsDone = true;
-
-        public bool isDone { get { return m_IsDone; } }
-        public float progress { get { return m_IsDone ? 1f : 0f; } }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -132,8 +128,6 @@ namespace UnityEngine
             if (w is WaitForSeconds) return Time.s_Time + 1e-5f >= c.m_ResumeTime;
             WaitUntil wu = w as WaitUntil;
             if (wu != null) return wu.m_Predicate();
-            AsyncOperation op = w as AsyncOperation;
-            if (op != null) return op.isDone;
             Coroutine other = w as Coroutine;
             if (other != null) return other.m_Done;
             return true;

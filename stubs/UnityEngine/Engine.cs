@@ -14,12 +14,13 @@
 //                         8. LateUpdate
 //                         9. end of frame: queued Destroy calls (OnDestroy on every script below,
 //                            their coroutines and invokes cancelled), then due timed destroys.
-//   RunUntilIdle()      frames until IsIdle, then 60 more frames (run on while anything timed
-//                       starts again within those), or 30 s of simulated time and 60 frames.
+//   RunUntilIdle(f)     frames until IsIdle has held for 60 frames in a row (run on while anything
+//                       timed starts again within those); past 30 s of simulated time every frame
+//                       counts. f (optional) runs after each frame.
 //   IsIdle              nothing timed is pending: no coroutine waits on WaitForSeconds or a
 //                       request, no Invoke, no timed Destroy, no queued input, and every
 //                       PendingChecks entry returns false. WaitUntil and yield-null waits do not count.
-//   TakeLog()           Debug.Log/LogWarning/LogError lines and caught exceptions since the last call.
+//   TakeLog()           Debug.Log/LogError lines and caught exceptions since the last call.
 //   IsClickable(go)     the gates Unity's event system applies to a click (see IsClickable).
 //   Click(go)           a click: checked now, delivered in step 3 of the next Step (so call Step or
 //                       RunUntilIdle after it). Returns false, doing nothing, when blocked.
@@ -112,21 +113,19 @@ namespace UnityEngine
 
         /// <summary>
         /// Frames until idle, then 60 more frames; a flow that starts something timed again
-        /// within those 60 frames (a chain of waits and tweens) is run on until idle again. Stops
-        /// anyway after 30 s of simulated time, then runs the 60 frames.
+        /// within those 60 frames (a chain of waits and tweens) is run on until idle again. Past
+        /// 30 s of simulated time every frame counts towards the 60. afterFrame, when given, runs
+        /// after each frame (the host shows changes of the screen there).
         /// </summary>
-        public static void RunUntilIdle()
+        public static void RunUntilIdle(Action afterFrame = null)
         {
             float start = Time.s_Time;
             int quiet = 0;
-            while (quiet < 60 && Time.s_Time - start < 30f)
+            while (quiet < 60)
             {
                 Step();
-                quiet = IsIdle ? quiet + 1 : 0;
-            }
-            if (quiet < 60)
-            {
-                for (int i = 0; i < 60; i++) Step();
+                quiet = IsIdle || Time.s_Time - start >= 30f ? quiet + 1 : 0;
+                if (afterFrame != null) afterFrame();
             }
         }
 
@@ -313,7 +312,6 @@ namespace UnityEngine
             Step();
 
             Physics.s_Hit = Object.IsNull(worldHit) ? null : worldHit.FindComponent(typeof(Collider)) as Collider;
-            Physics.s_HitGiven = !Object.IsNull(worldHit);
             EventSystem.s_PointerOverUI = !Object.IsNull(uiHit);
             e.position = screenTo;
             e.pointerCurrentRaycast = new RaycastResult { gameObject = uiHit };
@@ -331,7 +329,6 @@ namespace UnityEngine
             Step();
 
             Physics.s_Hit = null;
-            Physics.s_HitGiven = false;
             EventSystem.s_PointerOverUI = false;
             return true;
         }

@@ -90,11 +90,8 @@ namespace UnityEngine
             }
             foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                RequireComponent rc = (RequireComponent)a;
-                foreach (Type req in new[] { rc.m_Type0 })
-                {
-                    if (req != null && FindComponent(req) == null) AddComponent(req);
-                }
+                Type req = ((RequireComponent)a).m_Type0;
+                if (req != null && FindComponent(req) == null) AddComponent(req);
             }
             if (Scene.NeedsRectTransform(type)) Scene.EnsureRectTransform(this);
             Component c = (Component)Activator.CreateInstance(type, true);
@@ -191,7 +188,7 @@ namespace UnityEngine
         public void SendMessage(string methodName)
         {
             if (!activeInHierarchy) return;
-            int received = Scene.Deliver(this, methodName, null, false);
+            int received = Scene.Deliver(this, methodName, null);
             if (received == 0) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
@@ -199,7 +196,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value)
         {
             if (!activeInHierarchy) return;
-            int received = Scene.Deliver(this, methodName, new object[] { value }, false);
+            int received = Scene.Deliver(this, methodName, new object[] { value });
             if (received == 0) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
@@ -216,7 +213,7 @@ namespace UnityEngine
 
         static int Broadcast(GameObject go, string methodName, object parameter)
         {
-            int n = Scene.Deliver(go, methodName, new object[] { parameter }, true);
+            int n = Scene.Deliver(go, methodName, new object[] { parameter });
             foreach (Transform child in go.m_Transform.m_Children.ToArray())
             {
                 if (child.m_GameObject.m_ActiveSelf && !child.m_GameObject.m_Destroyed) n += Broadcast(child.m_GameObject, methodName, parameter);
@@ -239,7 +236,7 @@ namespace UnityEngine
                 {
                     if (!root.m_ActiveSelf || root.name != first) continue;
                     if (slash < 0) return root;
-                    Transform t = root.m_Transform.FindNoCreate(path.Substring(slash + 1));
+                    Transform t = root.m_Transform.Find(path.Substring(slash + 1), false);
                     if (t != null && t.m_GameObject.activeInHierarchy) return t.m_GameObject;
                 }
                 return null;

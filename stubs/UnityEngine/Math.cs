@@ -1,5 +1,5 @@
 // Stand-in for Unity's value types and math helpers: Vector2, Vector3, Quaternion, Color, Color32,
-// ColorUtility, Rect, Mathf, Random (seedable), LayerMask. Only the members the game calls.
+// ColorUtility, Rect, Mathf, Random (fixed seed), LayerMask. Only the members the game calls.
 using System;
 using System.Globalization;
 
@@ -193,13 +193,11 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Seeded with a fixed value at start so that runs are reproducible; InitState reseeds it.
+    /// Seeded with a fixed value at start so that runs are reproducible.
     /// </summary>
     public static class Random
     {
-        static System.Random s_Rng = new System.Random(0);
-
-        public static void InitState(int seed) { s_Rng = new System.Random(seed); }
+        static readonly System.Random s_Rng = new System.Random(0);
 
         public static int Range(int minInclusive, int maxExclusive)
         {

@@ -1,20 +1,15 @@
 // Stand-in for Unity's render, animation and audio components: Sprite (blank, 100x100), Material,
 // Renderer, SpriteRenderer, ParticleSystemRenderer, TextMesh, TextAnchor, Animator and Animation
-// (calls are recorded, nothing plays), AudioSource and AudioClip (no audio).
-using System;
-using System.Collections.Generic;
-
+// (nothing plays), AudioSource and AudioClip (no audio).
 namespace UnityEngine
 {
     public class Sprite : Object
     {
-        internal Rect m_Rect = new Rect(0, 0, 100, 100);
-
         internal Sprite() { }
 
         internal Sprite(string name) { this.name = name; }
 
-        public Rect rect { get { return m_Rect; } }
+        public Rect rect { get { return new Rect(0, 0, 100, 100); } }
     }
 
     public class Material : Object
@@ -55,52 +50,38 @@ namespace UnityEngine
         LowerRight = 8,
     }
 
-    /// <summary>Records the calls made on it; no state machine runs.</summary>
+    /// <summary>No state machine runs.</summary>
     public class Animator : Behaviour
     {
-        internal readonly List<string> m_Calls = new List<string>();
+        public void SetTrigger(string name) { }
 
-        void Record(string call)
-        {
-            if (m_Calls.Count >= 50) m_Calls.RemoveAt(0);
-            m_Calls.Add(call);
-        }
-
-        public void SetTrigger(string name) { Record("SetTrigger " + name); }
-
-        public void SetFloat(string name, float value) { Record("SetFloat " + name + " " + value); }
+        public void SetFloat(string name, float value) { }
     }
 
     public class Animation : Behaviour
     {
-        internal readonly List<string> m_Calls = new List<string>();
+        public bool Play() { return true; }
 
-        public bool Play() { m_Calls.Add("Play"); return true; }
-
-        public bool Play(string animation) { m_Calls.Add("Play " + animation); return true; }
+        public bool Play(string animation) { return true; }
     }
 
     public class AudioClip : Object
     {
-        internal float m_Length;
-
-        public float length { get { return m_Length; } }
+        public float length { get { return 0f; } }
     }
 
-    /// <summary>Keeps its settings; Play/Pause/Stop only change a flag.</summary>
+    /// <summary>Keeps its settings; Play/Pause/Stop do nothing.</summary>
     public class AudioSource : Behaviour
     {
-        internal bool m_Playing;
-
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool mute { get; set; }
         public bool loop { get; set; }
         public float pitch { get; set; } = 1f;
 
-        public void Play() { m_Playing = true; }
-        public void PlayDelayed(float delay) { m_Playing = true; }
-        public void Pause() { m_Playing = false; }
-        public void Stop() { m_Playing = false; }
+        public void Play() { }
+        public void PlayDelayed(float delay) { }
+        public void Pause() { }
+        public void Stop() { }
     }
 }

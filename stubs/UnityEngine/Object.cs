@@ -129,7 +129,6 @@ namespace UnityEngine
         internal bool m_Awoken;
         internal bool m_Started;
         internal int m_AwakeFrame;
-        internal int m_Order;
         internal Action m_Update;
         internal Action m_LateUpdate;
         internal Action m_FixedUpdate;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's runtime services: Time (the simulated clock), Debug and LogType (lines
-// collected for Engine.TakeLog), Application (paths, language, OpenURL/Quit logged),
+// collected for Engine.TakeLog), Application (paths, language, OpenURL logged),
 // SystemLanguage, PlayerPrefs (kept in a file in the data folder), Screen (1920x1080), and the
 // RequireComponent and SerializeField attributes.
 using System;
@@ -35,7 +35,6 @@ namespace UnityEngine
         static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
         public static void Log(object message) { Engine.AddLog("[Log] " + Text(message)); }
-        public static void LogWarning(object message) { Engine.AddLog("[Warning] " + Text(message)); }
         public static void LogError(object message) { Engine.AddLog("[Error] " + Text(message)); }
     }
 
@@ -85,8 +84,6 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
 
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
-
-        public static void Quit() { Debug.Log("Application.Quit"); }
     }
 
     /// <summary>Integer preferences, written through to "PlayerPrefs.txt" in the data folder (key TAB value a line).</summary>

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         static readonly List<GameObject> s_Roots = new List<GameObject>();
         internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
-        static int s_Order;
 
         // ---- roots ----
 
@@ -95,7 +94,6 @@ namespace UnityEngine
         {
             if (mb.m_Registered) return;
             mb.m_Registered = true;
-            mb.m_Order = ++s_Order;
             Messages m = MessagesOf(mb.GetType());
             mb.m_Update = Bind(mb, m.Update);
             mb.m_LateUpdate = Bind(mb, m.LateUpdate);
@@ -155,7 +153,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls every script method of that name on the object; returns how many received it.</summary>
-        internal static int Deliver(GameObject go, string methodName, object[] args, bool broadcast)
+        internal static int Deliver(GameObject go, string methodName, object[] args)
         {
             int n = 0;
             int argc = args == null ? 0 : args.Length;
@@ -300,12 +298,7 @@ namespace UnityEngine
         /// <summary>End of frame: queued destroys, then the timed ones that are due.</summary>
         internal static void ProcessDestroys()
         {
-            for (int guard = 0; s_DestroyQueue.Count > 0 && guard < 100; guard++)
-            {
-                Object[] batch = s_DestroyQueue.ToArray();
-                s_DestroyQueue.Clear();
-                foreach (Object o in batch) DestroyNow(o);
-            }
+            DrainDestroyQueue();
             foreach (TimedDestroy td in s_Timed.ToArray())
             {
                 if (td.due > Time.s_Time + 1e-5f) continue;
@@ -313,13 +306,19 @@ namespace UnityEngine
                 if (td.obj is GameObject) ((GameObject)td.obj).m_PendingDestroy = false;
                 QueueDestroy(td.obj, 0);
             }
+            DrainDestroyQueue();
+            s_Behaviours.RemoveAll(b => b.m_Destroyed);
+        }
+
+        /// <summary>Destroys the queued objects, and those their OnDestroy queues in turn.</summary>
+        static void DrainDestroyQueue()
+        {
             for (int guard = 0; s_DestroyQueue.Count > 0 && guard < 100; guard++)
             {
                 Object[] batch = s_DestroyQueue.ToArray();
                 s_DestroyQueue.Clear();
                 foreach (Object o in batch) DestroyNow(o);
             }
-            s_Behaviours.RemoveAll(b => b.m_Destroyed);
         }
 
         static void DestroyNow(Object obj)
@@ -379,7 +378,6 @@ namespace UnityEngine
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb == null) return;
             Coroutines.StopAll(mb);
-            s_Invokes.RemoveAll(p => ReferenceEquals(p.target, mb));
             if (mb.m_Awoken) CallOnDestroy(mb);
             s_Invokes.RemoveAll(p => ReferenceEquals(p.target, mb));
         }
@@ -461,12 +459,7 @@ namespace UnityEngine
         {
             if (f.IsStatic || f.IsInitOnly || f.IsLiteral) return false;
             if (f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
-            if (f.IsPublic) return true;
-            foreach (object a in f.GetCustomAttributes(false))
-            {
-                if (a.GetType().Name == "SerializeField") return true;
-            }
-            return false;
+            return f.IsPublic || f.IsDefined(typeof(SerializeField), false);
         }
 
         static IEnumerable<FieldInfo> ScriptFields(Type t)
@@ -476,11 +469,6 @@ namespace UnityEngine
                 foreach (FieldInfo f in cur.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     yield return f;
             }
-        }
-
-        static bool IsListType(Type t)
-        {
-            return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
         }
 
         /// <summary>
@@ -494,7 +482,7 @@ namespace UnityEngine
             {
                 if (!IsSerializedField(f) || f.GetValue(c) != null) continue;
                 if (f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-                else if (IsListType(f.FieldType)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                else if (JsonUtility.IsList(f.FieldType)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
             }
         }
 
@@ -641,7 +629,7 @@ namespace UnityEngine
                 result = na;
                 return true;
             }
-            if (IsListType(t))
+            if (JsonUtility.IsList(t))
             {
                 IList l = (IList)v;
                 IList nl = (IList)Activator.CreateInstance(t);

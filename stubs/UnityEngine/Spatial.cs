@@ -68,12 +68,8 @@ namespace UnityEngine
             return new Vector2((w.x - eye.x) / u + Screen.width / 2f, (w.y - eye.y) / u + Screen.height / 2f);
         }
 
-        /// <summary>A ray from the camera plane straight into the screen (+z).</summary>
-        public Ray ScreenPointToRay(Vector3 pos)
-        {
-            Vector3 o = ScreenToWorld(this, new Vector3(pos.x, pos.y, 0));
-            return new Ray(o, new Vector3(0, 0, 1));
-        }
+        /// <summary>Physics.Raycast does not look at the ray, so it carries nothing.</summary>
+        public Ray ScreenPointToRay(Vector3 pos) { return new Ray(); }
 
         /// <summary>pos.z is the distance in front of the camera.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 position) { return ScreenToWorld(this, position); }
@@ -130,10 +126,6 @@ namespace UnityEngine
 
     public struct Ray
     {
-        public Vector3 origin { get; set; }
-        public Vector3 direction { get; set; }
-
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
     }
 
     public struct RaycastHit
@@ -151,7 +143,6 @@ namespace UnityEngine
     public static class Physics
     {
         internal static Collider s_Hit;
-        internal static bool s_HitGiven;
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {

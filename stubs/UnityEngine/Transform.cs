@@ -105,7 +105,10 @@ namespace UnityEngine
         /// Direct children by name, also inactive ones; "a/b" walks down. On a placeholder object a
         /// missing child is created (an active blank placeholder) and the walk goes on.
         /// </summary>
-        public Transform Find(string n)
+        public Transform Find(string n) { return Find(n, true); }
+
+        /// <summary>Find, creating nothing when create is false.</summary>
+        internal Transform Find(string n, bool create)
         {
             Transform cur = this;
             foreach (string seg in n.Split('/'))
@@ -113,21 +116,10 @@ namespace UnityEngine
                 Transform next = cur.Child(seg);
                 if (next == null)
                 {
-                    if (!cur.m_GameObject.m_IsPlaceholder) return null;
+                    if (!create || !cur.m_GameObject.m_IsPlaceholder) return null;
                     next = Scene.CreatePlaceholderChild(cur, seg);
                 }
                 cur = next;
-            }
-            return cur;
-        }
-
-        internal Transform FindNoCreate(string n)
-        {
-            Transform cur = this;
-            foreach (string seg in n.Split('/'))
-            {
-                cur = cur.Child(seg);
-                if (cur == null) return null;
             }
             return cur;
         }

@@ -52,8 +52,8 @@ public class CollectionTests
             // The achievements replace the collection; each shows its tip.
             host.Click("Top/AchievementsButton");
             Assert.DoesNotContain("[CollectionView]", host.Screen);
-            Assert.Equal(8, Steps.Items(host, "AchievementItem(Clone)").Count);
-            host.Send("click " + Steps.Items(host, "AchievementItem(Clone)")[7]);
+            Assert.Equal(8, host.Items("AchievementItem(Clone)").Count);
+            host.Send("click " + host.Items("AchievementItem(Clone)")[7]);
             Assert.Contains("\"Recruit the Swordmaster.\"", Section(host, "TipView"));
             host.Send("tap");
             host.Click("BodyPanel/CloseButton");

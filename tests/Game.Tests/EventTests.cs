@@ -41,7 +41,7 @@ public class EventTests
             host.Click("OptionsPanel/5");
             host.Click("OptionsPanel/5/ItemButton");
             host.Click("MessageView/Relics(Clone) : relic Powder Keg");
-            host.Send("click " + Steps.Items(host, "MessageView/Button").Last());
+            host.Send("click " + host.Items("MessageView/Button").Last());
             Assert.Contains("[MapView]", host.Screen);
             Assert.Contains("\"1/5\"", host.Screen);
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -78,8 +79,13 @@ public sealed class HostProcess : IDisposable
         }
     }
 
+    const string ItemLine = @"^\s*\[(\d+)\] ";
+
     /// <summary>The number of the first item on the screen whose line holds the text.</summary>
-    public int Item(string text) { return Number(@"^\s*\[(\d+)\] ", text); }
+    public int Item(string text) { return Number(ItemLine, text); }
+
+    /// <summary>The numbers of all items on the screen whose line holds the text.</summary>
+    public List<int> Items(string text) { return Numbers(ItemLine, text); }
 
     public int Hand(string text) { return Number(@"^\s*hand (\d+): ", text); }
 
@@ -87,14 +93,22 @@ public sealed class HostProcess : IDisposable
 
     public bool Has(string text) { return Screen.Contains(text); }
 
-    int Number(string pattern, string text)
+    List<int> Numbers(string pattern, string text)
     {
+        List<int> numbers = new List<int>();
         foreach (string line in Screen.Split('\n'))
         {
             Match m = Regex.Match(line, pattern);
-            if (m.Success && line.Contains(text)) return int.Parse(m.Groups[1].Value);
+            if (m.Success && line.Contains(text)) numbers.Add(int.Parse(m.Groups[1].Value));
         }
-        throw new InvalidOperationException("no \"" + text + "\" on the screen:\n" + Screen);
+        return numbers;
+    }
+
+    int Number(string pattern, string text)
+    {
+        List<int> numbers = Numbers(pattern, text);
+        if (numbers.Count == 0) throw new InvalidOperationException("no \"" + text + "\" on the screen:\n" + Screen);
+        return numbers[0];
     }
 
     /// <summary>Clicks the first item whose line holds the text.</summary>

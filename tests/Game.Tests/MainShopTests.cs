@@ -32,32 +32,32 @@ public class MainShopTests
             Assert.Contains("\"$0.99\"", host.Screen);
 
             // A gold pouch for real money: the store answers unpaid, nothing is granted.
-            host.Send("click " + Steps.Items(host, "CoinsContent/MainShopItem(Clone)/Button")[0]);
+            host.Send("click " + host.Items("CoinsContent/MainShopItem(Clone)/Button")[0]);
             Assert.Contains("purchase not paid", host.Screen);
             Assert.Contains("gold=240 ", host.Screen);
 
             // The package: its contents, then bought with gold, it opens.
-            host.Send("click " + Steps.Items(host, "ExtraContent/MainShopItem(Clone)/Image")[0]);
+            host.Send("click " + host.Items("ExtraContent/MainShopItem(Clone)/Image")[0]);
             Assert.Contains("\"Unlocks the card Whirlwind and the relic Golden Compass.\"", host.Screen);
             host.Click("Message_Package(Clone)/Button_Detal");
             Assert.Contains("card Whirlwind", host.Screen);
             Assert.Contains("relic Golden Compass", host.Screen);
-            host.Send("click " + Steps.Items(host, "BodyPanel/Button_Back").Last());
+            host.Send("click " + host.Items("BodyPanel/Button_Back").Last());
             host.Click("Message_Package(Clone)/Button_Buy");
             Assert.Contains("gold=90 ", host.Screen);
             Assert.Contains("[PackageGetView]", host.Screen);
             host.Click("Shuffle/Card_Type");
             Assert.Contains("card Whirlwind", host.Screen);
-            host.Send("click " + Steps.Items(host, "BodyPanel/Button_Back").Last());
+            host.Send("click " + host.Items("BodyPanel/Button_Back").Last());
             Assert.DoesNotContain("[PackageGetView]", host.Screen);
 
             // The talent (30 more coins at each run's start) for 80 gold; the next one needs
             // repute 20, so its buy button only shows the tip.
-            host.Send("click " + Steps.Items(host, "UpgradeContent/MainShopItem(Clone)/Button_Icon")[0]);
+            host.Send("click " + host.Items("UpgradeContent/MainShopItem(Clone)/Button_Icon")[0]);
             Assert.Contains("\"Start every voyage with 30 extra coins.\"", host.Screen);
             host.Click("Message_BuyUpgrade(Clone)/Button_Buy");
             Assert.Contains("gold=10 ", host.Screen);
-            host.Send("click " + Steps.Items(host, "UpgradeContent/MainShopItem(Clone)/Button_Icon")[0]);
+            host.Send("click " + host.Items("UpgradeContent/MainShopItem(Clone)/Button_Icon")[0]);
             host.Click("Message_BuyUpgrade(Clone)/Button_Buy");
             Assert.Contains("\"Not enough repute.\"", host.Screen);
             Assert.Contains("gold=10 ", host.Screen);

@@ -47,7 +47,7 @@ public class MapTests
 
             // The bar's Cards button shows the run's deck.
             host.Click("Bottom/Cards");
-            Assert.Equal(saved.BattleDatas.Count(x => x.name.StartsWith("Card_")), Steps.Items(host, "ScrollView/Viewport/Content/").Count);
+            Assert.Equal(saved.BattleDatas.Count(x => x.name.StartsWith("Card_")), host.Items("ScrollView/Viewport/Content/").Count);
             host.Click("BodyPanel/CloseButton");
 
             Steps.Sail(host, "2_0");
@@ -118,9 +118,7 @@ public static class RunSetup
 
     public static void Set(Save save, string name, int value)
     {
-        stringIntKV kv = save.BattleDatas.Find(x => x.name == name);
-        if (kv == null) save.BattleDatas.Add(new stringIntKV(name, value));
-        else kv.value = value;
+        MenuTests.SetRecord(save.BattleDatas, name, value);
     }
 
     /// <summary>The map (MapGenerator.SerializableMap form) and the ship's point (layer * 10 + index).</summary>

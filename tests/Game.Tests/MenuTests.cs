@@ -29,7 +29,7 @@ public class MenuTests
             Assert.Contains("card Heavy Blow", host.Screen);
 
             // Its second skin costs 80 gold: picking it offers the buy button, which takes the gold.
-            host.Send("click " + Steps.Items(host, "Content_Skins/SkinItem(Clone)/Image")[1]);
+            host.Send("click " + host.Items("Content_Skins/SkinItem(Clone)/Image")[1]);
             Assert.Contains("\"Swordmaster (Night)\"", host.Screen);
             host.Click("BodyPanel/Button_Buy");
             Assert.Contains("gold=20 ", host.Screen);

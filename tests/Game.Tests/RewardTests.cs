@@ -24,14 +24,14 @@ public class RewardTests
             Assert.Contains("[RewardView]", host.Screen);
             int coins = int.Parse(Regex.Match(host.Screen, "\"\\+(\\d+) coins\"").Groups[1].Value);
             Assert.Contains("| run: coins=" + (60 + coins) + " ", host.Screen);
-            Assert.Equal(3, Steps.Items(host, "select BodyPanel/Horizontal/").Count);
+            Assert.Equal(3, host.Items("select BodyPanel/Horizontal/").Count);
 
             // One may be taken: picking a second offer drops the first.
-            host.Send("click " + Steps.Items(host, "select BodyPanel/Horizontal/")[0]);
-            host.Send("click " + Steps.Items(host, "select BodyPanel/Horizontal/")[1]);
-            Assert.Single(Steps.Items(host, "selected BodyPanel/Horizontal/"));
-            if (Steps.Items(host, "selected BodyPanel/Horizontal/Card(Clone) : card").Count == 0) host.Click("select BodyPanel/Horizontal/Card(Clone) : card");
-            Assert.Single(Steps.Items(host, "selected BodyPanel/Horizontal/"));
+            host.Send("click " + host.Items("select BodyPanel/Horizontal/")[0]);
+            host.Send("click " + host.Items("select BodyPanel/Horizontal/")[1]);
+            Assert.Single(host.Items("selected BodyPanel/Horizontal/"));
+            if (host.Items("selected BodyPanel/Horizontal/Card(Clone) : card").Count == 0) host.Click("select BodyPanel/Horizontal/Card(Clone) : card");
+            Assert.Single(host.Items("selected BodyPanel/Horizontal/"));
             string taken = Regex.Match(host.Screen, @"selected BodyPanel/Horizontal/Card\(Clone\) : card ([^(]+) \(").Groups[1].Value;
             host.Click("Card(Clone)/Button");
 
@@ -63,7 +63,7 @@ public class RewardTests
             host.Click(": relic ");
             host.Click("/ItemButton");
             Assert.Contains("[RelicsBrowseView]", host.Screen);
-            Assert.Equal(5, Steps.Items(host, "BodyPanel/Horizontal/Relics(Clone) : relic").Count);
+            Assert.Equal(5, host.Items("BodyPanel/Horizontal/Relics(Clone) : relic").Count);
 
             // The harmless mistake: confirming with nothing picked leaves; nothing changes.
             Assert.Equal("Leave", Leave(host));

@@ -215,22 +215,10 @@ public static class Steps
     {
         host.Click("ContinueButton");
         Assert.Contains("[UnlockRewardView]", host.Screen);
-        int packages = Items(host, "Shuffle/Card_Type").Count;
-        for (int i = 0; i < packages; i++) host.Send("click " + Items(host, "Shuffle/Card_Type")[i]);
+        int packages = host.Items("Shuffle/Card_Type").Count;
+        for (int i = 0; i < packages; i++) host.Send("click " + host.Items("Shuffle/Card_Type")[i]);
         host.Click("] button Button");
         Assert.Contains("[ModeView]", host.Screen);
-    }
-
-    /// <summary>The numbers of all items on the screen whose line holds the text.</summary>
-    public static List<int> Items(HostProcess host, string text)
-    {
-        List<int> numbers = new List<int>();
-        foreach (string line in host.Screen.Split('\n'))
-        {
-            Match m = Regex.Match(line, @"^\s*\[(\d+)\] ");
-            if (m.Success && line.Contains(text)) numbers.Add(int.Parse(m.Groups[1].Value));
-        }
-        return numbers;
     }
 
     // ---- the save file (save1.sav: the Save as JSON, encrypted with the key Utils_GameSave names) ----

@@ -58,7 +58,7 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 // The last toggle on in a group cannot be switched off.
-                if (!value && m_Group != null && !m_Group.allowSwitchOff && !m_Group.AnyOtherOn(this)) return;
+                if (!value && m_Group != null && !m_Group.AnyOtherOn(this)) return;
                 m_IsOn = value;
                 if (value && m_Group != null) m_Group.TurnOthersOff(this);
                 onValueChanged.Invoke(value);
@@ -74,8 +74,6 @@ namespace UnityEngine.UI
     public class ToggleGroup : MonoBehaviour
     {
         internal readonly List<Toggle> m_Toggles = new List<Toggle>();
-
-        public bool allowSwitchOff { get; set; }
 
         internal bool AnyOtherOn(Toggle t)
         {
