@@ -1326,6 +1326,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
                 battleCardModel.Inhand = false;
 
                 BattleHelper.GetHeroData().EventListener(EventTriggerEnum.ConsumeCard, BattleHelper.GetHeroView(), BattleHelper.GetHeroView(), battleCardModel);
+                Global.AdventureData.AddData("ConsumeCardCount", 1);
 
                 battleCardModel.CardState = targetState;
                 break;

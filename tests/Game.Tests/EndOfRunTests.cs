@@ -3,7 +3,8 @@ using Xunit;
 /// <summary>
 /// Issue 19: the end of a run. Giving up keeps 70 % of the score's gold, repute and experience,
 /// saves them with the statistics, and leads through the rewards to the menu with no run left;
-/// a win after a boss (Leave) ends the run too, and FastestVictory keeps the fastest win.
+/// a win after a boss (Leave) ends the run too, and FastestVictory keeps the fastest win. The
+/// summary counts the cards consumed in battle (issue 26).
 /// </summary>
 public class EndOfRunTests
 {
@@ -42,6 +43,29 @@ public class EndOfRunTests
         {
             Assert.Contains("[ModeView]", host.Screen);
             Assert.DoesNotContain("| run:", host.Screen);
+        }
+    }
+
+    [Fact]
+    public void TheSummaryCountsTheCardsConsumedInBattle()
+    {
+        string dir = RunSetup.StartedRun();
+        // Five cards, the whole first hand: two Field Dressings, which are consumed when played.
+        RunSetup.Edit(dir, save =>
+        {
+            RunSetup.SetMap(save, RunSetup.Map, 0);
+            RunSetup.SetDeck(save, 3003, 3003, 2001, 2001, 2001);
+        });
+        using (HostProcess host = new HostProcess(dir))
+        {
+            Steps.Sail(host, "1_1");
+            int hero = host.Character(": hero ");
+            host.Send("play " + host.Hand("Field Dressing") + " " + hero);
+            host.Send("play " + host.Hand("Field Dressing") + " " + hero);
+            Assert.DoesNotContain("Field Dressing", host.Screen);
+            host.Click("] button SettingButton");
+            host.Click("Button_Quit");
+            Assert.Contains("Cards consumed </color> 2\"", host.Screen);
         }
     }
 
