@@ -201,6 +201,10 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
 
     public static bool isAction = false;
 
+    // The chains running at once. A chain that starts while isAction is clear counts from 1, so a
+    // reset of isAction elsewhere also restarts the count.
+    private static int actionCount = 0;
+
     public void InterPreterHighActionTree(HighActionTree highActionTree, CharacterView sourceCharacter, CharacterView SelectCharacter, BattleCardModel card, UnityEngine.Events.UnityAction CallBack)
     {
         // Determine picks which branch runs: middleActions1 when it passes, middleActions2
@@ -221,11 +225,12 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
 
     /// <summary>
     /// Runs the actions one after another, waiting for each to report completion before starting
-    /// the next. isAction stays true for the whole run so other code can tell an effect chain is in
-    /// progress.
+    /// the next. isAction stays true for the whole run, and until every chain started meanwhile
+    /// has ended too, so other code can tell an effect chain is in progress.
     /// </summary>
     public IEnumerator InterPreterMultiHighAction(HighAction[] highActions, CharacterView sourceCharacter, CharacterView SelectCharacter, BattleCardModel card, UnityEngine.Events.UnityAction CallBack)
     {
+        actionCount = isAction ? actionCount + 1 : 1;
         isAction = true;
         bool actionOver = false;
         for (int i = 0; i < highActions.Length; i++)
@@ -288,7 +293,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
         // hero's conditions are refreshed so expired buffs are cleared.
         sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.ActionsFinish, sourceCharacter, sourceCharacter, card, null, null);
         BattleHelper.GetHeroData().RefreshConditions();
-        isAction = false;
+        actionCount--;
+        isAction = actionCount > 0;
         if (CallBack != null)
         {
             CallBack();
@@ -613,20 +619,28 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TA_ChangeBuffDuration":
                 {
                     num = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    // The buff is found by its ID on the target. The second value is evaluated
-                    // against that buff, so a formula can read the buff's current duration.
+                    // The buff is found by its ID on the target; an absent ID is ignored. The second
+                    // value is evaluated against that buff, so a formula can read the buff's
+                    // current duration.
                     HighAction highAction2 = targetCharacter.characterInBattleModel.list_CharacterCondition.Find((HighAction x) => x.ID == num);
-                    int duration = AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, highAction2);
-                    highAction2.BuffDuration = duration;
-                    targetCharacter.characterInBattleModel.RefreshConditions();
+                    if (highAction2 != null)
+                    {
+                        int duration = AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, highAction2);
+                        highAction2.BuffDuration = duration;
+                        targetCharacter.characterInBattleModel.RefreshConditions();
+                    }
                     break;
                 }
             case "TA_ConsumeBuff":
                 num = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
                 // Subtracts from the buff's remaining duration; RefreshConditions then removes any
-                // buff that has run out.
-                targetCharacter.characterInBattleModel.list_CharacterCondition.Find((HighAction x) => x.ID == num).BuffDuration -= AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                targetCharacter.characterInBattleModel.RefreshConditions();
+                // buff that has run out. An absent ID is ignored.
+                HighAction consumed = targetCharacter.characterInBattleModel.list_CharacterCondition.Find((HighAction x) => x.ID == num);
+                if (consumed != null)
+                {
+                    consumed.BuffDuration -= AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                    targetCharacter.characterInBattleModel.RefreshConditions();
+                }
                 break;
             case "TA_DefenseBuff":
                 // Blanks the name of the triggering action.
@@ -638,7 +652,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 if (highAction3 != null)
                 {
                     // Setting the duration to 0 and refreshing removes the buff. An absent ID is
-                    // ignored, unlike ChangeBuffDuration and ConsumeBuff.
+                    // ignored, as in ChangeBuffDuration and ConsumeBuff.
                     highAction3.BuffDuration = 0;
                     targetCharacter.characterInBattleModel.RefreshConditions();
                 }
@@ -689,12 +703,12 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                             {
                                 if (!(characterView == null))
                                 {
-                                    // The same built instance is registered on every target, and
-                                    // its duration is overwritten each time, so all targets end up
-                                    // sharing the last value written; field 1 of the block is the
-                                    // duration formula.
-                                    highAction2.BuffDuration = AttributeInterPreter.ConvorStringToInt(array[1], sourceCharacter.characterInBattleModel, characterView.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                                    characterView.characterInBattleModel.AddListener(highAction2, sourceCharacter, characterView, TriggerCard, null);
+                                    // Each target gets its own instance built from the block, with
+                                    // its own duration; field 1 of the block is the duration
+                                    // formula.
+                                    HighAction buff = ReadTable.BuildHighAction(array);
+                                    buff.BuffDuration = AttributeInterPreter.ConvorStringToInt(array[1], sourceCharacter.characterInBattleModel, characterView.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                                    characterView.characterInBattleModel.AddListener(buff, sourceCharacter, characterView, TriggerCard, null);
                                 }
                             }
                         }
@@ -1051,6 +1065,12 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     value3 = Utils_Mathf.StrToInt(baseAction.values[3]);
                     value0_ = Utils_Mathf.StrToInt(baseAction.values[4]);
                     List<CardView> list = ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value2, false);
+                    // In easy mode, when the count covers every eligible card, no choice is
+                    // offered and all of them are discarded automatically.
+                    if (Global.EasyModel && value0 >= list.Count)
+                    {
+                        value3 = 0;
+                    }
                     // The discard count is clamped to the eligible cards. When fewer are needed,
                     // random cards are removed until exactly value0 are left. Example: 5 eligible
                     // and 2 needed removes 3 at random.
@@ -1065,12 +1085,6 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                         {
                             list.RemoveAt(Utils_Mathf.Range(0, list.Count));
                         }
-                    }
-                    // In easy mode, when the count covers every eligible card, no choice is
-                    // offered and all of them are discarded automatically.
-                    if (Global.EasyModel && value0 >= list.Count)
-                    {
-                        value3 = 0;
                     }
                     if (value3 == 0)
                     {
@@ -1146,10 +1160,9 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                                 targetCards = ViewBase<BattleDeckView>.Instance.GetAllCard();
                                 break;
                         }
-                        // Type 9 matches every card, even ones with no upgrade; any other type
-                        // requires an upgrade ID greater than 0. Because && binds tighter than ||,
-                        // the upgrade check applies only to non-9 types.
-                        targetCards = targetCards.FindAll((BattleCardModel x) => x.Card.UpgradeCardID > 0 && (int)x.Card.CardType == value2 || value2 == 9);
+                        // Only cards with an upgrade ID greater than 0 qualify; type 9 matches every
+                        // card type.
+                        targetCards = targetCards.FindAll((BattleCardModel x) => x.Card.UpgradeCardID > 0 && ((int)x.Card.CardType == value2 || value2 == 9));
                         if (targetCards.Count > 0)
                         {
                             if (value0 > targetCards.Count)
@@ -1366,9 +1379,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                             break;
                     }
                     list6 = BattleDeckView.GetCardInListByType(list6, value2);
-                    // value3 0 lets the player choose through the dialog, and the callback is
-                    // passed to it; but the callback is also fired just below, before the player
-                    // has chosen.
+                    // value3 0 lets the player choose through the dialog; the callback below is
+                    // fired only once the dialog has closed, after the player has chosen.
                     if (value3 == 0 && list6.Count > 0)
                     {
                         if (value0 > list6.Count)
@@ -1383,6 +1395,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                         {
                             ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(list6, 12, value0, value4, CallBack);
                         }
+                        yield return new WaitUntil(() => !ViewBase<UpgradeOrRemoveCardsView>.isInit);
                     }
                     else
                     {

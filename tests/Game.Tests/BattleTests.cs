@@ -125,8 +125,11 @@ public class BattleTests
             Assert.Equal(5, Hand(host));
             Assert.Equal(2, Regex.Matches(host.Screen, @"hand \d+: card Heavy Blow \(Melee, ammo 1\)").Count);
 
-            // Powder Monkey: the attack chosen in the list costs no ammo this turn.
+            // Powder Monkey: the attack chosen in the list costs no ammo this turn. The card's
+            // effect lasts until the choice, so the turn cannot end while the list is open.
             host.Send("play " + host.Hand("Powder Monkey") + " none");
+            host.Click("EndTurnButton");
+            Assert.Contains("[Battle] PlayerTurn turn 0 ", host.Screen);
             host.Click("Content/Card(Clone) : card Heavy Blow");
             host.Click("BodyPanel/ConfirmButton");
             Assert.DoesNotContain("[UpgradeOrRemoveCardsView]", host.Screen);
