@@ -34,6 +34,9 @@ public class BossOverView : ViewBase<BossOverView>
 
 
 
+        // Cleared first, so a later open binds each button once, as the SelectGroup above is reused.
+        LeaveButton.onClick.RemoveAllListeners();
+        ContinueButton.onClick.RemoveAllListeners();
         LeaveButton.onClick.AddListener(Event_Leave);
         ContinueButton.onClick.AddListener(Event_Continue);
 

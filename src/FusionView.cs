@@ -106,6 +106,7 @@ public class FusionView : ViewBase<FusionView>
 		selectGroup.InitCompent(2,2,OnSelectElenent,AddorRemoveOneElement);
 		if(UseType==1)
 		{
+			CloseButton.gameObject.SetActive(true);
 			HeroStateView.StaticRefresh ();
 		}
 		else

@@ -71,6 +71,9 @@ public class RewardView : ViewBase<RewardView>
         //event add coin
         int coinImprove = coinCount * AdventureData.Event_CoinImprove / 100;
         SingletonComponent<AdventureControl>.Instance.ChangeCoin(coinCount + coinImprove);
+        // A fixed reward panel hides the coin text and the map button; a battle reward shows both.
+        CoinText.gameObject.SetActive(true);
+        MapButton.gameObject.SetActive(true);
         CoinText.text = AdventureData.Event_CoinImprove > 0 ?
             string.Format("+{0} {2}\n{3} +{1} " + LocalizationManager.GetParam("UI_Text_Coins"), coinCount, coinImprove, LocalizationManager.GetParam("UI_Text_Coins"), LocalizationManager.GetParam("UI_Text_ExtraCoins")) :
             string.Format("+{0} {1}", coinCount, LocalizationManager.GetParam("UI_Text_Coins"));

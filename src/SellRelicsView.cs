@@ -27,30 +27,32 @@ public class SellRelicsView : ViewBase<SellRelicsView>
 
     public void Open(Relics[] relicss, UnityAction CallBack)
     {
-        // First-time setup only; a CallBack passed on a later Open is ignored and the first one
-        // stays.
+        // First-time setup only; what follows it runs on every Open.
         if (!isInit)
         {
             NoRelicsTipTitle = transform.Find("BodyPanel/Text").gameObject;
             transform.Find("BackgroundImage").GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("backgrounds_images", "Market_bk");
             allShopItem = new List<Item>();
             SelectGroup = gameObject.AddComponent<SelectGroup>();
-            SelectGroup.InitCompent(1, 1, TipView.OnUnselectElement, null);
 
             horizontal = transform.Find("BodyPanel/Horizontal");
             confirmButton = transform.Find("BodyPanel/CloseButton").GetComponent<Button>();
             confirmButton.onClick.AddListener(OnCloseEvent);
-            // HideBottomButton is called only if the hero view is already initialised; the close
-            // handler calls it back with true.
-            if (ViewBase<HeroStateView>.isInit)
-            {
-                ViewBase<HeroStateView>.Instance.HideBottomButton(false);
-                HeroStateView.StaticRefresh();
-            }
-            if (CallBack != null)
-            {
-                this.CallBack = CallBack;
-            }
+        }
+        // The entries of an earlier Open are dropped before this Open's relics are added.
+        SelectGroup.InitCompent(1, 1, TipView.OnUnselectElement, null);
+        allShopItem.Clear();
+        Utils_Transform.DeleteAllChild(horizontal);
+        // HideBottomButton is called only if the hero view is already initialised; the close
+        // handler calls it back with true.
+        if (ViewBase<HeroStateView>.isInit)
+        {
+            ViewBase<HeroStateView>.Instance.HideBottomButton(false);
+            HeroStateView.StaticRefresh();
+        }
+        if (CallBack != null)
+        {
+            this.CallBack = CallBack;
         }
 
         base.Open();

@@ -146,6 +146,8 @@ public class ShopView : ViewBase<ShopView>
             }
         }
 
+        // Leave is shown on every Open; the shop tutorial below hides it again until its hint closes.
+        LeaveButton.gameObject.SetActive(true);
         // Runs on every Open, but the saved flag makes the shop tutorial show only once.
         TutorialOnInit();
 
@@ -351,7 +353,8 @@ public class ShopView : ViewBase<ShopView>
         }
 
         TipView.HideTip();
-        // Leave is hidden again for the next Open, where the shop tutorial may keep it hidden.
+        // Leave is hidden on close; the next Open shows it again unless the shop tutorial keeps it
+        // hidden.
         LeaveButton.gameObject.SetActive(false);
         base.Close();
         // Closing the shop always leads back to the map.

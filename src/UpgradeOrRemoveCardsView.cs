@@ -124,6 +124,7 @@ public class UpgradeOrRemoveCardsView : ViewBase<UpgradeOrRemoveCardsView>
         }
         else
         {
+            CloseButton.gameObject.SetActive(true);
             HeroStateView.StaticRefresh();
         }
         if (HeroStateView.isInit)
@@ -333,9 +334,9 @@ public class UpgradeOrRemoveCardsView : ViewBase<UpgradeOrRemoveCardsView>
 
                         var itemCard = CardDictionary.GetParam(Global.CurrentHuntConfig.UnlockItemID);
 
-                        // Checks the whole deck, not just the selected card, so the prompt appears
-                        // whenever the item card is owned.
-                        if (AdventureData.Cards.Find(x => x.Card.ID == itemCard.ID || x.Card.ID == itemCard.UpgradeCardID) != null)
+                        // Checks the selected card, so the prompt appears only when the item card or
+                        // its upgrade is the one removed.
+                        if (model.Card.ID == itemCard.ID || model.Card.ID == itemCard.UpgradeCardID)
                         {
                             flag = true;
                         }
@@ -374,7 +375,7 @@ public class UpgradeOrRemoveCardsView : ViewBase<UpgradeOrRemoveCardsView>
 
                         var itemCard = CardDictionary.GetParam(Global.CurrentHuntConfig.UnlockItemID);
 
-                        if (AdventureData.Cards.Find(x => x.Card.ID == itemCard.ID || x.Card.ID == itemCard.UpgradeCardID) != null)
+                        if (model.Card.ID == itemCard.ID || model.Card.ID == itemCard.UpgradeCardID)
                         {
                             flag = true;
                         }
