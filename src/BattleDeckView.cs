@@ -337,9 +337,9 @@ public class BattleDeckView : ViewBase<BattleDeckView>
         }
         else
         {
-            // While a draw is in progress, only the count grows. The CallBack built above,
-            // including StartTurn, is not attached to the running draw.
-            DrawCount = DrawCount + num;
+            // While a draw is in progress, the deal joins it as DrawCardToOtherDeck does, so the
+            // CallBack built above, including StartTurn, runs when the cards are in hand.
+            DrawCardToOtherDeck(num, BattleCardState.HAND, CallBack);
         }
     }
 
@@ -355,6 +355,11 @@ public class BattleDeckView : ViewBase<BattleDeckView>
             if (Global.Inbattle)
                 StartCoroutine(IE_GetCardInDrawDeck(nextTarget, num, CallBack));
         }
+        else if (nextTarget != DrawTarget)
+        {
+            // A draw to another pile starts once the running draw has ended.
+            DrawDeckCallBack += () => DrawCardToOtherDeck(num, nextTarget, CallBack);
+        }
         else
         {
             // This merges into the running draw, so the added cards and this callback are handled
@@ -365,6 +370,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
     }
 
     private UnityAction DrawDeckCallBack;
+    private BattleCardState DrawTarget;
 
     /// <summary>
     /// 国际惯例，IE开代码
@@ -377,6 +383,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
         // This replaces any earlier callback. Calls made while a draw is running append to
         // DrawDeckCallBack instead, so the callback runs once when all draws finish.
         DrawDeckCallBack = CallBack;
+        DrawTarget = nextTarget;
 
         ChangeHandDeckCanvasGroupState(false);
 
@@ -385,8 +392,8 @@ public class BattleDeckView : ViewBase<BattleDeckView>
         bool animationRet = false;
 
         // DrawCount stays above zero for as long as this coroutine runs. DealCard and
-        // DrawCardToOtherDeck use that to add to the running draw instead of starting a second
-        // one.
+        // DrawCardToOtherDeck use that to add to the running draw, or to wait for it when their
+        // target differs, instead of starting a second one alongside.
         DrawCount = drawnum;
 
         while (DrawCount > 0)
@@ -648,17 +655,18 @@ public class BattleDeckView : ViewBase<BattleDeckView>
                     animationRet = true;
                 });
             StartCoroutine(ie);
-            // The 0.3 s gap staggers the source card and the clone. Both callbacks set the same
-            // flag, so the wait may end once either finishes.
+            // The 0.3 s gap staggers the source card and the clone. Each has its own flag, so the
+            // wait ends once both have finished.
             yield return new WaitForSeconds(0.3f);
+            bool cloneRet = false;
             var ie1 = IE_ChangeCardDeckSourceState(null, cloneCardView, nextState,
                 () =>
                 {
-                    animationRet = true;
+                    cloneRet = true;
                 });
             StartCoroutine(ie1);
 
-            yield return new WaitUntil(() => animationRet == true);
+            yield return new WaitUntil(() => animationRet == true && cloneRet == true);
             Count--;
         }
         yield return new WaitUntil(() => Count <= 0);
@@ -1111,6 +1119,10 @@ public class BattleDeckView : ViewBase<BattleDeckView>
                 yield return new WaitForSeconds(waitTime);
 
                 Transform cardSlot = GetOneCardSlot();
+                // A card that already has a view (a new, upgraded or fused one) gets a fresh view in
+                // the slot, so the old one goes back to the pool.
+                if (cardView != null)
+                    SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(cardView.gameObject);
                 cardView = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(cardModel, Vector3.zero, Vector3.one, cardSlot);
                 // Only a card whose state is still NEWCARD fires draw triggers. UpdateCardState at
                 // the end moves it to HAND, so the same card cannot fire them twice.
@@ -1240,12 +1252,10 @@ public class BattleDeckView : ViewBase<BattleDeckView>
                 CardsinBattle.Remove(battleCardModel);
                 int num = GetAllDeckCard().Count;
                 num = Utils_Mathf.Range(0, num);
-                // Utils_Mathf.Range is used here as a random pick in [0, deck count). The chosen
-                // deck card's position in the deck-only list is used as an insert index into the
-                // whole list, so the returned card lands among all piles, not just the deck. With
-                // 5 deck cards and a pick of 3, num becomes 3 and the card is inserted at overall
-                // index 3.
-                num = GetAllDeckCard().IndexOf(GetAllDeckCard()[num]);
+                // Utils_Mathf.Range is used here as a random pick in [0, deck count). The card
+                // goes in just before the chosen deck card's position in the whole list, so it
+                // lands among the deck cards; with an empty deck it goes to the front.
+                num = GetAllDeckCard().Count > 0 ? CardsinBattle.IndexOf(GetAllDeckCard()[num]) : 0;
                 RemoveCardToAllCard(battleCardModel);
                 InsertCardToAllCard(num, battleCardModel);
                 battleCardModel.Inhand = false;
@@ -1335,13 +1345,13 @@ public class BattleDeckView : ViewBase<BattleDeckView>
         }
         DrawCardDeckText.text = GetAllDeckCard().Count.ToString();
         DisCardDeckText.text = GetAllDisCard().Count.ToString();
-        // An open browse view is refreshed with the pile selected by the last click. Any browse
-        // type other than 1 shows the discard pile.
+        // An open browse view is refreshed with the pile selected by the last click, the draw
+        // pile in its fake order. Any browse type other than 1 shows the discard pile.
         if (ViewBase<CardBrowseView>.isInit)
         {
             if (browseType == 1)
             {
-                ViewBase<CardBrowseView>.Instance.ShowCards(GetAllDeckCard());
+                ViewBase<CardBrowseView>.Instance.ShowCards(GetFakeDeckCard());
 
             }
             else

@@ -148,7 +148,8 @@ public class CardView : MonoBehaviour {
 
         // The first time a card ID is shown during an adventure, it is marked as found and
         // unlocked once. Later refreshes skip this because the stored value is already 1 or more.
-        if (Global.InAdventure) {
+        // A card missing from the table is left to the null check below.
+        if (Global.InAdventure && card != null) {
             if (Global.UnlockDatas.GetValue("FoundCard_" + card.ID) < 1) {
                 Global.UnlockDatas.SetData("FoundCard_" + card.ID, 1);
                 SingletonComponent<AchievementControl>.Instance.UnlockItem(1, card.ID);
@@ -677,11 +678,12 @@ public class CardView : MonoBehaviour {
     }
 
     public int CalCardAmmo() {
-        int ammo = AttributeInterPreter.ConvorStringToInt(_card.CardAmmo, BattleHelper.GetHeroData(), BattleHelper.GetHeroData(), _battlecard, null, null);
+        CharacterInBattleModel hero = BattleHelper.GetHeroData();
+        int ammo = AttributeInterPreter.ConvorStringToInt(_card.CardAmmo, hero, hero, _battlecard, null, null);
 
         // Ammo cost is the evaluated CardAmmo minus all three free-ammo sources, clamped to 0..99.
         // For example, a base of 3 with 1 temporary free ammo and 1 from the hero costs 1, and a
-        // base of 2 with 3 free ammo costs 0, never negative.
-        return Mathf.Clamp(ammo - (_battlecard.FreeAmmoTem + _battlecard.FreeAmmo + BattleHelper.GetHeroData().FreeAmmo), 0, 99);
+        // base of 2 with 3 free ammo costs 0, never negative. With no hero data, the hero frees none.
+        return Mathf.Clamp(ammo - (_battlecard.FreeAmmoTem + _battlecard.FreeAmmo + (hero != null ? hero.FreeAmmo : 0)), 0, 99);
     }
 }

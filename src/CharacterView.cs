@@ -196,9 +196,12 @@ public class CharacterView : MonoBehaviour
 
         EnemyIntentions = at;
 
-        // Turns the icon back on even after the default case hid it, so unknown types still show
-        // an icon with the previous sprite.
-        acionIcon.gameObject.SetActive(true);
+        // The icon stays hidden when the default case hid it for type 0 or an unknown type, so no
+        // earlier sprite shows as this turn's intent.
+        if (at >= 1 && at <= 7)
+        {
+            acionIcon.gameObject.SetActive(true);
+        }
 
         if (numS != string.Empty)
         {
@@ -228,7 +231,8 @@ public class CharacterView : MonoBehaviour
         {
             CannotPreSelectedState = true;
 
-            // Only the flag is cleared; the health bar selection image stays as it was.
+            // The selection is cleared together with the health bar's selection image.
+            healthBar.SetSelectState(false);
             SelectedState = false;
 
             CharacterImage.color = Utils_Color.Green_Character;

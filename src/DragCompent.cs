@@ -70,6 +70,7 @@ public class DragCompent : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
     {
         // refresh card scale
         transform.localScale = Vector3.one;
+        bool wasDrag = isDrag;
         isDrag = false;
         image.raycastTarget = true;
         if (canvsGroup != null)
@@ -77,8 +78,9 @@ public class DragCompent : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
             canvsGroup.blocksRaycasts = true;
         }
         // eventData is null when this is called from the focus or pause handlers, so the end
-        // callback is skipped then.
-        if (OnEndDragAction != null && eventData != null)
+        // callback is skipped then. It is skipped too for a drag that never began (outside the
+        // player turn) or that was already cancelled.
+        if (OnEndDragAction != null && eventData != null && wasDrag)
         {
             GameObject nowCell = MouseRayCast(eventData);
             OnEndDragAction(nowCell);
