@@ -1,5 +1,7 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -177,5 +179,36 @@ public class BattleTests
     static int Health(HostProcess host, int character)
     {
         return int.Parse(Regex.Match(host.Screen, @"char " + character + @": .* hp (\d+)/").Groups[1].Value);
+    }
+}
+
+/// <summary>
+/// Issue 32: a card dragged outside the player's turn, played on the engine in-process as the host
+/// plays a drag: the drag never begins, so its release acts on nothing.
+/// </summary>
+[Collection("InProcess")]
+public class BattleDragTests
+{
+    [Fact]
+    public void ACardDraggedOutsideThePlayerTurnIsNotPlayedOnRelease()
+    {
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        GameObject card = new GameObject("Card");
+        DragCompent drag = card.AddComponent<DragCompent>();
+        drag.image = card.AddComponent<Image>();
+        bool released = false;
+        drag.OnEndDragAction = cell => released = true;
+        BattleControl battle = SingletonComponent<BattleControl>.Instance;
+        battle.m_battleProcess = BattleProcess.EnemyTurn;
+
+        Assert.True(Engine.Drag(card, new Vector2(0, 400), null, null));
+        Assert.False(released);
+
+        Object.Destroy(camera);
+        Object.Destroy(card);
+        Object.Destroy(battle.gameObject);
+        Engine.Step();
     }
 }
