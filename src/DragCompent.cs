@@ -70,7 +70,8 @@ public class DragCompent : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
     {
         // refresh card scale
         transform.localScale = Vector3.one;
-        bool wasDrag = isDrag;
+        // A drag that began has its image out of the raycasts until it ends; BreakDrag leaves it so.
+        bool began = !image.raycastTarget;
         isDrag = false;
         image.raycastTarget = true;
         if (canvsGroup != null)
@@ -79,8 +80,8 @@ public class DragCompent : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
         }
         // eventData is null when this is called from the focus or pause handlers, so the end
         // callback is skipped then. It is skipped too for a drag that never began (outside the
-        // player turn) or that was already cancelled.
-        if (OnEndDragAction != null && eventData != null && wasDrag)
+        // player turn) or that such a handler already ended.
+        if (OnEndDragAction != null && eventData != null && began)
         {
             GameObject nowCell = MouseRayCast(eventData);
             OnEndDragAction(nowCell);
