@@ -70,6 +70,8 @@ public class DragCompent : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
     {
         // refresh card scale
         transform.localScale = Vector3.one;
+        // A drag that began has its image out of the raycasts until it ends; BreakDrag leaves it so.
+        bool began = !image.raycastTarget;
         isDrag = false;
         image.raycastTarget = true;
         if (canvsGroup != null)
@@ -77,8 +79,9 @@ public class DragCompent : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
             canvsGroup.blocksRaycasts = true;
         }
         // eventData is null when this is called from the focus or pause handlers, so the end
-        // callback is skipped then.
-        if (OnEndDragAction != null && eventData != null)
+        // callback is skipped then. It is skipped too for a drag that never began (outside the
+        // player turn) or that such a handler already ended.
+        if (OnEndDragAction != null && eventData != null && began)
         {
             GameObject nowCell = MouseRayCast(eventData);
             OnEndDragAction(nowCell);
