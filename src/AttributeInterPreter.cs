@@ -92,12 +92,12 @@ public class AttributeInterPreter
         try
         {
             // Any failure to resolve or parse logs the error and returns 0. The log reads
-            // card.Card.ID.
+            // card.Card.ID when a card is given.
             return int.Parse(ConvorStringAttribute(str, sourceCharacter, targetCharacter, card, highAction, triggerAction));
         }
         catch (Exception e)
         {
-            Debug.LogError(string.Format("值转换有问题：{0}--{1}--{2}", str, e, card.Card.ID));
+            Debug.LogError(string.Format("值转换有问题：{0}--{1}--{2}", str, e, card?.Card.ID));
             return 0;
         }
     }
@@ -123,7 +123,7 @@ public class AttributeInterPreter
         catch (Exception e)
         {
 
-            Debug.LogError(string.Format("值转换有问题：{0}--{1}--{2}", str, e, card.Card.ID));
+            Debug.LogError(string.Format("值转换有问题：{0}--{1}--{2}", str, e, card?.Card.ID));
             return str;
         }
     }
@@ -445,7 +445,7 @@ public class AttributeInterPreter
 
                     //两格参数，注意第一个参数获取为空后会选用卡片上的
                 case DR_Fight_GetSpeData:
-                    string key = string.Empty;
+                    string key = highAction?.SourceCard;
                     if (highAction == null || string.IsNullOrEmpty(highAction.SourceCard))
                     {
                         // The per-card key prefix is used only when there is no action or it has
@@ -456,7 +456,7 @@ public class AttributeInterPreter
                     value = Global.FightData.GetValue(key + "_" + values[1]);
                     break;
                 case DR_Adventure_GetSpeData:
-                    string key1 = string.Empty;
+                    string key1 = highAction?.SourceCard;
                     if (highAction == null || string.IsNullOrEmpty(highAction.SourceCard))
                     {
                         key1 = card.Card.ID + "_" + card.DeckID;

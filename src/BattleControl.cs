@@ -232,7 +232,7 @@ public class BattleControl : SingletonComponent<BattleControl> {
             ViewBase<MaskView>.TryClose();
         }
         //敌人早期效果
-        for (int i = 0; i < BattleHelper.EnemySetViews.Count; i++) {
+        for (int i = 0; i < enemyTeam.EnemyIDs.Length; i++) {
             if (enemyTeam.EnemyIDs[i] > 0) {
                 InterPreterMultiHighAction(EnemyDictionary.GetNewParam(enemyTeam.EnemyIDs[i]).CharacterAbilitys, BattleHelper.EnemySetViews[i], BattleHelper.EnemySetViews[i], null, null);
             }
@@ -390,7 +390,8 @@ public class BattleControl : SingletonComponent<BattleControl> {
             EnemyControl ec = characterObject.AddComponent<EnemyControl>();
             ec.SetEnemy(enemy);
             cibm.UpdateActionView = () => {
-                cv.ShowNextTurnAction(ec.GetNextTurnAction());
+                if (ec.GetNextTurnAction() != null)
+                    cv.ShowNextTurnAction(ec.GetNextTurnAction());
             };
             cibm.UpdateActionView();
             return cv;

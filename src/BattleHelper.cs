@@ -218,7 +218,7 @@ public class BattleHelper
                         }
                         if (subType == 6 || subType == 2)
                         {
-                            if (index < 2 && EnemySetViews[index + 1] != null)
+                            if (index > -1 && index < 2 && EnemySetViews[index + 1] != null)
                             {
                                 targetViews.Add(EnemySetViews[index + 1]);
                             }

@@ -289,10 +289,10 @@ public class CharacterInBattleModel {
 			highAction.SourceCard = card.Card.ID + "_" + card.DeckID;
 		}
 		if (highAction != null) {
-			if (highAction.BuffOnVfx != null || highAction.BuffOnVfx != "null") {
+			if (highAction.BuffOnVfx != null && highAction.BuffOnVfx != "null") {
 				if (!(string.IsNullOrEmpty (highAction.PreheatingVfx))) {
 					Vector3 pos = BattleHelper.GetCharacterViewByModel (this).transform.position + new Vector3 (0, BattleHelper.GetCharacterViewByModel (this).CharacterImage.sprite.rect.height / 200f, -1);
-					EffectManager.CreateEffect (highAction.BuffOnVfx, pos, Quaternion.identity);
+					EffectManager.CreateEffect (highAction.PreheatingVfx, pos, Quaternion.identity);
 				}
 			}
 		}

@@ -103,15 +103,14 @@ public class DetermineInterPreter
                 // The hit rate is read as a plain integer, not through AttributeInterPreter.
                 int hitRate = Utils_Mathf.StrToInt(determine.values[0]);
                 result = hitRate < Utils_Mathf.Range(0, 100);
-                // When a card is given, the roll result is replaced. Only the CK_CrackShot keyword
-                // on the card then decides it.
+                // When a card is given, its CK_CrackShot keyword forces a hit; otherwise the roll
+                // decides.
                 if (card != null)
                 {
-                    result = card.Card.KeyWords.Contains("CK_CrackShot");
+                    result = result || card.Card.KeyWords.Contains("CK_CrackShot");
                 }
-                // triggerAction is dereferenced here, so it must be non-null for this condition.
-                // Either crack-shot keyword on it forces a hit.
-                if ((triggerAction.Keywords.Contains("AK_CrackShot") || triggerAction.Keywords.Contains("CK_CrackShot")))
+                // Either crack-shot keyword on a given triggerAction forces a hit.
+                if (triggerAction != null && (triggerAction.Keywords.Contains("AK_CrackShot") || triggerAction.Keywords.Contains("CK_CrackShot")))
                     result = true;
                 break;
             case HaveRelics:

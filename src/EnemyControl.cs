@@ -40,6 +40,8 @@ public class EnemyControl : MonoBehaviour {
     {
         float animationTime = 0.5f;
         EnemyAction enemyAction = GetNextTurnAction();
+        if (enemyAction == null)
+            return animationTime;
         switch (enemyAction.actionType)
         {
             case 1:
@@ -102,7 +104,8 @@ public class EnemyControl : MonoBehaviour {
 	private void BuildEnemyActionList () {
 		indexofAction = 0;
 		actionList = new List<EnemyAction> ();
-		// Null turn slots are skipped, so the plan is as long as the number of configured slots.
+		// Null turn slots, and slots that yield no action, are skipped, so the plan is as long as
+		// the number of configured slots that hold a chosen action.
 		if (Enemy.ActionTurn1 != null) {
 			actionList.Add (GetRandomEnemyAction (Enemy.ActionTurn1));
 		}
@@ -133,6 +136,7 @@ public class EnemyControl : MonoBehaviour {
 		if (Enemy.ActionTurn10 != null) {
 			actionList.Add (GetRandomEnemyAction (Enemy.ActionTurn10));
 		}
+		actionList.RemoveAll (x => x == null);
 	}
 
 	public EnemyAction GetRandomEnemyAction (EnemyAction[] EnemyActions) {
@@ -142,15 +146,15 @@ public class EnemyControl : MonoBehaviour {
 			actionAll += Mathf.Abs (item.ActionProbability);
 		}
 		// Picks a point in the summed weights. Example: weights 3 and 7 give a total of 10. A roll
-		// up to 3 picks the first action; otherwise 3 is subtracted and the roll is checked
+		// below 3 picks the first action; otherwise 3 is subtracted and the roll is checked
 		// against 7.
 		int randomint = Utils_Mathf.Range (0, actionAll);
 		for (int i = 0; i < EnemyActions.Length; i++) {
-			if (randomint <= EnemyActions[i].ActionProbability) {
+			if (randomint < Mathf.Abs (EnemyActions[i].ActionProbability)) {
 				ret = EnemyActions[i];
 				break;
 			} else {
-				randomint -= EnemyActions[i].ActionProbability;
+				randomint -= Mathf.Abs (EnemyActions[i].ActionProbability);
 			}
 		}
 		return ret;

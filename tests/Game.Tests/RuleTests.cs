@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -55,6 +56,19 @@ public class RuleTests
         Assert.Equal(33, AttributeInterPreter.ConvorStringToInt("<C_HealthCur:0>+<C_HealthCur:1>-5", source, target));
     }
 
+    [Fact]
+    public void ATagReadsTheActionsCardDataAndABrokenFormulaFallsBackWithoutACard()
+    {
+        CharacterInBattleModel hero = Fighter(30);
+        // A value stored under the action's SourceCard ("cardID_deckID") is read back by its tag.
+        Global.FightData.SetData("2001_7_Hits", 4);
+        HighAction action = new HighAction { SourceCard = "2001_7" };
+        Assert.Equal(4, AttributeInterPreter.ConvorStringToInt("<DR_Fight_GetSpeData:Hits>", hero, hero, null, action));
+        // A stray bracket gives the text back, and text that is no number gives 0.
+        Assert.Equal("5>", AttributeInterPreter.ConvorStringAttribute("5>", hero, hero, null, null));
+        Assert.Equal(0, AttributeInterPreter.ConvorStringToInt("abc", hero, hero));
+    }
+
     static bool Holds(string name, CharacterInBattleModel source, CharacterInBattleModel target, params string[] values)
     {
         return DetermineInterPreter.InterPreter(new Determine { name = name, values = values }, source, target);
@@ -73,6 +87,37 @@ public class RuleTests
         Assert.True(Holds("LessThan", hero, enemy, "<C_HealthCur:1>", "<C_HealthCur:0>"));
         Assert.False(Holds("GreaterThan", hero, enemy, "<C_HealthCur:1>", "12"));
         Assert.True(Holds("NotEqualsThan", hero, enemy, "<C_HealthCur:0>", "<C_HealthCur:1>"));
+        // A card without crack shot is left to the roll, which hits at some point in a hundred.
+        BattleCardModel card = new BattleCardModel(new Card { KeyWords = new List<string>() }, BattleCardState.HAND, true, 1);
+        Determine hitRate = new Determine { name = "CalHitrate", values = new[] { "50" } };
+        Assert.Contains(true, Enumerable.Range(0, 100).Select(i => DetermineInterPreter.InterPreter(hitRate, hero, enemy, card)));
+    }
+
+    static CharacterView View()
+    {
+        GameObject go = new GameObject();
+        go.SetActive(false);
+        return go.AddComponent<CharacterView>();
+    }
+
+    [Fact]
+    public void NeighboursOfAChosenHeroAreNoEnemies()
+    {
+        CharacterView hero = View();
+        CharacterView enemy = View();
+        BattleHelper.HeroViews = new List<CharacterView> { hero };
+        BattleHelper.EnemyViews = new List<CharacterView> { enemy };
+        BattleHelper.EnemySetViews = new List<CharacterView> { enemy, null, null };
+        Assert.Equal(new[] { hero }, BattleHelper.GetActionTarget(hero, hero, 347));
+    }
+
+    [Fact]
+    public void AnEmptyTurnSlotIsSkippedInTheEnemysPlan()
+    {
+        EnemyAction strike = new EnemyAction { ActionProbability = 1, TurnActions = new HighAction[0] };
+        EnemyControl control = new GameObject().AddComponent<EnemyControl>();
+        control.SetEnemy(new Enemy { ActionTurn1 = new EnemyAction[0], ActionTurn2 = new[] { strike } });
+        Assert.Same(strike, control.GetNextTurnAction());
     }
 
     [Fact]
