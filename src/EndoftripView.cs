@@ -333,12 +333,13 @@ public class EndoftripView : ViewBase<EndoftripView>
 
             float ABValue = Mathf.Abs(ExperienceSlider.value - NextValue);
 
-            // Within 0.02 of the target the bar snaps to it. Reaching maxValue counts as one
-            // visual level-up and stops this segment, so the next frame starts the following one.
+            // Within 0.02 of the target the bar snaps to it. Reaching maxValue with experience left
+            // over counts as one visual level-up and stops this segment, so the next frame starts
+            // the following one; exactly maxValue stays at the level, as the saved data does.
             if (ABValue < 0.02&& NextValue>0)
             {
                 ExperienceSlider.value = NextValue;
-                if (NextValue== ExperienceSlider.maxValue)
+                if (NextValue== ExperienceSlider.maxValue && Exp_Get > 0)
                 {
                     lastLevel ++;
                     lastExp = 0;

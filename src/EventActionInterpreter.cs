@@ -434,10 +434,10 @@ UnityEngine.Events.UnityAction CallBack = null)
         EventActionTree eventActionTree1 = null;
         for (int p = 0; p < eventOptionConfig.EventActionTrees.Length; p++)
         {
-            // The comparison is ">=", so a roll equal to a tree's remaining weight still picks
-            // that tree. With 30/70, a roll of 30 picks the first tree, and a roll of 45 becomes
-            // 15 and picks the second.
-            if (eventOptionConfig.EventActionTrees[p].chance >= cale)
+            // The comparison is ">", so a tree takes exactly its weight in rolls and a weight of 0
+            // is never picked. With 30/70, a roll of 29 picks the first tree, and a roll of 30
+            // becomes 0 and picks the second.
+            if (eventOptionConfig.EventActionTrees[p].chance > cale)
             {
                 eventActionTree1 = eventOptionConfig.EventActionTrees[p];
                 break;

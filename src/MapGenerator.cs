@@ -33,8 +33,8 @@ public class MapGenerator  {
         for (int i = layerCount - 1; i >= 1; i--) {
             int a = Utils_Mathf.Range(mapWidth, maxMapWidth);
             // Rerolls only when the width equals both previous widths, stopping three equal layers
-            // in a row.
-            while (a == temp2 && a == temp) {
+            // in a row; a config that allows one width only keeps it.
+            while (a == temp2 && a == temp && maxMapWidth - mapWidth > 1) {
                 a = Utils_Mathf.Range(mapWidth, maxMapWidth);
             }
             Layer l = new Layer(i, a);
@@ -72,10 +72,10 @@ public class MapGenerator  {
     public static void GoAllCanGo(string passroad, CheckPoint checkPoint, List<Layer> layers) {
         passroad += checkPoint.pointlayer + "_" + checkPoint.pointIndex + "_" + checkPoint.type + "|";
         // Links point to the next layer up; a route ends at the last layer.
-        if (checkPoint.pointlayer < layers.Count) {
+        if (checkPoint.pointlayer < layers.Count - 1) {
             for (int i = 0; i < checkPoint.connectPointIndexs.Length; i++) {
                 int nextIndex = checkPoint.connectPointIndexs[i];
-                CheckPoint next = layers[checkPoint.pointlayer].m_CheckPoints[nextIndex];
+                CheckPoint next = layers[checkPoint.pointlayer + 1].m_CheckPoints[nextIndex];
                 GoAllCanGo(passroad, next, layers);
             }
         }

@@ -305,10 +305,10 @@ public class MapView : ViewBase<MapView>
         pointGO.SetActive(false);
 
         // boatLv gets larger as actionPoint drops: 1 means over 50, 2 means 26–50, 3 means 25 or
-        // less. A larger value than last time adds the repair marker, placed just under
-        // ActionPoint in the sibling order. lastBoatType starts at 1, so the first ship over 50
-        // points adds nothing.
-        if (boatLv > lastBoatType)//如果切換槳數代表有回行動點數
+        // less. A smaller value than last time (points restored) adds the repair marker, placed
+        // just under ActionPoint in the sibling order. lastBoatType starts at 1, so the first
+        // ship adds nothing.
+        if (boatLv < lastBoatType)//如果切換槳數代表有回行動點數
         {
             int Order = pointPrefab.transform.Find("ActionPoint").GetSiblingIndex();
             GameObject prefab = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/Ship_Repair", new Vector3(140, 34, 0), Vector3.one, pointPrefab.transform);
@@ -922,9 +922,8 @@ public class MapView : ViewBase<MapView>
     public void MoveToTargetPoint(CheckPoint cp)
     {
         MoveToTarget = true;
-        // This matches the offset in Refresh, but it uses Screen.height rather than
-        // Global.ScreenRealSize.
-        float y = Mathf.Clamp(AdventureData.Layers.Count * height / 2 - cp.pos.y - Screen.height / 2 - height / 2 + height / 4, 0, AdventureData.Layers.Count * height + height - Screen.height);
+        // This matches the offset in Refresh.
+        float y = Mathf.Clamp(AdventureData.Layers.Count * height / 2 - cp.pos.y - Global.ScreenRealSize.y / 2 - height / 2 + height / 4, 0, AdventureData.Layers.Count * height + height - Global.ScreenRealSize.y);
         targetPos = new Vector3(0, y);
     }
 

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -101,6 +103,41 @@ public class RuleTests
             }
             string saved = MapGenerator.SerializableMap(layers);
             Assert.Equal(saved, MapGenerator.SerializableMap(MapGenerator.DeSerializableMap(saved)));
+        }
+    }
+
+    [Fact]
+    public async Task AMapOfOneWidthIsMadeAndEveryRouteIsWalkedToItsTop()
+    {
+        // A stage whose layers may only be two wide: three equal layers in a row cannot be avoided.
+        StageConfig stage = StageConfigDictionary.GetNewParam(101);
+        stage.LayerCheckPointLimit = new[] { 2, 2 };
+        AdventureData.layerConfigs = LayerConfigDictionary.GetParamList().FindAll(x => x.MapID == stage.ID);
+        Task<List<Layer>> making = Task.Run(() => MapGenerator.CreateMap(stage));
+        Assert.Same(making, await Task.WhenAny(making, Task.Delay(10000)));
+        List<Layer> layers = await making;
+        Assert.All(layers.Skip(1).Take(layers.Count - 2), l => Assert.Equal(2, l.m_CheckPoints.Length));
+
+        // Each route from layer 0 is logged once, from point to linked point, up to the top.
+        int[] ways = { 1 };
+        for (int i = 0; i < layers.Count - 1; i++)
+        {
+            int[] next = new int[layers[i + 1].m_CheckPoints.Length];
+            for (int j = 0; j < ways.Length; j++) foreach (int n in layers[i].m_CheckPoints[j].connectPointIndexs) next[n] += ways[j];
+            ways = next;
+        }
+        Engine.TakeLog();
+        MapGenerator.FindAllSameWay(layers);
+        List<string> routes = Engine.TakeLog();
+        Assert.Equal(ways.Sum(), routes.Count);
+        foreach (string route in routes)
+        {
+            string[] stops = route.Substring("[Log] ".Length).TrimEnd('|').Split('|');
+            Assert.Equal(layers.Count, stops.Length);
+            for (int i = 0; i < stops.Length - 1; i++)
+            {
+                Assert.Contains(int.Parse(stops[i + 1].Split('_')[1]), layers[i].m_CheckPoints[int.Parse(stops[i].Split('_')[1])].connectPointIndexs);
+            }
         }
     }
 }
