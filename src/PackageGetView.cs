@@ -43,8 +43,9 @@ public class PackageGetView : ViewBase<PackageGetView>
 
         var img = Unlock_Reward.Find("Shuffle/Card_Type").GetComponent<Image>();
 
-        // AddListener runs on every call, so opening a package repeatedly leaves several handlers
-        // that each rerun the reveal.
+        // Earlier handlers are removed first, so opening another package in the same view leaves
+        // one handler that runs the reveal once.
+        btn.onClick.RemoveAllListeners();
         btn.onClick.AddListener(PlayPackageAnimation);
 
         img.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("shop", mainShopItemInfo.SpriteName);
@@ -66,11 +67,15 @@ public class PackageGetView : ViewBase<PackageGetView>
         // card, any other value is a relic.
         var infos = mainShopItemInfo.ExtraInfo.Split('-');
         CloseBtn.gameObject.SetActive(true);
+        // The rewards of an earlier reveal leave the group with their slots (below).
+        selectGroup.InitCompent(1, 1, TipView.OnUnselectElement);
         for (int i = 0; i < infos.Length; i += 2)
         {
             // The pair index maps to slots numbered from 1: pair 0 goes to Card_Type_1, pair 1 to
             // Card_Type_2.
             var transfromImage = Unlock_Reward.Find("Shuffle/Card_Type_" + (i / 2 + 1) + "/Image");
+            // A slot keeps only the reward of this reveal; an earlier one is removed first.
+            Utils_Transform.DeleteAllChild(transfromImage);
 
             var ID = Utils_Mathf.StrToInt(infos[i + 1]);
             if (infos[i] == "1")

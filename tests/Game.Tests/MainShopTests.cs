@@ -48,6 +48,10 @@ public class MainShopTests
             Assert.Contains("[PackageGetView]", host.Screen);
             host.Click("Shuffle/Card_Type");
             Assert.Contains("card Whirlwind", host.Screen);
+            // Tapping the box again shows its rewards once, not a second set beside them.
+            host.Click("Shuffle/Card_Type");
+            Assert.Single(host.Items("card Whirlwind"));
+            Assert.Single(host.Items("relic Golden Compass"));
             host.Send("click " + host.Items("BodyPanel/Button_Back").Last());
             Assert.DoesNotContain("[PackageGetView]", host.Screen);
 
