@@ -41,6 +41,7 @@ public class TipViewHelper : MonoBehaviour, IPointerClickHandler
     }
     public void ShowTipDetail()
     {
+        string tipTitle1 = null;
         string tipBody1 = null;
         string body2 = null;
         int customOffset = 0;
@@ -162,18 +163,18 @@ public class TipViewHelper : MonoBehaviour, IPointerClickHandler
                     title1, tipBody1, title2, body2);
                 break;
             case 3:
-                title1 = string.Format("<Size=50><color=#F7EFD8FF>{0}</color></size>", LocalizationManager.GetParam(title1));
+                tipTitle1 = string.Format("<Size=50><color=#F7EFD8FF>{0}</color></size>", LocalizationManager.GetParam(title1));
                 tipBody1 = LocalizationManager.GetParam(body1);
                 customOffset = 1;
                 ViewBase<TipView>.Instance.ShowTip(canvasPoint, customOffset, wndPos, arrowPos,
-                    title1, tipBody1, title2, body2);
+                    tipTitle1, tipBody1, title2, body2);
                 break;
             case 4:
                 wndPos = GetWndPos(size, new Vector2(100, 100), new Vector2(0, -200));
-                title1 = string.Format(LocalizationManager.GetParam(title1));
+                tipTitle1 = string.Format(LocalizationManager.GetParam(title1));
                 tipBody1 = LocalizationManager.GetParam(body1);
                 ViewBase<TipView>.Instance.ShowTip(canvasPoint, customOffset, wndPos, arrowPos,
-                    title1, tipBody1, title2, body2);
+                    tipTitle1, tipBody1, title2, body2);
                 break;
             case 5:
                 // Types 5 and 6 use the free-size tip and show body1 unlocalised; they differ only

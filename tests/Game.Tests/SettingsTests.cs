@@ -2,8 +2,9 @@ using System.IO;
 using Xunit;
 
 /// <summary>
-/// Issue 22: the menu's settings. The language buttons change every live text at once, the music
-/// slider and the sound toggle change the audio, and all of it is kept (PlayerPrefs) after a restart.
+/// Issue 22: the menu's settings. The language buttons change every live text at once (and a tip
+/// shown again after it), the music slider and the sound toggle change the audio, and all of it is
+/// kept (PlayerPrefs) after a restart.
 /// </summary>
 public class SettingsTests
 {
@@ -13,6 +14,11 @@ public class SettingsTests
         string dir = TutorialTests.FinishedTutorialDataDir();
         using (HostProcess host = new HostProcess(dir))
         {
+            // An achievement's tip seen in English, then the language is changed behind it.
+            host.Click("Top/AchievementsButton");
+            host.Send("click " + host.Items("AchievementItem(Clone)")[7]);
+            Assert.Contains("\"New Crew\"", host.Screen);
+            host.Send("tap");
             host.Click("Top/SetButton");
             Assert.Contains("\"Captain\"", host.Screen);
             Assert.Contains("\"Replay tutorial\"", host.Screen);
@@ -30,6 +36,8 @@ public class SettingsTests
             host.Send("toggle " + host.Item("Panel_Sound/Toggle") + " off");
             host.Click("BodyPanel/Button_Back");
             Assert.DoesNotContain("[SetView]", host.Screen);
+            host.Send("click " + host.Items("AchievementItem(Clone)")[7]);
+            Assert.Contains("\"新船员\"", host.Screen);
         }
         string prefs = File.ReadAllText(Path.Combine(dir, "PlayerPrefs.txt"));
         Assert.Contains("langeuageID\t1", prefs);
