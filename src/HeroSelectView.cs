@@ -120,10 +120,10 @@ public class HeroSelectView : ViewBase<HeroSelectView>
             }
 
             // A nonzero selectID comes from Open(OnBack, SkinID); a simulated click selects that
-            // hero and needs its element to exist under HeroContent.
+            // skin's hero, whose element is named after the hero ID.
             if (selectID != 0)
             {
-                var gameObject = HeroContent.transform.Find(selectID.ToString()).gameObject;
+                var gameObject = HeroContent.transform.Find(SkinDictionary.GetParam(selectID).HeroID.ToString()).gameObject;
                 var selectComp = gameObject.GetComponent<SelectComponent>();
                 selectComp.OnPointerClick(null);
             }
