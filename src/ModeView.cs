@@ -38,8 +38,6 @@ public class ModeView : ViewBase<ModeView>
             Mode1Button.onClick.AddListener(() => OpenMode(1));
             Mode1InfoButton.onClick.AddListener(() => OpenModeInfo(1));
 
-            base.Open(CallBack);
-
             // The short delay lets layout settle so the converted button position is valid before
             // the tip is placed.
             StartCoroutine(Utils_Time.WaitTime(0.1f, () =>
@@ -59,6 +57,8 @@ public class ModeView : ViewBase<ModeView>
             }));
 
         }
+        // Every open shows and refreshes the view and runs the caller's callback.
+        base.Open(CallBack);
         SingletonComponent<GameManager>.Instance.CheckVersion();
 
         SDKHelper.Instance.InitProduct();
