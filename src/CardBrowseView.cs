@@ -89,7 +89,9 @@ public class CardBrowseView : ViewBase<CardBrowseView>
         //添加确定按钮的回调
         if (confirmEvent != null)
         {
-            // Confirm stays disabled until OnSelectEnough reports that enough cards are selected.
+            // Confirm stays disabled until OnSelectEnough reports that enough cards are selected;
+            // it shows again after a list shown without a confirm callback hid it.
+            this.ConfirmButton.gameObject.SetActive(true);
             ConfirmButton.interactable = false;
             this.ConfirmButton.onClick.RemoveAllListeners();
             this.ConfirmButton.onClick.AddListener(delegate ()

@@ -60,8 +60,8 @@ public class RelicsBrowseView : ViewBase<RelicsBrowseView>
             this.CallBack = CallBack;
         }
         confirmButtonText.SetText("UI_Text_Leave");
-        // Added on every Open with no matching removal, so after n opens one click calls
-        // OnConfirmEvent n times.
+        // The handler of an earlier Open is removed first, so one click calls OnConfirmEvent once.
+        confirmButton.onClick.RemoveAllListeners();
         confirmButton.onClick.AddListener(OnConfirmEvent);
 
 

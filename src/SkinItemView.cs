@@ -22,6 +22,7 @@ public class SkinItemView : MonoBehaviour
 		Button ButtonImage=transform.Find("Image").GetComponent<Button>();
 		AlreadyOwned=transform.Find("AlreadyOwned").GetComponent<Image>();
 		AlreadyOwned.gameObject.SetActive(false);
+		ButtonImage.onClick.RemoveListener(OnClickWhenDonotHaveHero);
 		ItemImage.sprite=AssetbundleLoader.Instance.LoadSprite("shop",this.MainShopItemInfo.SpriteName);
         // An owned skin hides its price; the used mark shows only if the hero is owned and this
         // skin is that hero's last chosen one.
@@ -42,7 +43,7 @@ public class SkinItemView : MonoBehaviour
 		{
 			transform.Find("Button_Icon/Text").GetComponent<Text>().text=MainShopItemInfo.Gold.ToString();
 			// Without the hero, clicking the picture shows a tip asking to buy the hero first. The
-			// listener is added on every call without removing earlier ones.
+			// listener of an earlier call is removed above, so one click shows the tip once.
 			ButtonImage.onClick.AddListener(OnClickWhenDonotHaveHero);
 		}
 

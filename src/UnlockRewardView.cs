@@ -33,11 +33,10 @@ public class UnlockRewardView : ViewBase<UnlockRewardView>
             HorizontalLayoutGroup = transform.Find("Horizontal");
             selectGroup = this.gameObject.AddComponent<SelectGroup>();
             selectGroup.InitCompent(1, 1, TipView.OnUnselectElement, null);
-            // Gold and repute text is written only on the first Open; later calls leave the first
-            // values on screen.
-            transform.Find("Horizontal/Gold/Num").GetComponent<Text>().text = "+" + Gold;
-            transform.Find("Horizontal/Repute/Num").GetComponent<Text>().text = "+" + repute;
         }
+        // Gold and repute text is written on every Open, so a later one shows its own amounts.
+        transform.Find("Horizontal/Gold/Num").GetComponent<Text>().text = "+" + Gold;
+        transform.Find("Horizontal/Repute/Num").GetComponent<Text>().text = "+" + repute;
         HeroStateView.StaticRefresh();
         base.Open(OnInit);
 
