@@ -115,7 +115,7 @@ public class FreeSizeTipView : ViewBase<FreeSizeTipView>
                 case AnchorDir.LeftBottom:
                 case AnchorDir.RightBottom:
                 case AnchorDir.BottomCenter:
-                    vector3 = new Vector3(0, 0, 180);
+                    vector3 = Vector3.zero;
                     offsetV2 = new Vector3(0, -(NoTittleImage.rectTransform.sizeDelta.y + NoTittleArrow.rectTransform.sizeDelta.y) / 2);
                     break;
                 default:

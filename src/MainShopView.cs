@@ -105,8 +105,10 @@ public class MainShopView : ViewBase<MainShopView>
 		HeroNameText.Key = character.Name;
 		HeroImage.sprite = AssetbundleLoader.Instance.LoadSprite(character.SpritePackage, character.Sprite);
 
-		// These listeners are added on every Refresh, so repeated refreshes stack more handlers on
-		// the same buttons.
+		// The listeners of an earlier Refresh are removed first, so each button holds one.
+		btn1.onClick.RemoveAllListeners();
+		btn2.onClick.RemoveAllListeners();
+		btn3.onClick.RemoveAllListeners();
 		btn1.onClick.AddListener(() =>
 		{
 			ShopContent.anchoredPosition = new Vector2(-380f, 430f);

@@ -36,12 +36,11 @@ public class RelicsView : MonoBehaviour {
 		}
 		ViewInit();
 		Relics = relics;
-		// A failed sprite or name lookup is only logged by relic ID, leaving the previous picture
-		// in place.
+		RelicsNameText.Key = relics.name;
+		// A failed sprite lookup is only logged by relic ID, leaving the previous picture in place.
 		try{
 			RelicsImage.sprite = AssetbundleLoader.Instance.LoadSprite("relics",relics.Image);
             RelicsImage.rectTransform.sizeDelta = new Vector2(200f,200f);
-			RelicsNameText.Key = relics.name;
 		}
 		catch{
 			Debug.Log(relics.ID);

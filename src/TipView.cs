@@ -199,9 +199,9 @@ public class TipView : ViewBase<TipView>
             HaveTittleUpgradeImage.sprite = tipImages[2];
             HaveTittleUpgradeImage.SetNativeSize();
             HaveTittleUpgradeTransform.gameObject.SetActive(true);
-            // This overload places the upgrade panel at a fixed offset from the origin and ignores
-            // pos, unlike the overload that takes ammo.
-            HaveTittleUpgradeTransform.anchoredPosition = new Vector2(0, -tipImages[2].rect.height-20);
+            // The upgrade panel is placed one sprite height plus 20 units below the clamped pos,
+            // as in the overload that takes ammo.
+            HaveTittleUpgradeTransform.anchoredPosition = pos + new Vector2(0, -tipImages[2].rect.height-20);
         }
         else
         {
@@ -323,9 +323,9 @@ public class TipView : ViewBase<TipView>
             {
                 Destroy(item.gameObject);
             }
-            // The upgrade ammo slot is hidden when upgradeAmmo is 99, or when both the base and
-            // upgrade values are 0; in every other case it is shown, including -1.
-            if (upgradeAmmo == 99 || (upgradeAmmo == 0 && ammo==0) )
+            // The upgrade ammo slot is hidden when upgradeAmmo is -1, or when both the base and
+            // upgrade values are 0; in every other case it is shown, with 99 as "X".
+            if (upgradeAmmo == -1 || (upgradeAmmo == 0 && ammo==0) )
             {
                 upgradeammoIcon.gameObject.SetActive(false);
             }
