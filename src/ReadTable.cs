@@ -39,7 +39,7 @@ public class ReadTable
 	public static string AppendJson(string[] types,string[] names,string[] values){
 		string str = string.Empty;
 		StringBuilder json = new StringBuilder();
-		json.Append("{\"");
+		json.Append("{");
 		// Assumes types and values have at least as many entries as names; a short row throws
 		// here.
 		for (int i = 0; i < names.Length; ++i)
@@ -54,18 +54,17 @@ public class ReadTable
 				continue;
 
 
-			// Comma is added for any column after the first, so skipping column 0 yields "{\""
-			// followed by ",\"", which then fails to parse.
-			if (i > 0)
+			// Comma only after a field already written, so skipped cells leave no stray comma.
+			if (json.Length > 1)
 			{
-				json.Append(",\"");
+				json.Append(",");
 			}
+			json.Append("\"");
 			switch (type)
 			{                        
 			case "string":
-				// String cells are inserted as-is; a quote or backslash in the cell breaks the
-				// JSON.
-				json.Append(names[i] + "\":\"" + values[i] + "\"");
+				// A quote or backslash in the cell is escaped so the JSON stays whole.
+				json.Append(names[i] + "\":\"" + values[i].Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"");
 				break;		
 			case "int":
 				json.Append(names[i] + "\":" + values[i]);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -102,5 +103,17 @@ public class RuleTests
             string saved = MapGenerator.SerializableMap(layers);
             Assert.Equal(saved, MapGenerator.SerializableMap(MapGenerator.DeSerializableMap(saved)));
         }
+    }
+
+    [Fact]
+    public void ATableRowWithAnEmptyFirstCellOrAQuoteStillParses()
+    {
+        string[] types = { "int", "string", "string" };
+        string[] names = { "ID", "Name", "Race" };
+        Character row = JsonUtility.FromJson<Character>(ReadTable.AppendJson(types, names, new[] { "", "Say \"Aye\"", "C:\\sea" }));
+        Assert.Equal(0, row.ID);
+        Assert.Equal("Say \"Aye\"", row.Name);
+        Assert.Equal("C:\\sea", row.Race);
+        Assert.Null(JsonUtility.FromJson<Character>(ReadTable.AppendJson(types, names, new[] { "", " ", "null" })).Name);
     }
 }
