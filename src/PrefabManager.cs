@@ -57,8 +57,8 @@ public class PrefabManager : SingletonComponent<PrefabManager>
     }
 
     /// <summary>
-    /// On a miss this returns null even after reloading, so a caller must ask again to get the map
-    /// from the refreshed dictionary.
+    /// On a miss the dictionary is reloaded for the current world and the name looked up again;
+    /// null only when that world has no such map.
     /// </summary>
     public GameObject GetMapPrefab(string path)
     {
@@ -70,6 +70,7 @@ public class PrefabManager : SingletonComponent<PrefabManager>
         else
         {
             InitMapPrefabDictionart();
+            mapDictionart.TryGetValue(path, out mapPrefab);
         }
         return mapPrefab;
     }

@@ -116,4 +116,12 @@ public class RuleTests
         Assert.Equal("C:\\sea", row.Race);
         Assert.Null(JsonUtility.FromJson<Character>(ReadTable.AppendJson(types, names, new[] { "", " ", "null" })).Name);
     }
+
+    [Fact]
+    public void TheFirstMapPointAskedForIsFoundOnceTheWorldsMapsAreLoaded()
+    {
+        Global.World = 1;
+        PrefabManager prefabs = new GameObject("PrefabManager").AddComponent<PrefabManager>();
+        Assert.Equal("Island3", prefabs.GetMapPrefab("Island3").name);
+    }
 }
