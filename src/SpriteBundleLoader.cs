@@ -66,11 +66,16 @@ public class AssetbundleLoader: SingletonComponent<AssetbundleLoader>
     }
 
     /// <summary>
-    /// Cancels the running load and the whole queue; queued bundles must be requested again.
+    /// Cancels the running load and the whole queue; queued bundles must be requested again. The
+    /// bundle of the cancelled request is unloaded.
     /// </summary>
     public void StopAllAsync()
     {
         StopAllCoroutines();
+        foreach (SpriteBundle bundle in AsyncAssetDir.Values)
+        {
+            bundle.Release();
+        }
         AsyncAssetDir.Clear();
         AsyncWorkState = false;
     }
@@ -80,23 +85,30 @@ public class AssetbundleLoader: SingletonComponent<AssetbundleLoader>
     {
         if (!AssetDir.ContainsKey(name))
         {
-            // A synchronous load replaces any queued async one; if that one is at the queue head
-            // its coroutine is stopped and the next is started.
+            // A synchronous load replaces any queued async one; if that one is in flight (not
+            // always the first entry, as removed slots are reused) its coroutine is stopped, its
+            // bundle unloaded and the next is started.
             if (AsyncAssetDir.ContainsKey(name))
             {
-                if(AsyncAssetDir.First().Key != name)
+                if(AsyncAssetDir[name].BundleCreateRequest == null)
                 {
                     AsyncAssetDir.Remove(name);
                 }else
                 {
                     StopAllCoroutines();
+                    AsyncAssetDir[name].Release();
                     AsyncAssetDir.Remove(name);
                     AsyncWorkState = false;
                     LoadNextAsyncAsset();
                 }
             }
-            // SpriteBundle(name) loads from disk immediately, blocking until done.
-            AssetDir.Add(name, new SpriteBundle(name));
+            // SpriteBundle(name) loads from disk immediately, blocking until done; a failed load
+            // is not cached.
+            SpriteBundle bundle = new SpriteBundle(name);
+            if (bundle.isFinish)
+            {
+                AssetDir.Add(name, bundle);
+            }
         }
     }
     #endregion
@@ -226,6 +238,8 @@ public class SpriteBundle
 {
 	public Dictionary<string, Sprite> SpriteDir = null;
     public bool isFinish = false;
+    // The async request in flight, so Release can unload its bundle when the load is cancelled.
+    public AssetBundleCreateRequest BundleCreateRequest = null;
 
     public SpriteBundle(string path)
     {
@@ -248,7 +262,7 @@ public class SpriteBundle
         }
         else
         {
-            // Failed load removes this name from the loader's cache.
+            // Failed load: the name is not in the loader's cache yet, and AddAsset leaves it out.
             AssetbundleLoader.Instance.UnloadBundle(name, true);
         }
 
@@ -259,7 +273,7 @@ public class SpriteBundle
     {
         Utils_Time.AddTimeSpan("AnyscLoad" + path);
         isFinish = false;
-        AssetBundleCreateRequest BundleCreateRequest = AssetBundle.LoadFromFileAsync(path);
+        BundleCreateRequest = AssetBundle.LoadFromFileAsync(path);
         yield return BundleCreateRequest;
         AssetBundle assetBundle = BundleCreateRequest.assetBundle;
         if (assetBundle == null)
@@ -301,5 +315,10 @@ public class SpriteBundle
         {
             SpriteDir.Clear();
         }
+        if (BundleCreateRequest != null && BundleCreateRequest.assetBundle != null)
+        {
+            BundleCreateRequest.assetBundle.Unload(true);
+        }
+        BundleCreateRequest = null;
     }
 }

@@ -185,6 +185,10 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         internal string[] m_Names;
+        internal string m_Path;
+
+        /// <summary>As in Unity, a file that is loaded and not yet unloaded cannot be loaded again.</summary>
+        static readonly HashSet<string> s_Loaded = new HashSet<string>();
 
         internal AssetBundle() { }
 
@@ -195,7 +199,13 @@ namespace UnityEngine
                 Debug.LogError("Unable to open archive file: " + path);
                 return null;
             }
+            if (!s_Loaded.Add(path))
+            {
+                Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.");
+                return null;
+            }
             AssetBundle b = new AssetBundle();
+            b.m_Path = path;
             b.name = Path.GetFileName(path);
             b.m_Names = File.ReadAllLines(path).Select(l => l.Trim()).Where(l => l.Length > 0).ToArray();
             return b;
@@ -218,7 +228,7 @@ namespace UnityEngine
             return (T)(Object)new Sprite(name);
         }
 
-        public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
+        public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; s_Loaded.Remove(m_Path); }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation

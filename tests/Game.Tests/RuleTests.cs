@@ -124,4 +124,19 @@ public class RuleTests
         PrefabManager prefabs = new GameObject("PrefabManager").AddComponent<PrefabManager>();
         Assert.Equal("Island3", prefabs.GetMapPrefab("Island3").name);
     }
+
+    [Fact]
+    public void ABundleWhoseAsyncLoadIsCancelledOrOvertakenLoadsAgain()
+    {
+        AssetbundleLoader loader = new GameObject("AssetbundleLoader").AddComponent<AssetbundleLoader>();
+        // A loading screen cancels the queue while "shop" is in flight.
+        loader.LoadAsset("shop", true);
+        loader.StopAllAsync();
+        loader.LoadAsset("shop");
+        Assert.True(loader.AssetDir["shop"].isFinish);
+        // A synchronous load of the bundle in flight takes its place.
+        loader.LoadAsset("relics", true);
+        loader.LoadAsset("relics");
+        Assert.True(loader.AssetDir["relics"].isFinish);
+    }
 }
