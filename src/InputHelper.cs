@@ -3,10 +3,10 @@ using UnityEngine.EventSystems;
 
 public class InputHelper  {
     /// <summary>
-    /// Reads touch 0 only; with no active touch GetTouch throws.
+    /// Touch 0 while a touch is active, else the mouse position.
     /// </summary>
     public static Vector3 GetMouseOrTouchPoint() {
-        return Input.GetTouch(0).position;
+        return Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition;
     }
 
     /// <summary>
@@ -16,9 +16,9 @@ public class InputHelper  {
         return Input.GetMouseButtonDown(0);
     }
     /// <summary>
-    /// Uses the first touch's finger id, so a touch must be active.
+    /// Uses the first touch's finger id, or the mouse pointer (-1) when no touch is active.
     /// </summary>
     public static bool isMouseDownOrTouchPointOnGameObject() {
-        return EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId);
+        return EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1);
     }
 }

@@ -21,6 +21,9 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get { return s_Pointer; } }
 
+        /// <summary>The host's pointer is always touch 0.</summary>
+        public static int touchCount { get { return 1; } }
+
         /// <summary>Never throws: touch 0 is the host's pointer, finger id 0.</summary>
         public static Touch GetTouch(int index) { return new Touch { position = s_Pointer, fingerId = 0 }; }
 
