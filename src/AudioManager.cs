@@ -336,10 +336,10 @@ public class AudioManager : SingletonComponent<AudioManager>
     }
     IEnumerator PlayClipEnd(AudioSource source, AudioClip audioclip, float delay)
     {
-        // Waits for the delay plus the clip length before returning the source; this wait is
-        // multiplied by Time.timeScale.
+        // Waits for the delay plus the clip length in real time, as the sound plays whatever
+        // Time.timeScale is, before returning the source.
         if (audioclip != null)
-            yield return new WaitForSeconds((delay + audioclip.length) * Time.timeScale);
+            yield return new WaitForSecondsRealtime(delay + audioclip.length);
         source.Stop();
         // Stop comes before Release so a returned source never keeps sounding.
         AudioSourcePool.Release(source.gameObject);

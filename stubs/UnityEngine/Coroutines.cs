@@ -1,9 +1,10 @@
 // Stand-in for Unity's coroutine machinery: Coroutine, YieldInstruction, WaitForSeconds,
-// WaitUntil, WaitForFixedUpdate and AsyncOperation, and the scheduler behind
+// WaitForSecondsRealtime, WaitUntil, WaitForFixedUpdate and AsyncOperation, and the scheduler behind
 // MonoBehaviour.StartCoroutine. A routine runs at once up to its first yield; a yielded
 // IEnumerator runs nested (at once, the outer one goes on when it ends); everything else resumes
 // in a later frame: null, WaitForFixedUpdate and an AsyncOperation (done at once) the next frame,
-// WaitForSeconds once the simulated clock has passed, WaitUntil once its predicate holds.
+// WaitForSeconds once the simulated clock has passed (WaitForSecondsRealtime: its unscaled
+// count), WaitUntil once its predicate holds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +20,13 @@ namespace UnityEngine
         internal readonly float m_Seconds;
 
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+
+    public sealed class WaitForSecondsRealtime : YieldInstruction
+    {
+        internal readonly float m_Seconds;
+
+        public WaitForSecondsRealtime(float time) { m_Seconds = time; }
     }
 
     public sealed class WaitForFixedUpdate : YieldInstruction
@@ -115,6 +123,8 @@ namespace UnityEngine
                 c.m_YieldFrame = Engine.s_Frame;
                 WaitForSeconds w = cur as WaitForSeconds;
                 if (w != null) c.m_ResumeTime = Time.s_Time + w.m_Seconds;
+                WaitForSecondsRealtime r = cur as WaitForSecondsRealtime;
+                if (r != null) c.m_ResumeTime = Time.s_RealTime + r.m_Seconds;
                 break;
             }
             if (c.m_Done) s_All.Remove(c);
@@ -126,6 +136,7 @@ namespace UnityEngine
             object w = c.m_Waiting;
             if (w == null) return true;
             if (w is WaitForSeconds) return Time.s_Time + 1e-5f >= c.m_ResumeTime;
+            if (w is WaitForSecondsRealtime) return Time.s_RealTime + 1e-5f >= c.m_ResumeTime;
             WaitUntil wu = w as WaitUntil;
             if (wu != null) return wu.m_Predicate();
             Coroutine other = w as Coroutine;
@@ -168,7 +179,7 @@ namespace UnityEngine
             {
                 foreach (Coroutine c in s_All)
                 {
-                    if (!c.m_Done && (c.m_Waiting is WaitForSeconds || c.m_Waiting is AsyncOperation)) return true;
+                    if (!c.m_Done && (c.m_Waiting is WaitForSeconds || c.m_Waiting is WaitForSecondsRealtime || c.m_Waiting is AsyncOperation)) return true;
                 }
                 return false;
             }

@@ -66,6 +66,7 @@ namespace UnityEngine
             s_Frame++;
             Time.s_DeltaTime = FrameTime * Time.s_TimeScale;
             Time.s_Time += Time.s_DeltaTime;
+            Time.s_RealTime += FrameTime;
 
             Scene.RunStarts();
 

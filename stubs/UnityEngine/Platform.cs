@@ -14,6 +14,8 @@ namespace UnityEngine
         internal static float s_Time;
         internal static float s_DeltaTime;
         internal static float s_TimeScale = 1f;
+        // Unscaled simulated seconds, for WaitForSecondsRealtime.
+        internal static float s_RealTime;
 
         /// <summary>Simulated seconds since the start (1/30 s a frame).</summary>
         public static float time { get { return s_Time; } }
