@@ -162,8 +162,7 @@ public class HighActionDictionary : Singleton<HighActionDictionary>
 			// 调用重载函数
 			if (!string.IsNullOrEmpty(strs[i]))
 			{
-				// A row that fails to parse is skipped without any log, so a broken line only
-				// shows up as a missing ID.
+				// A row that fails to parse is logged and skipped.
 				try
 				{
 					var param = JsonUtility.FromJson<HighAction>(strs[i]);
@@ -172,7 +171,7 @@ public class HighActionDictionary : Singleton<HighActionDictionary>
 				}
 				catch
 				{
-
+					Debug.LogError(strs[i]);
 				}
 			}
 		}

@@ -32,6 +32,7 @@ public class LocalizationManager : SingletonComponent<LocalizationManager> {
         if (languageID == lastLanguageID) {
             return lastLanguageID;
         }
+        int requestedID = languageID;
         // Id 0 is mapped from the device language; languages not listed stay 0 and end in the
         // English default.
         if (languageID == 0) {
@@ -179,10 +180,10 @@ public class LocalizationManager : SingletonComponent<LocalizationManager> {
                 localizationListeners[i].UpdateText(GetParam(localizationListeners[i].Key));
             }
         }
-        // The requested id, not the loaded one, is stored, so 0 is saved as the system id even
-        // when English is picked.
+        // lastLanguageID keeps the id resolved from the device; the requested id is saved, so a
+        // saved 0 keeps following the system language at later starts.
         lastLanguageID = languageID;
-        PlayerPrefs.SetInt("langeuageID", lastLanguageID);
+        PlayerPrefs.SetInt("langeuageID", requestedID);
         return _languageID;
     }
 

@@ -8,10 +8,9 @@ public class PlayAnimationTrigger : MonoBehaviour {
 
     public string animationName = string.Empty;
     /// <summary>
-    /// A mouse-down captured in FixedUpdate can be missed or seen twice, depending on how the frame
-    /// rate compares with the physics step.
+    /// Read in Update, as GetMouseButtonDown holds for exactly one frame.
     /// </summary>
-    public void FixedUpdate()
+    public void Update()
     {
         if (Input.GetMouseButtonDown(0))
         {

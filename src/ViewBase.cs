@@ -52,8 +52,8 @@ public class ViewBase<T> : MonoBehaviour where T : Component
                         prefab =
                             Instantiate(prefab, PrePos, Quaternion.identity, go.transform);
                         prefab.name = "" + typeof(T);
-                        rt.localEulerAngles = Vector3.zero;
-                        rt.localScale = Vector3.one;
+                        prefab.transform.localEulerAngles = Vector3.zero;
+                        prefab.transform.localScale = Vector3.one;
                         _instance = prefab.AddComponent<T>();
                     }
                 }
