@@ -184,4 +184,39 @@ public class RuleTests
             }
         }
     }
+
+    [Fact]
+    public void ATableRowWithAnEmptyFirstCellOrAQuoteStillParses()
+    {
+        string[] types = { "int", "string", "string" };
+        string[] names = { "ID", "Name", "Race" };
+        Character row = JsonUtility.FromJson<Character>(ReadTable.AppendJson(types, names, new[] { "", "Say \"Aye\"", "C:\\sea" }));
+        Assert.Equal(0, row.ID);
+        Assert.Equal("Say \"Aye\"", row.Name);
+        Assert.Equal("C:\\sea", row.Race);
+        Assert.Null(JsonUtility.FromJson<Character>(ReadTable.AppendJson(types, names, new[] { "", " ", "null" })).Name);
+    }
+
+    [Fact]
+    public void TheFirstMapPointAskedForIsFoundOnceTheWorldsMapsAreLoaded()
+    {
+        Global.World = 1;
+        PrefabManager prefabs = new GameObject("PrefabManager").AddComponent<PrefabManager>();
+        Assert.Equal("Island3", prefabs.GetMapPrefab("Island3").name);
+    }
+
+    [Fact]
+    public void ABundleWhoseAsyncLoadIsCancelledOrOvertakenLoadsAgain()
+    {
+        AssetbundleLoader loader = new GameObject("AssetbundleLoader").AddComponent<AssetbundleLoader>();
+        // A loading screen cancels the queue while "shop" is in flight.
+        loader.LoadAsset("shop", true);
+        loader.StopAllAsync();
+        loader.LoadAsset("shop");
+        Assert.True(loader.AssetDir["shop"].isFinish);
+        // A synchronous load of the bundle in flight takes its place.
+        loader.LoadAsset("relics", true);
+        loader.LoadAsset("relics");
+        Assert.True(loader.AssetDir["relics"].isFinish);
+    }
 }
