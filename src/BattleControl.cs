@@ -390,8 +390,9 @@ public class BattleControl : SingletonComponent<BattleControl> {
             EnemyControl ec = characterObject.AddComponent<EnemyControl>();
             ec.SetEnemy(enemy);
             cibm.UpdateActionView = () => {
-                if (ec.GetNextTurnAction() != null)
-                    cv.ShowNextTurnAction(ec.GetNextTurnAction());
+                EnemyAction next = ec.GetNextTurnAction();
+                if (next != null)
+                    cv.ShowNextTurnAction(next);
             };
             cibm.UpdateActionView();
             return cv;

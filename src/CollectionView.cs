@@ -205,7 +205,7 @@ public class CollectionView : ViewBase<CollectionView>
                 {
                     comp.CardItemList[j].gameObject.SetActive(true);
                     //这里是已解锁卡牌的样式
-                    if (CardsFallDictionary.GetParam(showCards[realIndex].Card.ID) != null && Global.UnlockDatas.GetValue("FoundCard_" + showCards[realIndex].Card.ID) == 1 && CardsFallDictionary.GetParam(showCards[realIndex].Card.ID).UnlockState == 1)
+                    if (Global.UnlockDatas.GetValue("FoundCard_" + showCards[realIndex].Card.ID) == 1 && CardsFallDictionary.GetParam(showCards[realIndex].Card.ID)?.UnlockState == 1)
                     {
                         comp.CardItemList[j].transform.GetComponent<Image>().raycastTarget = true;
                         comp.CardItemList[j].RefreshCard(showCards[realIndex]);
