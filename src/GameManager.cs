@@ -83,7 +83,7 @@ public class GameManager : SingletonComponent<GameManager> {
         {
             // The saved random state is restored before the adventure loads.
             Utils_Mathf.randomRet = saveToLoad.RandomData;
-            DataRegister loadBattleData = new DataRegister(); ;
+            DataRegister loadBattleData = new DataRegister();
             foreach (var item in saveToLoad.BattleDatas)
             {
                 loadBattleData.SetData(item.name, item.value);
@@ -265,7 +265,6 @@ public class GameManager : SingletonComponent<GameManager> {
 	/// </summary>
 	/// <returns>The one game tip.</returns>
 	public string GetOneGameTip () {
-		string result = null;
 		List<GameTipConfig> gameTipUnLockShow = new List<GameTipConfig> ();
 		GameTipConfig[] configList = GameTipConfigDictionary.GetParamAll ();
 		for (int i = 0; i < configList.Length; i++) {
@@ -291,8 +290,7 @@ public class GameManager : SingletonComponent<GameManager> {
 		// Throws if the current world has no tips at all.
 		GameTipConfig gameTipShow = gameTipUnLockShow[Utils_Mathf.Range (0, gameTipUnLockShow.Count)];
 		Global.UpdateUnlockData ("GameTip_" + gameTipShow.ID, 1);
-		result = gameTipShow.Tipbody;
-		return result;
+		return gameTipShow.Tipbody;
 	}
 
 	/// <summary>
@@ -304,8 +302,8 @@ public class GameManager : SingletonComponent<GameManager> {
 			try {
 				// Dots are stripped before parsing. Example: "1.2.3" becomes 123. A parse failure
 				// lands in the catch.
-				float OnlineVersion = float.Parse (Global.OnlineVersion.Replace (".", string.Empty));
-				float Version = float.Parse (Global.version.Replace (".", string.Empty));
+				float onlineVersionNumber = float.Parse (Global.OnlineVersion.Replace (".", string.Empty));
+				float localVersionNumber = float.Parse (Global.version.Replace (".", string.Empty));
 				// Any string difference counts as an update, including an online version that is
 				// older than the local one.
 				if (Global.OnlineVersion != Global.version) {
@@ -313,15 +311,15 @@ public class GameManager : SingletonComponent<GameManager> {
 					Global.SingleDatas.SetData ("HasNewVersion", 1);
 					Global.UnlockDatas.SetData ("RemoveNews_5", 0);
 					//Show Version
-					if (Global.SingleDatas.GetValue("NewVersion_" + OnlineVersion)==0)
+					if (Global.SingleDatas.GetValue("NewVersion_" + onlineVersionNumber)==0)
                     {
-						Global.SingleDatas.SetData("NewVersion_" + OnlineVersion, 1);
+						Global.SingleDatas.SetData("NewVersion_" + onlineVersionNumber, 1);
 						ViewBase<MessageView>.Instance.ShowConfirmMessage (LocalizationManager.GetParam ("UI_Text_News_Important"));
 					}
 
 				} else {
 					Global.SingleDatas.SetData ("HasNewVersion", 0);
-					Debug.Log (OnlineVersion + "-" + Version);
+					Debug.Log (onlineVersionNumber + "-" + localVersionNumber);
 				}
 			} catch {
 				Debug.Log ("版本检测出错");
@@ -334,7 +332,6 @@ public class GameManager : SingletonComponent<GameManager> {
 		// Achievement refresh, save, and state view refresh are added after the caller's callback.
 		CallBack = CallBack + (() => {
 			SingletonComponent<AchievementControl>.Instance.RefreshAllAchievement (true);
-			return;
 		});
 		CallBack = CallBack + Singleton<Utils_GameSave>.Instance.QuickSave;
 		if (ViewBase<PlayerStateView>.isInit) {
