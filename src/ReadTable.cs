@@ -37,7 +37,6 @@ public class ReadTable
 	/// field keeps its default when parsed.
 	/// </summary>
 	public static string AppendJson(string[] types,string[] names,string[] values){
-		string str = string.Empty;
 		StringBuilder json = new StringBuilder();
 		json.Append("{");
 		// Assumes types and values have at least as many entries as names; a short row throws
@@ -78,8 +77,7 @@ public class ReadTable
 			}
 		}
 		json.Append("}");
-		str = json.ToString();
-		return str;
+		return json.ToString();
 	} 
 
 	/// <summary>
@@ -106,10 +104,10 @@ public class ReadTable
 
 				// First part is "probability_type", e.g. "1_3" gives probability 1 and type 3; the
 				// remaining parts are actions.
-				string[] first1 = actionValues[0].Split('_');//1_3
-				tempEnemyAction.ActionProbability = Utils_Mathf.StrToInt(first1[0]);
-				if(first1.Length > 1)
-					tempEnemyAction.actionType = Utils_Mathf.StrToInt(first1[1]);
+				string[] probabilityAndType = actionValues[0].Split('_');//1_3
+				tempEnemyAction.ActionProbability = Utils_Mathf.StrToInt(probabilityAndType[0]);
+				if(probabilityAndType.Length > 1)
+					tempEnemyAction.actionType = Utils_Mathf.StrToInt(probabilityAndType[1]);
 
 				HighAction[] tempActions = new HighAction[actionValues.Length - 1];
 
@@ -121,12 +119,12 @@ public class ReadTable
 				tempEnemyAction.TurnActions = tempActions;
 				if (i > 0)
 				{
-					EnemyActionSb.Append("," + JsonUtility.ToJson(tempEnemyAction) + string.Empty);
+					EnemyActionSb.Append("," + JsonUtility.ToJson(tempEnemyAction));
 				}
 				else
 				{
 					EnemyActionSb.Append('[');
-					EnemyActionSb.Append(JsonUtility.ToJson(tempEnemyAction) + string.Empty);
+					EnemyActionSb.Append(JsonUtility.ToJson(tempEnemyAction));
 				}
 			}
 			EnemyActionSb.Append("]");
@@ -170,24 +168,24 @@ public class ReadTable
 			//1,2,3|2,3,1
 			string actionStr = Regex.Match(value, @"(?is)(?<=\[)(.*)(?=\])").Value;
 			string[] actions = actionStr.Split('&');
-			StringBuilder EnemyActionSb = new StringBuilder();
+			StringBuilder actionSb = new StringBuilder();
 			for (int i = 0; i < actions.Length; i++)
 			{
 				string[] tempValues = actions[i].Split(',');
 				HighAction action = BuildHighAction(tempValues);
 				if (i > 0)
 				{
-					EnemyActionSb.Append("," + JsonUtility.ToJson(action) + string.Empty);
+					actionSb.Append("," + JsonUtility.ToJson(action));
 				}
 				else
 				{
-					EnemyActionSb.Append('[');
-					EnemyActionSb.Append(JsonUtility.ToJson(action) + string.Empty);
+					actionSb.Append('[');
+					actionSb.Append(JsonUtility.ToJson(action));
 				}
 			}
-			EnemyActionSb.Append("]");
+			actionSb.Append("]");
 
-			returnStr = EnemyActionSb.ToString();
+			returnStr = actionSb.ToString();
 		}
 		else if (value.Contains("GMP")) {
 			value = value.Substring(3, value.Length - 3);
@@ -198,13 +196,13 @@ public class ReadTable
 
 			for (int i = 0; i < layers.Length; i++)
 			{
-				Layer l = new Layer(i, 0);
+				Layer layer = new Layer(i, 0);
 				string[] actions = layers[i].Split('&');
-				l.m_CheckPoints = new CheckPoint[actions.Length];
+				layer.m_CheckPoints = new CheckPoint[actions.Length];
 
 				for (int j = 0; j < actions.Length; j++)
 				{
-					CheckPoint c = new CheckPoint(i, j);
+					CheckPoint checkPoint = new CheckPoint(i, j);
 					// Each checkpoint is "type,prefabType,actionPoint[,links...]", e.g. "0,4,1,2"
 					// links to checkpoint 2; fewer than three numbers throws.
 					string[] tempValues = actions[j].Split(',');//0,4,1,，2
@@ -213,28 +211,28 @@ public class ReadTable
 					{
 						ints[k] = int.Parse(tempValues[k]);
 					}
-					c.type = ints[0];
-					c.prefabType = ints[1];
-					c.actionPoint = ints[2];
+					checkPoint.type = ints[0];
+					checkPoint.prefabType = ints[1];
+					checkPoint.actionPoint = ints[2];
 
 					if (ints.Length > 3)
 					{
-						c.connectPointIndexs = new int[ints.Length - 3];
-						c.connectPointIndexs = ints.Skip(3).Take(c.connectPointIndexs.Length).ToArray();
+						checkPoint.connectPointIndexs = new int[ints.Length - 3];
+						checkPoint.connectPointIndexs = ints.Skip(3).Take(checkPoint.connectPointIndexs.Length).ToArray();
 					}
 
 
-					l.m_CheckPoints[j] = c;
+					layer.m_CheckPoints[j] = checkPoint;
 				}
 
 				if (i > 0)
 				{
-					layerSb.Append("," + JsonUtility.ToJson(l) + string.Empty);
+					layerSb.Append("," + JsonUtility.ToJson(layer));
 				}
 				else
 				{
 					layerSb.Append('[');
-					layerSb.Append(JsonUtility.ToJson(l) + string.Empty);
+					layerSb.Append(JsonUtility.ToJson(layer));
 				}
 			}
 			layerSb.Append("]");
