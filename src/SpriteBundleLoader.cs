@@ -130,8 +130,8 @@ public class AssetbundleLoader: SingletonComponent<AssetbundleLoader>
             #endregion
         }
 
-        SpriteBundle sprite = new SpriteBundle();
-        AsyncAssetDir.Add(name, sprite);
+        SpriteBundle bundle = new SpriteBundle();
+        AsyncAssetDir.Add(name, bundle);
         LoadNextAsyncAsset();
     }
 
@@ -222,9 +222,7 @@ public class AssetbundleLoader: SingletonComponent<AssetbundleLoader>
 
     public static string GetAssetPath(string assetName)
     {
-        string path = string.Empty;
-        path = Application.streamingAssetsPath + "/AB/" + assetName;
-        return path;
+        return Application.streamingAssetsPath + "/AB/" + assetName;
     }
 
     #endregion
@@ -290,10 +288,10 @@ public class SpriteBundle
     private void AddBundleAssetToDir(AssetBundle assetBundle)
     {
         SpriteDir = new Dictionary<string, Sprite>();
-        string[] assetName = assetBundle.GetAllAssetNames();
-        for (int i = 0; i < assetName.Length; i++)
+        string[] assetNames = assetBundle.GetAllAssetNames();
+        for (int i = 0; i < assetNames.Length; i++)
         {
-            Sprite asset = assetBundle.LoadAsset<Sprite>(assetName[i]);
+            Sprite asset = assetBundle.LoadAsset<Sprite>(assetNames[i]);
 
             // Same-named sprites: first one kept.
             if (SpriteDir.ContainsKey(asset.name))

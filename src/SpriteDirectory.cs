@@ -74,13 +74,13 @@ public class SpriteDirectory : Singleton<SpriteDirectory> {
     /// appear as themselves.
     /// </summary>
     public List<string> GetImagesPackageNames(string[] images) {
-        List<string> PackageNames = new List<string>();
+        List<string> packageNames = new List<string>();
         for (int i = 0; i < images.Length; i++) {
-            string a = GetParam(images[i]);
-            if (!PackageNames.Contains(a)) {
-                PackageNames.Add(a);
+            string packageName = GetParam(images[i]);
+            if (!packageNames.Contains(packageName)) {
+                packageNames.Add(packageName);
             }
         }
-        return PackageNames;
+        return packageNames;
     }
 }
