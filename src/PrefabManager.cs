@@ -38,13 +38,13 @@ public class PrefabManager : SingletonComponent<PrefabManager>
         switch (Global.World)
         {
             case 1:
-                allMap = Resources.LoadAll("Prefab/Map/World1");
+                allMap = Resources.LoadAll(Global.World1Path);
                 break;
             case 2:
-                allMap = Resources.LoadAll("Prefab/Map/World2");
+                allMap = Resources.LoadAll(Global.World2Path);
                 break;
             case 3:
-                allMap = Resources.LoadAll("Prefab/Map/World3");
+                allMap = Resources.LoadAll(Global.World3Path);
                 break;
         }
 

@@ -24,7 +24,7 @@ public class Utils_GameSave : Singleton<Utils_GameSave>
         // The save file holds a single line: the save as JSON, encrypted with encryptKey.
         string[] data = { Utils_Decrypt.Encrypt(
             JsonUtility.ToJson(save), encryptKey) };
-        Utils_File.CreateFile(GetSavePath(), "save1.sav", data);
+        Utils_File.CreateFile(GetSavePath(), Global.SaveFileName, data);
     }
 
     /// <summary>
@@ -36,9 +36,9 @@ public class Utils_GameSave : Singleton<Utils_GameSave>
         Save save = null;
         // When the save file is missing, any other .sav files are removed and a new save is
         // created, so this method never returns null.
-        if (File.Exists(GetSavePath() + "/save1.sav"))
+        if (File.Exists(GetSavePath() + "/" + Global.SaveFileName))
         {
-            string[] data = Utils_File.ReadFileAllLines(GetSavePath(), "save1.sav");
+            string[] data = Utils_File.ReadFileAllLines(GetSavePath(), Global.SaveFileName);
             save = JsonUtility.FromJson<Save>(
                 Utils_Decrypt.Decrypt(data[0], encryptKey));
         }
@@ -54,10 +54,8 @@ public class Utils_GameSave : Singleton<Utils_GameSave>
 
     public string GetSavePath()
     {
-        string path = null;
         // The path is Unity's per-user persistent data folder.
-        path = Application.persistentDataPath;
-        return path;
+        return Application.persistentDataPath;
     }
 
 }
