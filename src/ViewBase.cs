@@ -33,7 +33,7 @@ public class ViewBase<T> : MonoBehaviour where T : Component
 
                     if (_instance == null)
                     {
-                        GameObject go = GameObject.Find("Canvas");
+                        GameObject canvas = GameObject.Find("Canvas");
                         GameObject prefab = null;
                         // A leftover object named after the type is destroyed before a new one is
                         // built, so names stay unique.
@@ -43,14 +43,14 @@ public class ViewBase<T> : MonoBehaviour where T : Component
                         }
                         // The prefab is loaded from "Prefab/View/" plus the type name and parented
                         // under the object named "Canvas".
-                        prefab = SingletonComponent<PrefabManager>.Instance.GetPrefab("Prefab/View/" + typeof(T));
+                        prefab = SingletonComponent<PrefabManager>.Instance.GetPrefab(Global.ViewPath + typeof(T));
                         RectTransform rt = prefab.GetComponent<RectTransform>();
                         // The prefab's anchored position is kept so Open can place the new
                         // instance there.
                         PrePos = rt.anchoredPosition;
 
                         prefab =
-                            Instantiate(prefab, PrePos, Quaternion.identity, go.transform);
+                            Instantiate(prefab, PrePos, Quaternion.identity, canvas.transform);
                         prefab.name = "" + typeof(T);
                         prefab.transform.localEulerAngles = Vector3.zero;
                         prefab.transform.localScale = Vector3.one;
