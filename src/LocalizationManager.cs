@@ -24,8 +24,8 @@ public class LocalizationManager : SingletonComponent<LocalizationManager> {
         lastLanguageID = -1;
         // The saved key spelling "langeuageID" must match SetInt below or the saved choice is
         // lost.
-        int SystemLanguageID = PlayerPrefs.GetInt("langeuageID", 0);
-        SetLanguage(SystemLanguageID);
+        int savedLanguageID = PlayerPrefs.GetInt("langeuageID", 0);
+        SetLanguage(savedLanguageID);
     }
     public int SetLanguage(int languageID) {
         // A repeat request returns at once without reloading or notifying listeners.
@@ -137,37 +137,37 @@ public class LocalizationManager : SingletonComponent<LocalizationManager> {
             }
         }
         // The id actually loaded; unknown ids fall back to English (2).
-        int _languageID = 0;
+        int loadedLanguageID = 0;
         switch (languageID) {
 
-            case 1: _languageID = 1;
+            case 1: loadedLanguageID = 1;
                 LocalizationManager.Instance.InitDictionary(ReadLanguage("Localization/Localization_Chinese.txt"));
                 break;
-            case 2: _languageID = 2;
+            case 2: loadedLanguageID = 2;
                 LocalizationManager.Instance.InitDictionary(ReadLanguage("Localization/Localization_English.txt"));
                 break;
-            case 3: _languageID = 3;
+            case 3: loadedLanguageID = 3;
                 LocalizationManager.Instance.InitDictionary(ReadLanguage("Localization/Localization_German.txt"));
                 break;
-            case 4: _languageID = 4;
+            case 4: loadedLanguageID = 4;
                 LocalizationManager.Instance.InitDictionary(ReadLanguage("Localization/Localization_Russian.txt"));
                 break;
-            case 5: _languageID = 5;
+            case 5: loadedLanguageID = 5;
                 LocalizationManager.Instance.InitDictionary(ReadLanguage("Localization/Localization_Spanish.txt"));
                 break;
-            case 6: _languageID = 6;
+            case 6: loadedLanguageID = 6;
                 LocalizationManager.Instance.InitDictionary(ReadLanguage("Localization/Localization_Korean.txt"));
                 break;
-            case 7: _languageID = 7;
+            case 7: loadedLanguageID = 7;
                 LocalizationManager.Instance.InitDictionary(ReadLanguage("Localization/Localization_French.txt"));
                 break;
-            case 8: _languageID = 8;
+            case 8: loadedLanguageID = 8;
                 LocalizationManager.Instance.InitDictionary(ReadLanguage("Localization/Localization_Japanese.txt"));
                 break;
-            case 9: _languageID = 9;
+            case 9: loadedLanguageID = 9;
                 LocalizationManager.Instance.InitDictionary(ReadLanguage("Localization/Localization_ChineseTraditional.txt"));
                 break;
-            default: _languageID = 2;
+            default: loadedLanguageID = 2;
                 LocalizationManager.Instance.InitDictionary(ReadLanguage("Localization/Localization_English.txt"));
                 break;
         }
@@ -184,7 +184,7 @@ public class LocalizationManager : SingletonComponent<LocalizationManager> {
         // saved 0 keeps following the system language at later starts.
         lastLanguageID = languageID;
         PlayerPrefs.SetInt("langeuageID", requestedID);
-        return _languageID;
+        return loadedLanguageID;
     }
 
     //把文件中的字符串转化为字典  
@@ -251,17 +251,16 @@ public class LocalizationManager : SingletonComponent<LocalizationManager> {
     /// Returns true only if the listener was registered and removed.
     /// </summary>
     public bool RemoveListener(LocalizationListener listener) {
-        bool b = false;
+        bool removed = false;
         if (localizationListeners.Contains(listener)) {
-            b = localizationListeners.Remove(listener);
+            removed = localizationListeners.Remove(listener);
         }
-        return b;
+        return removed;
     }
 
     //每种语言一个文件，切换语言只要换一个文件即可
     public static string[] ReadLanguage(string path) {
         // 获取的是文件文件路径不是文件夹路径  
-        string[] values = Utils_File.ReadStreamingAssetAllLines(path);
-        return values;
+        return Utils_File.ReadStreamingAssetAllLines(path);
     }
 }
