@@ -90,11 +90,11 @@ public class Utils_Transform : MonoBehaviour
         bool result = false;
         // Spare room on each side along x: for a content width of 1000, a centre distance of 300,
         // a zero offset and a target width of 200, (1000 - 600 - 200) / 2 = 100.
-        float e1 = (Content.rect.width - (Mathf.Abs(ContentPos.x - WorldPos.x) + offset.x) * 2 - target.sizeDelta.x) / 2;
-        float e2 = (Content.rect.height - (Mathf.Abs(ContentPos.y - WorldPos.y) + offset.y) * 2 - target.sizeDelta.y) / 2;
+        float marginX = (Content.rect.width - (Mathf.Abs(ContentPos.x - WorldPos.x) + offset.x) * 2 - target.sizeDelta.x) / 2;
+        float marginY = (Content.rect.height - (Mathf.Abs(ContentPos.y - WorldPos.y) + offset.y) * 2 - target.sizeDelta.y) / 2;
         // A tolerance of one unit, so an edge that just touches the content border still counts as
         // inside.
-        if (e1 > -1 && e2 > -1)
+        if (marginX > -1 && marginY > -1)
         {
             result = true;
         }
@@ -114,7 +114,7 @@ public class Utils_Transform : MonoBehaviour
 
         // Unlike IsFallInContent, there is no one-unit tolerance here, so a margin of -0.5 reports
         // false.
-        result = (NewOffset.x >= 0 && NewOffset.y >= 0) ? true:false;
+        result = NewOffset.x >= 0 && NewOffset.y >= 0;
 
         // A negative margin is the overshoot; its sign is flipped only when the target lies left
         // of or below the canvas centre, otherwise it stays negative.
