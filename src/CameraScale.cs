@@ -29,11 +29,11 @@ public class CameraScale : MonoBehaviour
         {
             setHeight = aimHeight;
         }
-        Camera cameraCompent = this.GetComponent<Camera>();
+        Camera camera = this.GetComponent<Camera>();
 
-        float screenratio = System.Convert.ToSingle(setHeight / 1080f);
+        float screenratio = setHeight / 1080f;
         // 这里根据最小轴设定大小
-        cameraCompent.orthographicSize = 5.4f * screenratio; 
+        camera.orthographicSize = 5.4f * screenratio; 
 
 
 

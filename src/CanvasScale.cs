@@ -12,10 +12,10 @@ public class CanvasScale : MonoBehaviour
     public void UpdateScreenInfo()
     {
         // 调整UI布局 数值是根据显示器比例和UI设计计算出来的
-        var canvasScale = GetComponent<CanvasScaler>();
+        var canvasScaler = GetComponent<CanvasScaler>();
 
         // Narrower than 16:9 matches width (0), otherwise height (1); a 4:3 screen gives 0.
-        canvasScale.matchWidthOrHeight = (Screen.width / (float)Screen.height < 1.77777777778f) ? 0 : 1;
+        canvasScaler.matchWidthOrHeight = (Screen.width / (float)Screen.height < 1.77777777778f) ? 0 : 1;
         
         Global.ScreenRealSize = Utils_Transform.GetCanvas().GetComponent<RectTransform>().sizeDelta;
 
