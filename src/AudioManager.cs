@@ -265,7 +265,7 @@ public class AudioManager : SingletonComponent<AudioManager>
     }
 
 
-    private AudioClip GetAudioClip(string aduioname, eResType type = eResType.CLIP)
+    private AudioClip GetAudioClip(string audioname, eResType type = eResType.CLIP)
     {
         AudioClip audioClip = null;
         switch (type)
@@ -273,20 +273,20 @@ public class AudioManager : SingletonComponent<AudioManager>
             case eResType.AB:
                 break;
             case eResType.CLIP:
-                audioClip = GetResAudioClip(aduioname);
+                audioClip = GetResAudioClip(audioname);
                 break;
             default:
                 break;
         }
         return audioClip;
     }
-    IEnumerator GetAbAudioClip(string aduioname)
+    IEnumerator GetAbAudioClip(string audioname)
     {
         yield return null;
     }
-    AudioClip GetResAudioClip(string aduioname)
+    AudioClip GetResAudioClip(string audioname)
     {
-        return Resources.Load("Sounds/"+aduioname) as AudioClip;
+        return Resources.Load("Sounds/"+audioname) as AudioClip;
     }
 
 

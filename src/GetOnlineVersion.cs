@@ -13,13 +13,13 @@ public class GetOnlineVersion {
     {
         VersionHandle = handle;
 
-        Utils_Coroutine.NetWork_RunCoroutine(Utils_NetWork.IGetData("https://itunes.apple.com/lookup?id="+ AppID, AnlyazAppleStoreOnlineVersion));
+        Utils_Coroutine.NetWork_RunCoroutine(Utils_NetWork.IGetData("https://itunes.apple.com/lookup?id="+ AppID, AnalyzeAppleStoreOnlineVersion));
     }
 
     /// <summary>
     /// Expects the App Store lookup JSON; with zero results the handler is never called.
     /// </summary>
-    public static void AnlyazAppleStoreOnlineVersion(string msg)
+    public static void AnalyzeAppleStoreOnlineVersion(string msg)
     {
         string ver = string.Empty;
 
