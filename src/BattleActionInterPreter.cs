@@ -733,13 +733,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             CallBack();
             return;
         }
-        bool flag = false;
-        bool flag2 = false;
-        int num = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-        bool flag3 = true;
+        bool isMiss = false;
+        bool isCrit = false;
+        int amount = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+        bool showText = true;
         if (baseAction.values.Length > 1)
         {
-            flag3 = ((baseAction.values[1] == "1") ? true : false);
+            showText = baseAction.values[1] == "1";
         }
         switch (baseAction.name)
         {
@@ -748,9 +748,9 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     // For PlayVfx the amount picks where to play: 0 plays at the source and any
                     // other value at the target. values[1] is then the effect name and not the
                     // text flag.
-                    CharacterView characterView2 = ((num == 0) ? sourceCharacter : targetCharacter);
-                    Vector3 pos = new Vector3(0f, characterView2.CharacterImage.sprite.rect.height / 200f, -1f);
-                    EffectManager.CreateEffect(baseAction.values[1], characterView2.transform.position + pos, Quaternion.identity, null, null);
+                    CharacterView vfxTarget = ((amount == 0) ? sourceCharacter : targetCharacter);
+                    Vector3 pos = new Vector3(0f, vfxTarget.CharacterImage.sprite.rect.height / 200f, -1f);
+                    EffectManager.CreateEffect(baseAction.values[1], vfxTarget.transform.position + pos, Quaternion.identity, null, null);
                     break;
                 }
             case "TB_PlayAnimation":
@@ -758,31 +758,31 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 break;
             case "TB_Damage_Back":
                 // Back damage is dealt to the source, but the number pops up over the target.
-                sourceCharacter.characterInBattleModel.Damage(num);
-                if (flag3)
+                sourceCharacter.characterInBattleModel.Damage(amount);
+                if (showText)
                 {
-                    AdventureControl.ShowText(num.ToString(), Utils_Color.Damage_White, targetCharacter, 60);
+                    AdventureControl.ShowText(amount.ToString(), Utils_Color.Damage_White, targetCharacter, 60);
                 }
                 break;
             case "TB_Damage_Extra":
-                targetCharacter.characterInBattleModel.Damage(num);
-                if (flag3)
+                targetCharacter.characterInBattleModel.Damage(amount);
+                if (showText)
                 {
-                    AdventureControl.ShowText(num.ToString(), Utils_Color.Damage_White, targetCharacter, 60);
+                    AdventureControl.ShowText(amount.ToString(), Utils_Color.Damage_White, targetCharacter, 60);
                 }
                 break;
             case "TB_Damage_Skill":
                 if (highAction.Keywords.Contains("AK_TrueDamage"))
                 {
-                    targetCharacter.characterInBattleModel.Damage_True(num);
+                    targetCharacter.characterInBattleModel.Damage_True(amount);
                 }
                 else
                 {
-                    targetCharacter.characterInBattleModel.Damage(num);
+                    targetCharacter.characterInBattleModel.Damage(amount);
                 }
-                if (flag3)
+                if (showText)
                 {
-                    AdventureControl.ShowText(num.ToString(), Utils_Color.Damage_White, targetCharacter, 60);
+                    AdventureControl.ShowText(amount.ToString(), Utils_Color.Damage_White, targetCharacter, 60);
                 }
                 targetCharacter.PlayAnimation("Hurt");
                 break;
@@ -796,48 +796,48 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 targetCharacter.PlayAnimation("Hurt");
                 // Order matters: base amount, then melee modifiers, then crit doubling, then miss
                 // zeroing. Example: 5 becomes 7 after modifiers, 14 on a crit, 0 on a miss.
-                num = sourceCharacter.characterInBattleModel.GetMeleeAttackNum(num);
-                flag2 = BattleHelper.ChecckCrit(sourceCharacter, (TriggerCard == null) ? null : TriggerCard.Card, TriggerAction, 1);
-                num = (flag2 ? (num * 2) : num);
+                amount = sourceCharacter.characterInBattleModel.GetMeleeAttackNum(amount);
+                isCrit = BattleHelper.ChecckCrit(sourceCharacter, (TriggerCard == null) ? null : TriggerCard.Card, TriggerAction, 1);
+                amount = (isCrit ? (amount * 2) : amount);
                 if (highAction.Keywords.Contains("AK_Miss"))
                 {
-                    flag = true;
+                    isMiss = true;
                     // CrackShot on either the action or the card cancels Miss.
                     if (highAction.Keywords.Contains("AK_CrackShot") || highAction.Keywords.Contains("CK_CrackShot"))
                     {
-                        flag = false;
+                        isMiss = false;
                     }
                 }
-                if (flag)
+                if (isMiss)
                 {
-                    num = 0;
-                    if (flag3)
+                    amount = 0;
+                    if (showText)
                     {
                         AdventureControl.ShowText(LocalizationManager.GetParam("UI_Text_Miss"), Utils_Color.Damage_Black, targetCharacter, 60);
                     }
                 }
-                else if (flag3)
+                else if (showText)
                 {
-                    AdventureControl.ShowText(num.ToString(), (flag2 ? Utils_Color.Damage_Orgine : Utils_Color.Damage_White), targetCharacter, (!flag2) ? 60 : 120);
+                    AdventureControl.ShowText(amount.ToString(), (isCrit ? Utils_Color.Damage_Orgine : Utils_Color.Damage_White), targetCharacter, (!isCrit) ? 60 : 120);
                 }
                 // The final dealt number is stored on the action so later base actions and data
                 // records can read it.
-                highAction.currentWordActionValue = num;
+                highAction.currentWordActionValue = amount;
                 if (sourceCharacter == BattleHelper.GetHeroView() && targetCharacter != BattleHelper.GetHeroView())
                 {
                     // Only hero hits on a non-hero count toward achievements; a missed hit counts
                     // as 0.
-                    SingletonComponent<AchievementControl>.Instance.MakeAttack(num);
+                    SingletonComponent<AchievementControl>.Instance.MakeAttack(amount);
                 }
                 if (highAction.Keywords.Contains("AK_TrueDamage"))
                 {
-                    targetCharacter.characterInBattleModel.Damage_True(num);
+                    targetCharacter.characterInBattleModel.Damage_True(amount);
                 }
                 else
                 {
-                    targetCharacter.characterInBattleModel.Damage(num);
+                    targetCharacter.characterInBattleModel.Damage(amount);
                 }
-                if (flag2 && !flag)
+                if (isCrit && !isMiss)
                 {
                     sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.Crit, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 }
@@ -845,7 +845,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.Melee_AttackAfter, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 // The target's "after" events are skipped on a miss, but the attacker's still
                 // fire.
-                if (!flag)
+                if (!isMiss)
                 {
                     targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.BeAttackedAfter, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                     targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.Melee_BeAttackedAfter, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
@@ -858,107 +858,107 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.Range_BeAttacked, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 targetCharacter.PlayAnimation("Hurt");
                 // Same sequence as melee but with ranged modifiers and crit type 2.
-                num = sourceCharacter.characterInBattleModel.GetRangeAttackNum(num);
-                flag2 = BattleHelper.ChecckCrit(sourceCharacter, (TriggerCard == null) ? null : TriggerCard.Card, TriggerAction, 2);
-                num = (flag2 ? (num * 2) : num);
+                amount = sourceCharacter.characterInBattleModel.GetRangeAttackNum(amount);
+                isCrit = BattleHelper.ChecckCrit(sourceCharacter, (TriggerCard == null) ? null : TriggerCard.Card, TriggerAction, 2);
+                amount = (isCrit ? (amount * 2) : amount);
                 if (highAction.Keywords.Contains("AK_Miss"))
                 {
-                    flag = true;
+                    isMiss = true;
                     if (highAction.Keywords.Contains("AK_CrackShot") || highAction.Keywords.Contains("CK_CrackShot"))
                     {
-                        flag = false;
+                        isMiss = false;
                     }
                 }
-                if (flag)
+                if (isMiss)
                 {
-                    num = 0;
-                    if (flag3)
+                    amount = 0;
+                    if (showText)
                     {
                         AdventureControl.ShowText(LocalizationManager.GetParam("UI_Text_Miss"), Utils_Color.Damage_Black, targetCharacter, 60);
                     }
                 }
-                else if (flag3)
+                else if (showText)
                 {
-                    AdventureControl.ShowText(num.ToString(), (flag2 ? Utils_Color.Damage_Orgine : Utils_Color.Damage_White), targetCharacter, (!flag2) ? 60 : 120);
+                    AdventureControl.ShowText(amount.ToString(), (isCrit ? Utils_Color.Damage_Orgine : Utils_Color.Damage_White), targetCharacter, (!isCrit) ? 60 : 120);
                 }
-                highAction.currentWordActionValue = num;
+                highAction.currentWordActionValue = amount;
                 if (sourceCharacter == BattleHelper.GetHeroView() && targetCharacter != BattleHelper.GetHeroView())
                 {
-                    SingletonComponent<AchievementControl>.Instance.MakeAttack(num);
+                    SingletonComponent<AchievementControl>.Instance.MakeAttack(amount);
                 }
                 if (highAction.Keywords.Contains("AK_TrueDamage"))
                 {
-                    targetCharacter.characterInBattleModel.Damage_True(num);
+                    targetCharacter.characterInBattleModel.Damage_True(amount);
                 }
                 else
                 {
-                    targetCharacter.characterInBattleModel.Damage(num);
+                    targetCharacter.characterInBattleModel.Damage(amount);
                 }
-                if (flag2 && !flag)
+                if (isCrit && !isMiss)
                 {
                     sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.Crit, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 }
                 sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.AttackAfter, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.Range_AttackAfter, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
-                if (!flag)
+                if (!isMiss)
                 {
                     targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.BeAttackedAfter, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                     targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.Range_BeAttackedAfter, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 }
                 break;
             case "TB_SetHealthMax":
-                num = targetCharacter.characterInBattleModel.GetHealthNum(num);
+                amount = targetCharacter.characterInBattleModel.GetHealthNum(amount);
                 // The maximum is changed by the difference, so the result equals the modified
                 // target. Example: max 30 and target 40 changes it by +10. The bar is then rebuilt
                 // with the new maximum.
-                targetCharacter.characterInBattleModel.health.ChangeMaxValue(num - targetCharacter.characterInBattleModel.health.GetMaxValue());
-                highAction.currentWordActionValue = num;
+                targetCharacter.characterInBattleModel.health.ChangeMaxValue(amount - targetCharacter.characterInBattleModel.health.GetMaxValue());
+                highAction.currentWordActionValue = amount;
                 targetCharacter.healthBar.InitCharacterStateBar(targetCharacter.tag == "Hero", targetCharacter.characterInBattleModel.health.GetMaxValue(), targetCharacter.characterInBattleModel.health.GetValue());
                 break;
             case "TB_AddHealth":
-                num = targetCharacter.characterInBattleModel.GetHealthNum(num);
-                targetCharacter.characterInBattleModel.ChangeHealth(num);
+                amount = targetCharacter.characterInBattleModel.GetHealthNum(amount);
+                targetCharacter.characterInBattleModel.ChangeHealth(amount);
                 targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.AddHealth, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
-                highAction.currentWordActionValue = num;
-                if (flag3)
+                highAction.currentWordActionValue = amount;
+                if (showText)
                 {
-                    AdventureControl.ShowText("+" + num, Utils_Color.Damage_Green, targetCharacter, 60);
+                    AdventureControl.ShowText("+" + amount, Utils_Color.Damage_Green, targetCharacter, 60);
                 }
                 break;
             case "TB_LoseHealth":
                 // LoseHealth and LoseArmor skip the health and armor modifiers that AddHealth and
                 // AddArmor apply.
-                targetCharacter.characterInBattleModel.ChangeHealth(-num);
+                targetCharacter.characterInBattleModel.ChangeHealth(-amount);
                 targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.LoseHealth, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
-                highAction.currentWordActionValue = num;
-                if (flag3)
+                highAction.currentWordActionValue = amount;
+                if (showText)
                 {
-                    AdventureControl.ShowText("-" + num, Utils_Color.White, targetCharacter, 60);
+                    AdventureControl.ShowText("-" + amount, Utils_Color.White, targetCharacter, 60);
                 }
                 break;
             case "TB_AddArmor":
-                num = targetCharacter.characterInBattleModel.GetArmorNum(num);
-                targetCharacter.characterInBattleModel.ChangeArmor(num);
-                highAction.currentWordActionValue = num;
+                amount = targetCharacter.characterInBattleModel.GetArmorNum(amount);
+                targetCharacter.characterInBattleModel.ChangeArmor(amount);
+                highAction.currentWordActionValue = amount;
                 targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.AddArmor, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 break;
             case "TB_LoseArmor":
-                targetCharacter.characterInBattleModel.ChangeArmor(-num);
-                highAction.currentWordActionValue = num;
+                targetCharacter.characterInBattleModel.ChangeArmor(-amount);
+                highAction.currentWordActionValue = amount;
                 targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.LoseArmor, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 break;
             case "TB_MeleeAttackbase":
-                targetCharacter.characterInBattleModel.MeleeAttackbase += num;
+                targetCharacter.characterInBattleModel.MeleeAttackbase += amount;
                 targetCharacter.characterInBattleModel.UpdateActionView();
                 break;
             case "TB_RangeAttackbase":
-                targetCharacter.characterInBattleModel.RangeAttackbase += num;
+                targetCharacter.characterInBattleModel.RangeAttackbase += amount;
                 targetCharacter.characterInBattleModel.UpdateActionView();
                 break;
             case "TB_AddAttackbase":
                 // AddAttackbase raises both melee and ranged base by the same amount.
-                targetCharacter.characterInBattleModel.MeleeAttackbase += num;
-                targetCharacter.characterInBattleModel.RangeAttackbase += num;
+                targetCharacter.characterInBattleModel.MeleeAttackbase += amount;
+                targetCharacter.characterInBattleModel.RangeAttackbase += amount;
                 targetCharacter.characterInBattleModel.UpdateActionView();
                 break;
             case "TB_Dizziness":
