@@ -605,7 +605,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             CallBack();
             return;
         }
-        int num = 0;
+        int conditionID = 0;
         switch (baseAction.name)
         {
             case "TA_ChangeActionDuration":
@@ -618,24 +618,24 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 }
             case "TA_ChangeBuffDuration":
                 {
-                    num = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                    conditionID = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
                     // The buff is found by its ID on the target; an absent ID is ignored. The second
                     // value is evaluated against that buff, so a formula can read the buff's
                     // current duration.
-                    HighAction highAction2 = targetCharacter.characterInBattleModel.list_CharacterCondition.Find((HighAction x) => x.ID == num);
-                    if (highAction2 != null)
+                    HighAction buff = targetCharacter.characterInBattleModel.list_CharacterCondition.Find((HighAction x) => x.ID == conditionID);
+                    if (buff != null)
                     {
-                        int duration = AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, highAction2);
-                        highAction2.BuffDuration = duration;
+                        int duration = AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, buff);
+                        buff.BuffDuration = duration;
                         targetCharacter.characterInBattleModel.RefreshConditions();
                     }
                     break;
                 }
             case "TA_ConsumeBuff":
-                num = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                conditionID = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
                 // Subtracts from the buff's remaining duration; RefreshConditions then removes any
                 // buff that has run out. An absent ID is ignored.
-                HighAction consumed = targetCharacter.characterInBattleModel.list_CharacterCondition.Find((HighAction x) => x.ID == num);
+                HighAction consumed = targetCharacter.characterInBattleModel.list_CharacterCondition.Find((HighAction x) => x.ID == conditionID);
                 if (consumed != null)
                 {
                     consumed.BuffDuration -= AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
@@ -647,13 +647,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 TriggerAction.Name = null;
                 break;
             case "TA_RemoveBuff":
-                num = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                HighAction highAction3 = targetCharacter.characterInBattleModel.list_CharacterCondition.Find((HighAction x) => x.ID == num);
-                if (highAction3 != null)
+                conditionID = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                HighAction removed = targetCharacter.characterInBattleModel.list_CharacterCondition.Find((HighAction x) => x.ID == conditionID);
+                if (removed != null)
                 {
                     // Setting the duration to 0 and refreshing removes the buff. An absent ID is
                     // ignored, as in ChangeBuffDuration and ConsumeBuff.
-                    highAction3.BuffDuration = 0;
+                    removed.BuffDuration = 0;
                     targetCharacter.characterInBattleModel.RefreshConditions();
                 }
                 break;
@@ -665,7 +665,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     if (buffAction != null)
                     {
                         Vector3 pos = new Vector3(0f, targetCharacter.CharacterImage.sprite.rect.height / 200f, -1f);
-                        GameObject gameObject = EffectManager.CreateEffectAndReturnEffect(highAction.TargetVfx, targetCharacter.transform.position + pos, Quaternion.identity, null, null);
+                        EffectManager.CreateEffectAndReturnEffect(highAction.TargetVfx, targetCharacter.transform.position + pos, Quaternion.identity, null, null);
                     }
                     break;
                 }
@@ -673,41 +673,40 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 TriggerAction.Keywords.Add(baseAction.values[0]);
                 break;
             case "TA_AddCondition":
-                num = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, TriggerAction);
-                HighAction newParam = HighActionDictionary.GetNewParam(num);
-                newParam.BuffDuration = AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                targetCharacter.characterInBattleModel.AddListener(newParam, sourceCharacter, targetCharacter, TriggerCard);
+                conditionID = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, TriggerAction);
+                HighAction condition = HighActionDictionary.GetNewParam(conditionID);
+                condition.BuffDuration = AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                targetCharacter.characterInBattleModel.AddListener(condition, sourceCharacter, targetCharacter, TriggerCard);
                 break;
             case "TA_AddAction":
                 {
                     // values is read in blocks of 8 table fields, one action per block; a trailing
                     // block shorter than 8 is ignored. Example: 20 values give two actions, and
                     // the last 4 values are dropped.
-                    int num2 = 8;
-                    for (int j = 0; j < baseAction.values.Length; j += num2)
+                    int blockSize = 8;
+                    for (int j = 0; j < baseAction.values.Length; j += blockSize)
                     {
-                        if (baseAction.values.Length >= j + num2)
+                        if (baseAction.values.Length >= j + blockSize)
                         {
-                            string[] array = baseAction.values.Skip(j).Take(num2).ToArray();
-                            HighAction highAction2 = ReadTable.BuildHighAction(array);
-                            if (highAction2.WorkTriggerName == TB_None)
+                            string[] block = baseAction.values.Skip(j).Take(blockSize).ToArray();
+                            HighAction blockAction = ReadTable.BuildHighAction(block);
+                            if (blockAction.WorkTriggerName == TB_None)
                             {
                                 // An immediate action is run with the target acting as both source
                                 // and selection, and nothing waits for it to finish.
-                                StartCoroutine(InterPreterHighAction(highAction2, targetCharacter, targetCharacter, TriggerCard, highAction2, null));
+                                StartCoroutine(InterPreterHighAction(blockAction, targetCharacter, targetCharacter, TriggerCard, blockAction, null));
                                 continue;
                             }
-                            CharacterView[] targetViews = BattleHelper.GetActionTarget(sourceCharacter, targetCharacter, highAction2.BuffTarget).ToArray();
-                            CharacterView[] array2 = targetViews;
-                            foreach (CharacterView characterView in array2)
+                            CharacterView[] targetViews = BattleHelper.GetActionTarget(sourceCharacter, targetCharacter, blockAction.BuffTarget).ToArray();
+                            foreach (CharacterView characterView in targetViews)
                             {
                                 if (!(characterView == null))
                                 {
                                     // Each target gets its own instance built from the block, with
                                     // its own duration; field 1 of the block is the duration
                                     // formula.
-                                    HighAction buff = ReadTable.BuildHighAction(array);
-                                    buff.BuffDuration = AttributeInterPreter.ConvorStringToInt(array[1], sourceCharacter.characterInBattleModel, characterView.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                                    HighAction buff = ReadTable.BuildHighAction(block);
+                                    buff.BuffDuration = AttributeInterPreter.ConvorStringToInt(block[1], sourceCharacter.characterInBattleModel, characterView.characterInBattleModel, TriggerCard, highAction, TriggerAction);
                                     characterView.characterInBattleModel.AddListener(buff, sourceCharacter, characterView, TriggerCard, null);
                                 }
                             }
