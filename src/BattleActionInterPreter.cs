@@ -991,8 +991,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 break;
             case "TC_CloneCard":
                 {
-                    int value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    BattleCardState nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value0);
+                    int stateValue = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                    BattleCardState nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), stateValue);
                     // The clone is a fresh copy from the table at its base definition, so upgrades
                     // made in battle are kept only when the ID itself changed.
                     ViewBase<BattleDeckView>.Instance.AddOneNewCardNoEvent(CardDictionary.GetNewParam(TriggerCard.Card.ID), nextState, CallBack);
@@ -1007,13 +1007,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 break;
             case "TC_ChangeCardState":
                 {
-                    int value0_ccs = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    int value0_ = AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    BattleCardModel battleCardModel = ViewBase<BattleDeckView>.Instance.GetAllCard().Find((BattleCardModel x) => x.DeckID == value0_ccs);
+                    int deckID = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                    int stateValue = AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                    BattleCardModel battleCardModel = ViewBase<BattleDeckView>.Instance.GetAllCard().Find((BattleCardModel x) => x.DeckID == deckID);
                     if (battleCardModel != null)
                     {
-                        BattleCardState nextState2 = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value0_);
-                        ViewBase<BattleDeckView>.Instance.ChangeCardDeckState(battleCardModel, null, nextState2, null);
+                        BattleCardState nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), stateValue);
+                        ViewBase<BattleDeckView>.Instance.ChangeCardDeckState(battleCardModel, null, nextState, null);
                     }
                     break;
                 }
