@@ -1031,10 +1031,10 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
     private IEnumerator TD_Inter(BaseAction baseAction, HighAction highAction, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel TriggerCard, UnityEngine.Events.UnityAction CallBack, HighAction TriggerAction = null)
     {
         int value0 = 0;
-        int value = 0;
+        int value1 = 0;
         int value2 = 0;
         int value3 = 0;
-        int value0_ = 0;
+        int value4 = 0;
         BattleCardState nextState = BattleCardState.M_DECK;
         switch (baseAction.name)
         {
@@ -1043,8 +1043,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 break;
             case "TD_Deck_GetTheTop":
                 value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                value = Utils_Mathf.StrToInt(baseAction.values[1]);
-                nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value);
+                value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
+                nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value1);
                 // nextState is computed but not used; cards always go to DECK.
                 ViewBase<BattleDeckView>.Instance.DrawCardToOtherDeck(value0, BattleCardState.DECK, CallBack);
                 break;
@@ -1059,40 +1059,40 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TD_Hand_DropSomeCard":
                 {
                     value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    value = Utils_Mathf.StrToInt(baseAction.values[1]);
+                    value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
                     value3 = Utils_Mathf.StrToInt(baseAction.values[3]);
-                    value0_ = Utils_Mathf.StrToInt(baseAction.values[4]);
-                    List<CardView> list = ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value2, false);
+                    value4 = Utils_Mathf.StrToInt(baseAction.values[4]);
+                    List<CardView> cardViews = ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value2, false);
                     // In easy mode, when the count covers every eligible card, no choice is
                     // offered and all of them are discarded automatically.
-                    if (Global.EasyModel && value0 >= list.Count)
+                    if (Global.EasyModel && value0 >= cardViews.Count)
                     {
                         value3 = 0;
                     }
                     // The discard count is clamped to the eligible cards. When fewer are needed,
                     // random cards are removed until exactly value0 are left. Example: 5 eligible
                     // and 2 needed removes 3 at random.
-                    if (value0 > list.Count)
+                    if (value0 > cardViews.Count)
                     {
-                        value0 = list.Count;
+                        value0 = cardViews.Count;
                     }
-                    else if (value0 < list.Count)
+                    else if (value0 < cardViews.Count)
                     {
-                        int num = list.Count - value0;
-                        for (int i = 0; i < num; i++)
+                        int surplus = cardViews.Count - value0;
+                        for (int i = 0; i < surplus; i++)
                         {
-                            list.RemoveAt(Utils_Mathf.Range(0, list.Count));
+                            cardViews.RemoveAt(Utils_Mathf.Range(0, cardViews.Count));
                         }
                     }
                     if (value3 == 0)
                     {
-                        nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value0_);
-                        ViewBase<BattleDeckView>.Instance.DisCards(list.ToArray(), nextState, CallBack);
+                        nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value4);
+                        ViewBase<BattleDeckView>.Instance.DisCards(cardViews.ToArray(), nextState, CallBack);
                     }
                     else if (value0 > 0)
                     {
-                        ViewBase<PickCardView>.Instance.InitView(value0, value2, 10, value0_, CallBack);
+                        ViewBase<PickCardView>.Instance.InitView(value0, value2, 10, value4, CallBack);
                     }
                     else if (CallBack != null)
                     {
@@ -1100,7 +1100,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     }
                     // values[1] equal to 1 publishes the number actually discarded as the action's
                     // value.
-                    if (value == 1)
+                    if (value1 == 1)
                     {
                         highAction.currentWordActionValue = value0;
                     }
@@ -1111,40 +1111,40 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TD_Hand_Upgrade":
                 {
                     value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    value = Utils_Mathf.StrToInt(baseAction.values[1]);
+                    value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
                     value3 = Utils_Mathf.StrToInt(baseAction.values[3]);
-                    // value 6 means the hand. It uses the on-screen card views, either picked at
+                    // value1 6 means the hand. It uses the on-screen card views, either picked at
                     // random (value3 0) or chosen by the player.
-                    if (value == 6)
+                    if (value1 == 6)
                     {
                         if (value3 == 0)
                         {
-                            List<CardView> list2 = ViewBase<BattleDeckView>.Instance.ShowCanUpGradeCard(value2, false);
-                            if (value0 > list2.Count)
+                            List<CardView> cardViews = ViewBase<BattleDeckView>.Instance.ShowCanUpGradeCard(value2, false);
+                            if (value0 > cardViews.Count)
                             {
-                                value0 = list2.Count;
+                                value0 = cardViews.Count;
                             }
-                            else if (value0 < list2.Count)
+                            else if (value0 < cardViews.Count)
                             {
-                                int num2 = list2.Count - value0;
-                                for (int j = 0; j < num2; j++)
+                                int surplus = cardViews.Count - value0;
+                                for (int j = 0; j < surplus; j++)
                                 {
-                                    list2.RemoveAt(Utils_Mathf.Range(0, list2.Count));
+                                    cardViews.RemoveAt(Utils_Mathf.Range(0, cardViews.Count));
                                 }
                             }
-                            nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value);
-                            ViewBase<BattleDeckView>.Instance.UpGradeCard(list2.ToArray(), BattleCardState.M_HAND, nextState, CallBack);
+                            nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value1);
+                            ViewBase<BattleDeckView>.Instance.UpGradeCard(cardViews.ToArray(), BattleCardState.M_HAND, nextState, CallBack);
                         }
                         else
                         {
-                            ViewBase<PickCardView>.Instance.InitView(value0, value2, 11, value, CallBack);
+                            ViewBase<PickCardView>.Instance.InitView(value0, value2, 11, value1, CallBack);
                         }
                     }
                     else
                     {
                         List<BattleCardModel> targetCards = null;
-                        switch (value)
+                        switch (value1)
                         {
                             case 5:
                                 targetCards = ViewBase<BattleDeckView>.Instance.GetAllDeckCard();
@@ -1172,13 +1172,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                             {
                                 if (value0 < targetCards.Count)
                                 {
-                                    int num3 = targetCards.Count - value0;
-                                    for (int j = 0; j < num3; j++)
+                                    int surplus = targetCards.Count - value0;
+                                    for (int j = 0; j < surplus; j++)
                                     {
                                         targetCards.RemoveAt(Utils_Mathf.Range(0, targetCards.Count));
                                     }
                                 }
-                                nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value);
+                                nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value1);
                                 foreach (BattleCardModel item in targetCards)
                                 {
                                     // Upgrading replaces the card definition in place, so the card
@@ -1208,11 +1208,10 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     // of the chosen type.
                     value0 = 1;
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
-                    value0_ = Utils_Mathf.StrToInt(baseAction.values[4]);
-                    int count2 = BattleDeckView.GetCardInListByType(ViewBase<BattleDeckView>.Instance.GetAllHandCard(), value2).Count;
-                    if (count2 > 0)
+                    value4 = Utils_Mathf.StrToInt(baseAction.values[4]);
+                    if (BattleDeckView.GetCardInListByType(ViewBase<BattleDeckView>.Instance.GetAllHandCard(), value2).Count > 0)
                     {
-                        ViewBase<PickCardView>.Instance.InitView(value0, value2, 12, value0_, CallBack);
+                        ViewBase<PickCardView>.Instance.InitView(value0, value2, 12, value4, CallBack);
                     }
                     else if (CallBack != null)
                     {
@@ -1224,14 +1223,14 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 {
                     value0 = 2;
                     value2 = AttributeInterPreter.ConvorStringToInt(baseAction.values[2], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    List<CardView> list3 = ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value2, false);
-                    value0_ = Utils_Mathf.StrToInt(baseAction.values[4]);
+                    List<CardView> cardViews = ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value2, false);
+                    value4 = Utils_Mathf.StrToInt(baseAction.values[4]);
                     // Fusion needs at least two eligible cards; only then are they highlighted and
                     // the picker opened.
-                    if (list3.Count >= 2)
+                    if (cardViews.Count >= 2)
                     {
                         ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value2, true);
-                        ViewBase<PickCardView>.Instance.InitView(value0, value2, 13, value0_, CallBack);
+                        ViewBase<PickCardView>.Instance.InitView(value0, value2, 13, value4, CallBack);
                     }
                     else if (CallBack != null)
                     {
@@ -1242,8 +1241,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TD_Common_AddNewCardForever":
                 {
                     value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    value = Utils_Mathf.StrToInt(baseAction.values[1]);
-                    nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value);
+                    value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
+                    nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value1);
                     BattleCardModel card = new BattleCardModel(CardDictionary.GetNewParam(value0), BattleCardState.MIDDLE, true);
                     ViewBase<BattleDeckView>.Instance.AddOneNewCard(card, nextState, CallBack);
                     // Also added to the adventure deck, so the card stays after this battle ends.
@@ -1252,8 +1251,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 }
             case "TD_Common_AddNewCard":
                 value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                value0_ = Utils_Mathf.StrToInt(baseAction.values[4]);
-                nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value0_);
+                value4 = Utils_Mathf.StrToInt(baseAction.values[4]);
+                nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value4);
                 ViewBase<BattleDeckView>.Instance.AddOneNewCard(new BattleCardModel(CardDictionary.GetNewParam(value0), BattleCardState.MIDDLE), nextState, CallBack);
                 break;
             case "TD_Common_AddNewCardByRandom":
@@ -1261,8 +1260,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
                     value3 = Utils_Mathf.StrToInt(baseAction.values[3]);
-                    value0_ = Utils_Mathf.StrToInt(baseAction.values[4]);
-                    nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value0_);
+                    value4 = Utils_Mathf.StrToInt(baseAction.values[4]);
+                    nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value4);
                     // The callback fires only after all value0 cards have been added; with value0
                     // 0 it relies on WaitAllFinishHandle to fire at once.
                     WaitAllFinishHandle waitFinish = new WaitAllFinishHandle(CallBack, value0);
@@ -1276,36 +1275,36 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TD_Common_GetOneCard":
                 {
                     value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    value = Utils_Mathf.StrToInt(baseAction.values[1]);
+                    value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
                     value3 = Utils_Mathf.StrToInt(baseAction.values[3]);
-                    List<BattleCardModel> list4 = null;
-                    switch (value)
+                    List<BattleCardModel> targetCards = null;
+                    switch (value1)
                     {
                         case 5:
-                            list4 = ViewBase<BattleDeckView>.Instance.GetAllDeckCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllDeckCard();
                             break;
                         case 6:
-                            list4 = ViewBase<BattleDeckView>.Instance.GetAllHandCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllHandCard();
                             break;
                         case 7:
-                            list4 = ViewBase<BattleDeckView>.Instance.GetAllDisCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllDisCard();
                             break;
                         case 10:
-                            list4 = ViewBase<BattleDeckView>.Instance.GetAllCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllCard();
                             break;
                     }
                     nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value2);
-                    list4 = BattleDeckView.GetCardInListByType(list4, value0);
-                    if (list4.Count > 0)
+                    targetCards = BattleDeckView.GetCardInListByType(targetCards, value0);
+                    if (targetCards.Count > 0)
                     {
                         if (value3 == 0)
                         {
-                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(list4, 5, 1, nextState, CallBack);
+                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(targetCards, 5, 1, nextState, CallBack);
                         }
                         else
                         {
-                            ViewBase<BattleDeckView>.Instance.ChangeCardDeckState(list4[Utils_Mathf.Range(0, list4.Count)], null, nextState, CallBack);
+                            ViewBase<BattleDeckView>.Instance.ChangeCardDeckState(targetCards[Utils_Mathf.Range(0, targetCards.Count)], null, nextState, CallBack);
                         }
                     }
                     else if (CallBack != null)
@@ -1317,22 +1316,22 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TD_Common_ChangeCardState":
                 {
                     value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    value = Utils_Mathf.StrToInt(baseAction.values[1]);
+                    value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
-                    List<BattleCardModel> list5 = null;
-                    switch (value)
+                    List<BattleCardModel> targetCards = null;
+                    switch (value1)
                     {
                         case 5:
-                            list5 = ViewBase<BattleDeckView>.Instance.GetAllDeckCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllDeckCard();
                             break;
                         case 6:
-                            list5 = ViewBase<BattleDeckView>.Instance.GetAllHandCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllHandCard();
                             break;
                         case 7:
-                            list5 = ViewBase<BattleDeckView>.Instance.GetAllDisCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllDisCard();
                             break;
                         case 10:
-                            list5 = ViewBase<BattleDeckView>.Instance.GetAllCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllCard();
                             break;
                     }
                     nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value2);
@@ -1342,7 +1341,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                         // after the underscore in "cardID_deckID".
                         value0 = int.Parse(highAction.SourceCard.Split('_')[1]);
                     }
-                    BattleCardModel battleCardModel = list5.Find((BattleCardModel x) => x.DeckID == value0);
+                    BattleCardModel battleCardModel = targetCards.Find((BattleCardModel x) => x.DeckID == value0);
                     if (battleCardModel != null)
                     {
                         ViewBase<BattleDeckView>.Instance.ChangeCardDeckState(battleCardModel, null, nextState, CallBack);
@@ -1356,71 +1355,71 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TD_FreeAmmo":
                 {
                     value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    value = Utils_Mathf.StrToInt(baseAction.values[1]);
+                    value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
                     value3 = Utils_Mathf.StrToInt(baseAction.values[3]);
-                    value0_ = Utils_Mathf.StrToInt(baseAction.values[4]);
-                    int value4 = AttributeInterPreter.ConvorStringToInt(baseAction.values[5], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    List<BattleCardModel> list6 = null;
-                    switch (value)
+                    value4 = Utils_Mathf.StrToInt(baseAction.values[4]);
+                    int value5 = AttributeInterPreter.ConvorStringToInt(baseAction.values[5], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                    List<BattleCardModel> targetCards = null;
+                    switch (value1)
                     {
                         case 5:
-                            list6 = ViewBase<BattleDeckView>.Instance.GetAllDeckCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllDeckCard();
                             break;
                         case 6:
-                            list6 = ViewBase<BattleDeckView>.Instance.GetAllHandCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllHandCard();
                             break;
                         case 7:
-                            list6 = ViewBase<BattleDeckView>.Instance.GetAllDisCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllDisCard();
                             break;
                         case 10:
-                            list6 = ViewBase<BattleDeckView>.Instance.GetAllCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllCard();
                             break;
                     }
-                    list6 = BattleDeckView.GetCardInListByType(list6, value2);
+                    targetCards = BattleDeckView.GetCardInListByType(targetCards, value2);
                     // value3 0 lets the player choose through the dialog; the callback below is
                     // fired only once the dialog has closed, after the player has chosen.
-                    if (value3 == 0 && list6.Count > 0)
+                    if (value3 == 0 && targetCards.Count > 0)
                     {
-                        if (value0 > list6.Count)
+                        if (value0 > targetCards.Count)
                         {
-                            value0 = list6.Count;
+                            value0 = targetCards.Count;
                         }
-                        if (value0_ == 0)
+                        if (value4 == 0)
                         {
-                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(list6, 11, value0, value4, CallBack);
+                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(targetCards, 11, value0, value5, CallBack);
                         }
                         else
                         {
-                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(list6, 12, value0, value4, CallBack);
+                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(targetCards, 12, value0, value5, CallBack);
                         }
                         yield return new WaitUntil(() => !ViewBase<UpgradeOrRemoveCardsView>.isInit);
                     }
                     else
                     {
-                        if (value0 > list6.Count)
+                        if (value0 > targetCards.Count)
                         {
-                            value0 = list6.Count;
+                            value0 = targetCards.Count;
                         }
-                        else if (value0 < list6.Count)
+                        else if (value0 < targetCards.Count)
                         {
-                            int num4 = list6.Count - value0;
-                            for (int j = 0; j < num4; j++)
+                            int surplus = targetCards.Count - value0;
+                            for (int j = 0; j < surplus; j++)
                             {
-                                list6.RemoveAt(Utils_Mathf.Range(0, list6.Count));
+                                targetCards.RemoveAt(Utils_Mathf.Range(0, targetCards.Count));
                             }
                         }
-                        foreach (BattleCardModel item2 in list6)
+                        foreach (BattleCardModel card in targetCards)
                         {
-                            // value0_ 0 gives temporary free ammo; any other value gives permanent
+                            // value4 0 gives temporary free ammo; any other value gives permanent
                             // free ammo.
-                            if (value0_ == 0)
+                            if (value4 == 0)
                             {
-                                item2.FreeAmmoTem = value4;
+                                card.FreeAmmoTem = value5;
                             }
                             else
                             {
-                                item2.FreeAmmo = value4;
+                                card.FreeAmmo = value5;
                             }
                         }
                     }
@@ -1432,12 +1431,12 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 }
             case "TD_Transform":
                 value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                value = Utils_Mathf.StrToInt(baseAction.values[1]);
+                value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
                 value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
                 if (ViewBase<BattleDeckView>.Instance.GetAllHandCard().Count > 0)
                 {
-                    ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value, true);
-                    ViewBase<PickCardView>.Instance.InitView(value0, value, 14, 6, CallBack);
+                    ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value1, true);
+                    ViewBase<PickCardView>.Instance.InitView(value0, value1, 14, 6, CallBack);
                     // Set after InitView so the third picker value holds the transform parameter.
                     ViewBase<PickCardView>.Instance.values[2] = value2;
                 }
