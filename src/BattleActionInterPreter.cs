@@ -992,7 +992,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TC_CloneCard":
                 {
                     int stateValue = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    BattleCardState nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), stateValue);
+                    BattleCardState nextState = (BattleCardState)stateValue;
                     // The clone is a fresh copy from the table at its base definition, so upgrades
                     // made in battle are kept only when the ID itself changed.
                     ViewBase<BattleDeckView>.Instance.AddOneNewCardNoEvent(CardDictionary.GetNewParam(TriggerCard.Card.ID), nextState, CallBack);
@@ -1012,7 +1012,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     BattleCardModel battleCardModel = ViewBase<BattleDeckView>.Instance.GetAllCard().Find((BattleCardModel x) => x.DeckID == deckID);
                     if (battleCardModel != null)
                     {
-                        BattleCardState nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), stateValue);
+                        BattleCardState nextState = (BattleCardState)stateValue;
                         ViewBase<BattleDeckView>.Instance.ChangeCardDeckState(battleCardModel, null, nextState, null);
                     }
                     break;
@@ -1044,7 +1044,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TD_Deck_GetTheTop":
                 value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
                 value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
-                nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value1);
+                nextState = (BattleCardState)value1;
                 // nextState is computed but not used; cards always go to DECK.
                 ViewBase<BattleDeckView>.Instance.DrawCardToOtherDeck(value0, BattleCardState.DECK, CallBack);
                 break;
@@ -1087,7 +1087,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     }
                     if (value3 == 0)
                     {
-                        nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value4);
+                        nextState = (BattleCardState)value4;
                         ViewBase<BattleDeckView>.Instance.DisCards(cardViews.ToArray(), nextState, CallBack);
                     }
                     else if (value0 > 0)
@@ -1133,7 +1133,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                                     cardViews.RemoveAt(Utils_Mathf.Range(0, cardViews.Count));
                                 }
                             }
-                            nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value1);
+                            nextState = (BattleCardState)value1;
                             ViewBase<BattleDeckView>.Instance.UpGradeCard(cardViews.ToArray(), BattleCardState.M_HAND, nextState, CallBack);
                         }
                         else
@@ -1178,7 +1178,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                                         targetCards.RemoveAt(Utils_Mathf.Range(0, targetCards.Count));
                                     }
                                 }
-                                nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value1);
+                                nextState = (BattleCardState)value1;
                                 foreach (BattleCardModel item in targetCards)
                                 {
                                     // Upgrading replaces the card definition in place, so the card
@@ -1242,7 +1242,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 {
                     value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
                     value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
-                    nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value1);
+                    nextState = (BattleCardState)value1;
                     BattleCardModel card = new BattleCardModel(CardDictionary.GetNewParam(value0), BattleCardState.MIDDLE, true);
                     ViewBase<BattleDeckView>.Instance.AddOneNewCard(card, nextState, CallBack);
                     // Also added to the adventure deck, so the card stays after this battle ends.
@@ -1252,7 +1252,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TD_Common_AddNewCard":
                 value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
                 value4 = Utils_Mathf.StrToInt(baseAction.values[4]);
-                nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value4);
+                nextState = (BattleCardState)value4;
                 ViewBase<BattleDeckView>.Instance.AddOneNewCard(new BattleCardModel(CardDictionary.GetNewParam(value0), BattleCardState.MIDDLE), nextState, CallBack);
                 break;
             case "TD_Common_AddNewCardByRandom":
@@ -1261,7 +1261,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
                     value3 = Utils_Mathf.StrToInt(baseAction.values[3]);
                     value4 = Utils_Mathf.StrToInt(baseAction.values[4]);
-                    nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value4);
+                    nextState = (BattleCardState)value4;
                     // The callback fires only after all value0 cards have been added; with value0
                     // 0 it relies on WaitAllFinishHandle to fire at once.
                     WaitAllFinishHandle waitFinish = new WaitAllFinishHandle(CallBack, value0);
@@ -1294,7 +1294,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                             targetCards = ViewBase<BattleDeckView>.Instance.GetAllCard();
                             break;
                     }
-                    nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value2);
+                    nextState = (BattleCardState)value2;
                     targetCards = BattleDeckView.GetCardInListByType(targetCards, value0);
                     if (targetCards.Count > 0)
                     {
@@ -1334,7 +1334,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                             targetCards = ViewBase<BattleDeckView>.Instance.GetAllCard();
                             break;
                     }
-                    nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value2);
+                    nextState = (BattleCardState)value2;
                     if (value0 < 1)
                     {
                         // A deck ID below 1 falls back to the card ID set on SourceCard, the part

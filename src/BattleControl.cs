@@ -46,7 +46,7 @@ public class BattleControl : SingletonComponent<BattleControl> {
         // Relies on BattleProcess values being declared in turn order; stepping past the last
         // member yields an undeclared value that DoProcess's switch ignores, so nothing further
         // runs.
-        m_battleProcess = (BattleProcess)Enum.ToObject(typeof(BattleProcess), (int)m_battleProcess + 1);
+        m_battleProcess = (BattleProcess)((int)m_battleProcess + 1);
         DoProcess();
     }
     /// <summary>
