@@ -1470,24 +1470,24 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 break;
             case "TE_UpdateCharacter":
                 {
-                    Character newParam = CharacterDictionary.GetNewParam(Utils_Mathf.StrToInt(baseAction.values[0]));
-                    targetCharacter.CharacterImage.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite(newParam.SpritePackage, newParam.Sprite);
+                    Character character = CharacterDictionary.GetNewParam(Utils_Mathf.StrToInt(baseAction.values[0]));
+                    targetCharacter.CharacterImage.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite(character.SpritePackage, character.Sprite);
                     break;
                 }
             case "TE_UpgradeCharacter":
                 {
-                    Enemy newParam2 = EnemyDictionary.GetNewParam(Utils_Mathf.StrToInt(baseAction.values[0]));
-                    targetCharacter.gameObject.GetComponent<EnemyControl>().SetEnemy(newParam2);
-                    Character newParam3 = CharacterDictionary.GetNewParam(newParam2.CharacherID);
-                    targetCharacter.CharacterImage.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite(newParam3.SpritePackage, newParam3.Sprite);
-                    if (newParam2.CharacterAbilitys != null)
+                    Enemy enemy = EnemyDictionary.GetNewParam(Utils_Mathf.StrToInt(baseAction.values[0]));
+                    targetCharacter.gameObject.GetComponent<EnemyControl>().SetEnemy(enemy);
+                    Character character = CharacterDictionary.GetNewParam(enemy.CharacherID);
+                    targetCharacter.CharacterImage.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite(character.SpritePackage, character.Sprite);
+                    if (enemy.CharacterAbilitys != null)
                     {
-                        StartCoroutine(InterPreterMultiHighAction(newParam2.CharacterAbilitys, targetCharacter, targetCharacter, null, null));
+                        StartCoroutine(InterPreterMultiHighAction(enemy.CharacterAbilitys, targetCharacter, targetCharacter, null, null));
                     }
                     targetCharacter.characterInBattleModel.UpdateActionView();
                     // The action icon sits above the new sprite: height over 100 plus 0.8 units,
                     // plus the character's own offset.
-                    targetCharacter.acionIcon.transform.localPosition = new Vector2(0f, targetCharacter.CharacterImage.sprite.rect.height / 100f + 0.8f) + newParam3.ActionIconPos;
+                    targetCharacter.acionIcon.transform.localPosition = new Vector2(0f, targetCharacter.CharacterImage.sprite.rect.height / 100f + 0.8f) + character.ActionIconPos;
                     break;
                 }
             case "TE_InsertAction":
@@ -1516,18 +1516,18 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 break;
             case "TE_EnemyFriend":
                 {
-                    int num = -1;
+                    int emptySlot = -1;
                     // Scans from slot 2 down to 0, so the lowest empty slot wins.
                     for (int j = 2; j >= 0; j--)
                     {
                         if (BattleHelper.EnemySetViews[j] == null)
                         {
-                            num = j;
+                            emptySlot = j;
                         }
                     }
-                    if (num > -1)
+                    if (emptySlot > -1)
                     {
-                        CharacterView characterView = SingletonComponent<BattleControl>.Instance.InsEnemy(num, EnemyDictionary.GetNewParam(Utils_Mathf.StrToInt(baseAction.values[0])), AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction), AttributeInterPreter.ConvorStringToInt(baseAction.values[2], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction));
+                        CharacterView characterView = SingletonComponent<BattleControl>.Instance.InsEnemy(emptySlot, EnemyDictionary.GetNewParam(Utils_Mathf.StrToInt(baseAction.values[0])), AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction), AttributeInterPreter.ConvorStringToInt(baseAction.values[2], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction));
                         SingletonComponent<BattleControl>.Instance.InterPreterMultiHighAction(EnemyDictionary.GetNewParam(Utils_Mathf.StrToInt(baseAction.values[0])).CharacterAbilitys, characterView, characterView, null, null);
                     }
                     break;
@@ -1574,16 +1574,16 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
     /// </summary>
     private void TH_Inter(BaseAction baseAction, HighAction highAction, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel TriggerCard, UnityEngine.Events.UnityAction CallBack, HighAction TriggerAction = null)
     {
-        int num = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+        int amount = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
         switch (baseAction.name)
         {
             case "TH_AddAmmo":
                 sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.AddAmmo, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
-                SingletonComponent<BattleControl>.Instance.Ammo.ChangeValue(num);
+                SingletonComponent<BattleControl>.Instance.Ammo.ChangeValue(amount);
                 break;
             case "TH_LoseAmmo":
                 sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.LoseAmmo, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
-                SingletonComponent<BattleControl>.Instance.Ammo.ChangeValue(-num);
+                SingletonComponent<BattleControl>.Instance.Ammo.ChangeValue(-amount);
                 break;
             case "TH_UseAmmo":
                 {
@@ -1591,38 +1591,38 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     // how much was spent.
                     HighAction eventAction = new HighAction
                     {
-                        currentWordActionValue = num
+                        currentWordActionValue = amount
                     };
                     sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.UseAmmo, sourceCharacter, targetCharacter, TriggerCard, eventAction);
-                    SingletonComponent<BattleControl>.Instance.Ammo.ChangeValue(-num);
+                    SingletonComponent<BattleControl>.Instance.Ammo.ChangeValue(-amount);
                     break;
                 }
             case "TH_AddMoney":
-                SingletonComponent<AdventureControl>.Instance.ChangeCoin(num);
-                highAction.currentWordActionValue = num;
+                SingletonComponent<AdventureControl>.Instance.ChangeCoin(amount);
+                highAction.currentWordActionValue = amount;
                 break;
             case "TH_LoseMoney":
-                SingletonComponent<AdventureControl>.Instance.ChangeCoin(-num);
-                highAction.currentWordActionValue = num;
+                SingletonComponent<AdventureControl>.Instance.ChangeCoin(-amount);
+                highAction.currentWordActionValue = amount;
                 break;
             case "TH_ReplcaeRelics":
                 {
                     int oldID = Utils_Mathf.StrToInt(baseAction.values[0]);
                     int replaceID = Utils_Mathf.StrToInt(baseAction.values[1]);
-                    Relics relics3 = AdventureData.Relics.Find((Relics x) => x.ID == oldID);
-                    if (relics3 != null)
+                    Relics relics = AdventureData.Relics.Find((Relics x) => x.ID == oldID);
+                    if (relics != null)
                     {
-                        AdventureData.Relics[AdventureData.Relics.IndexOf(relics3)] = RelicsDictionary.GetParam(replaceID);
+                        AdventureData.Relics[AdventureData.Relics.IndexOf(relics)] = RelicsDictionary.GetParam(replaceID);
                     }
                     break;
                 }
             case "TH_RemoveRelics":
                 {
                     int removeID = Utils_Mathf.StrToInt(baseAction.values[0]);
-                    Relics relics2 = AdventureData.Relics.Find((Relics x) => x.ID == removeID);
-                    if (relics2 != null)
+                    Relics relics = AdventureData.Relics.Find((Relics x) => x.ID == removeID);
+                    if (relics != null)
                     {
-                        AdventureData.Relics.Remove(relics2);
+                        AdventureData.Relics.Remove(relics);
                     }
                     break;
                 }
