@@ -209,8 +209,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
     {
         // Determine picks which branch runs: middleActions1 when it passes, middleActions2
         // otherwise. An empty or null branch completes at once without starting a coroutine.
-        HighAction[] array = (DetermineInterPreter.InterPreter(highActionTree.Determine, sourceCharacter.characterInBattleModel, SelectCharacter == null ? null : SelectCharacter.characterInBattleModel, card, null, null) ? highActionTree.middleActions1 : highActionTree.middleActions2);
-        if (array == null || array.Length == 0)
+        HighAction[] branch = (DetermineInterPreter.InterPreter(highActionTree.Determine, sourceCharacter.characterInBattleModel, SelectCharacter == null ? null : SelectCharacter.characterInBattleModel, card, null, null) ? highActionTree.middleActions1 : highActionTree.middleActions2);
+        if (branch == null || branch.Length == 0)
         {
             if (CallBack != null)
             {
@@ -219,7 +219,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
         }
         else
         {
-            StartCoroutine(InterPreterMultiHighAction(array, sourceCharacter, SelectCharacter, card, CallBack));
+            StartCoroutine(InterPreterMultiHighAction(branch, sourceCharacter, SelectCharacter, card, CallBack));
         }
     }
 
@@ -255,8 +255,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             else
             {
                 CharacterView[] targetViews = BattleHelper.GetActionTarget(sourceCharacter, SelectCharacter, highActions[i].BuffTarget).ToArray();
-                CharacterView[] array = targetViews;
-                foreach (CharacterView characterView in array)
+                foreach (CharacterView characterView in targetViews)
                 {
                     if (!(characterView == null))
                     {
@@ -526,13 +525,12 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
         }
         // Determine is checked against this particular target, so the same action can run
         // BaseAction1 on one target and BaseAction2 on another.
-        BaseAction[] array = (DetermineInterPreter.InterPreter(highAction.Determine, sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, TriggerAction, TriggerAction) ? highAction.BaseAction1 : highAction.BaseAction2);
+        BaseAction[] baseActions = (DetermineInterPreter.InterPreter(highAction.Determine, sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, TriggerAction, TriggerAction) ? highAction.BaseAction1 : highAction.BaseAction2);
         try
         {
-            if (array != null && array.Length > 0)
+            if (baseActions != null && baseActions.Length > 0)
             {
-                BaseAction[] array2 = array;
-                foreach (BaseAction baseAction in array2)
+                foreach (BaseAction baseAction in baseActions)
                 {
                     // Dispatch is on the text before the first underscore of the base action name,
                     // so "TB_Damage_Melee" goes to TB_Inter; a name with an unknown prefix only
@@ -1739,75 +1737,75 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
     /// Pushes (right) or pulls (left) an enemy one slot along three fixed positions spaced 4.05
     /// units apart. Dead enemies do not move.
     /// </summary>
-    private void MoveEnemy(bool isPush, CharacterView characterView1)
+    private void MoveEnemy(bool isPush, CharacterView enemyView)
     {
-        if (characterView1.characterInBattleModel.health.GetValue() <= 0)
+        if (enemyView.characterInBattleModel.health.GetValue() <= 0)
         {
             return;
         }
-        Vector3[] array = new Vector3[3];
-        for (int i = 0; i < array.Length; i++)
+        Vector3[] slotPositions = new Vector3[3];
+        for (int i = 0; i < slotPositions.Length; i++)
         {
-            array[i] = new Vector3(-1.2f + (float)i * 4.05f, -1.1f, 0f);
+            slotPositions[i] = new Vector3(-1.2f + i * 4.05f, -1.1f, 0f);
         }
-        Vector3 vector = (isPush ? new Vector3(0.5f, 0f, 0f) : new Vector3(-0.5f, 0f, 0f));
-        int index = BattleHelper.EnemySetViews.IndexOf(characterView1);
-        if (!characterView1.characterInBattleModel.CanMove)
+        Vector3 nudge = (isPush ? new Vector3(0.5f, 0f, 0f) : new Vector3(-0.5f, 0f, 0f));
+        int index = BattleHelper.EnemySetViews.IndexOf(enemyView);
+        if (!enemyView.characterInBattleModel.CanMove)
         {
-            characterView1.PlayAnimation("BeAttack");
+            enemyView.PlayAnimation("BeAttack");
         }
         else if ((isPush && index == 2) || (!isPush && index == 0))
         {
-            Tweener tweener = characterView1.transform.DOMove(array[index] + vector, 0.3f);
-            characterView1.characterInBattleModel.Damage_True(3);
-            AdventureControl.ShowText(3.ToString(), Utils_Color.Damage_Black, characterView1);
+            Tweener tweener = enemyView.transform.DOMove(slotPositions[index] + nudge, 0.3f);
+            enemyView.characterInBattleModel.Damage_True(3);
+            AdventureControl.ShowText(3.ToString(), Utils_Color.Damage_Black, enemyView);
             tweener.OnComplete(delegate
             {
-                characterView1.transform.DOMove(array[index], 0.2f);
+                enemyView.transform.DOMove(slotPositions[index], 0.2f);
             });
         }
         else
         {
-            int num = (isPush ? (index + 1) : (index - 1));
-            CharacterView characterView2 = BattleHelper.EnemySetViews[num];
-            if (characterView2 != null)
+            int nextIndex = (isPush ? (index + 1) : (index - 1));
+            CharacterView neighbour = BattleHelper.EnemySetViews[nextIndex];
+            if (neighbour != null)
             {
-                if (characterView2.characterInBattleModel.CanMove)
+                if (neighbour.characterInBattleModel.CanMove)
                 {
                     // Slots are swapped in the array before the tween runs, so the logical order
                     // changes at once.
-                    BattleHelper.EnemySetViews[num] = characterView1;
-                    BattleHelper.EnemySetViews[index] = characterView2;
-                    Tweener tweener2 = characterView1.transform.DOMove(array[num] + vector, 0.3f);
+                    BattleHelper.EnemySetViews[nextIndex] = enemyView;
+                    BattleHelper.EnemySetViews[index] = neighbour;
+                    Tweener tweener2 = enemyView.transform.DOMove(slotPositions[nextIndex] + nudge, 0.3f);
                     tweener2.OnComplete(delegate
                     {
-                        characterView1.transform.DOMove(array[num], 0.2f);
-                        characterView2.transform.DOMove(array[index], 0.2f);
+                        enemyView.transform.DOMove(slotPositions[nextIndex], 0.2f);
+                        neighbour.transform.DOMove(slotPositions[index], 0.2f);
                     });
                 }
                 else
                 {
                     // A blocker that cannot move stops the move; both take 3 true damage, and the
                     // mover snaps back to its slot.
-                    Tweener tweener3 = characterView1.transform.DOMove(array[num] - 3f * vector, 0.3f);
+                    Tweener tweener3 = enemyView.transform.DOMove(slotPositions[nextIndex] - 3f * nudge, 0.3f);
                     tweener3.OnComplete(delegate
                     {
-                        characterView1.characterInBattleModel.Damage_True(3);
-                        AdventureControl.ShowText(3.ToString(), Utils_Color.Damage_Black, characterView1);
-                        characterView2.characterInBattleModel.Damage_True(3);
-                        AdventureControl.ShowText(3.ToString(), Utils_Color.Damage_Black, characterView2);
-                        characterView1.transform.DOMove(array[index], 0.2f);
+                        enemyView.characterInBattleModel.Damage_True(3);
+                        AdventureControl.ShowText(3.ToString(), Utils_Color.Damage_Black, enemyView);
+                        neighbour.characterInBattleModel.Damage_True(3);
+                        AdventureControl.ShowText(3.ToString(), Utils_Color.Damage_Black, neighbour);
+                        enemyView.transform.DOMove(slotPositions[index], 0.2f);
                     });
                 }
             }
             else
             {
-                BattleHelper.EnemySetViews[num] = characterView1;
-                BattleHelper.EnemySetViews[index] = characterView2;
-                Tweener tweener4 = characterView1.transform.DOMove(array[num] + vector, 0.3f);
+                BattleHelper.EnemySetViews[nextIndex] = enemyView;
+                BattleHelper.EnemySetViews[index] = neighbour;
+                Tweener tweener4 = enemyView.transform.DOMove(slotPositions[nextIndex] + nudge, 0.3f);
                 tweener4.OnComplete(delegate
                 {
-                    characterView1.transform.DOMove(array[num], 0.2f);
+                    enemyView.transform.DOMove(slotPositions[nextIndex], 0.2f);
                 });
             }
             // The living-enemy list is rebuilt in slot order after every move, so attack order
