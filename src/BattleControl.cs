@@ -87,7 +87,7 @@ public class BattleControl : SingletonComponent<BattleControl> {
                 // The boss hint shows on TurnCount 1, which is the second player turn because
                 // TurnCount is incremented only after each enemy turn; Tutorial_Boss is set below
                 // so it shows once.
-                if (AdventureData.currentPoint.type == 5 && TurnCount == 1 && Global.SingleDatas.GetValue("Tutorial_AllFinish") == 0 && Global.SingleDatas.GetValue("Tutorial_Boss") == 0) {
+                if (AdventureData.currentPoint.type == (int)CheckPointType.BOSS && TurnCount == 1 && Global.SingleDatas.GetValue("Tutorial_AllFinish") == 0 && Global.SingleDatas.GetValue("Tutorial_Boss") == 0) {
                     ViewBase<BattleDeckView>.Instance.gameObject.SetActive(false);
                     ViewBase<TutorialView>.Instance.Open("Tutorial_Battle_Boss", new Vector2(285, 370), () => {
                         ViewBase<BattleDeckView>.Instance.gameObject.SetActive(true);
@@ -107,7 +107,7 @@ public class BattleControl : SingletonComponent<BattleControl> {
                 BattleHelper.CallAllCharacter(EventTriggerEnum.SelfTurnEnd, EventTriggerEnum.OpponentTurnEnd);
                 // Removes the hint arrow if the player never clicked it, under the same boss and
                 // turn conditions it was created with.
-                if (AdventureData.currentPoint.type == 5 && TurnCount == 1 && TutoArrow != null) {
+                if (AdventureData.currentPoint.type == (int)CheckPointType.BOSS && TurnCount == 1 && TutoArrow != null) {
                     Destroy(TutoArrow);
                 }
                 StartCoroutine(Utils_Time.WaitFrame(3, DoNextProcess));
@@ -158,7 +158,7 @@ public class BattleControl : SingletonComponent<BattleControl> {
     IEnumerator IE_BattleStart() {
         // Point type 5 marks a boss fight and picks the boss track; a World value other than 1, 2
         // or 3 leaves the current music playing.
-        if (AdventureData.currentPoint.type == 5) {
+        if (AdventureData.currentPoint.type == (int)CheckPointType.BOSS) {
             if (Global.World == 1) {
                 SingletonComponent<AudioManager>.Instance.BGMPlayBattle("SOUNDTRACKS/PIRATE_BOSS");
             }
@@ -303,7 +303,7 @@ public class BattleControl : SingletonComponent<BattleControl> {
             FlagSetAnimation("BossVictory");
             // The chapter ending plays only after a boss win on the last stage of a multi-stage
             // adventure, and only once ever, since ShowChapterEndingOnce is saved.
-            if (AdventureData.currentPoint.type == 5 && Global.SingleDatas.GetValue("ShowChapterEndingOnce") == 0 && AdventureData.Stage == AdventureData.AllStageID.Length - 1 && AdventureData.AllStageID.Length != 1) {
+            if (AdventureData.currentPoint.type == (int)CheckPointType.BOSS && Global.SingleDatas.GetValue("ShowChapterEndingOnce") == 0 && AdventureData.Stage == AdventureData.AllStageID.Length - 1 && AdventureData.AllStageID.Length != 1) {
                 yield return new WaitForSeconds(1.2f);
                 SingletonComponent<BackgroundManager>.Instance.LoadBackGroundSprite_Name("backgrounds_images", "ending");
                 BattleHelper.GetHeroView().gameObject.SetActive(false);

@@ -151,7 +151,7 @@ public class DetermineInterPreter
                 // counts as a boss fight.
                 if (Global.Inbattle)
                 {
-                    result = AdventureData.currentPoint.type == 5 ? true : false;
+                    result = AdventureData.currentPoint.type == (int)CheckPointType.BOSS;
                 }
                 break;
             case EnemyPos:
