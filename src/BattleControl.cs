@@ -277,7 +277,7 @@ public class BattleControl : SingletonComponent<BattleControl> {
             }
             // Blocks until the current enemy's action callback fires, so enemies act strictly one
             // after another.
-            yield return new WaitUntil(() => { bool i = true; return canDoNext == i; });
+            yield return new WaitUntil(() => { return canDoNext; });
         }
         // Counts completed enemy turns; the boss tutorial checks rely on it.
         TurnCount++;
