@@ -365,28 +365,28 @@ public class AttributeInterPreter
                 case C_OneActionDuration:
                     if(characterInBattle!=null)
                     {
-                        HighAction highAction1 = characterInBattle.list_CharacterCondition.Find(x =>
+                        HighAction condition = characterInBattle.list_CharacterCondition.Find(x =>
                         {
                             // values[2] is the buff ID. It is parsed once per element, so a
                             // non-numeric ID throws and the result is 0.
                             return x.ID == int.Parse(values[2]);
                         });
-                        if(highAction1 !=null)
-                            value = highAction1.BuffDuration;
+                        if(condition !=null)
+                            value = condition.BuffDuration;
                     }
                     break;
 
                 case C_CurrentBuffID:
                     if (characterInBattle != null)
                     {
-                        HighAction highAction1 = characterInBattle.list_CharacterCondition.Find(x =>
+                        HighAction condition = characterInBattle.list_CharacterCondition.Find(x =>
                         {
                             // Takes the first condition whose name contains "buff" in any letter
                             // case.
                             return x.Name.ToLower().Contains("buff");
                         });
-                        if (highAction1 != null)
-                            value = highAction1.ID;
+                        if (condition != null)
+                            value = condition.ID;
                     }
                     break;
                 //固有时间
