@@ -27,9 +27,9 @@ public class EnemyControl : MonoBehaviour {
 		BuildEnemyActionList ();
 	}
 
-	public void InsertAction (EnemyAction higherEffectTree) {
+	public void InsertAction (EnemyAction enemyAction) {
 		// The inserted action becomes the next one played, because it takes the current index.
-		actionList.Insert (indexofAction, higherEffectTree);
+		actionList.Insert (indexofAction, enemyAction);
 	}
 
     /// <summary>
