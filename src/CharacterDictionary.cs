@@ -72,8 +72,8 @@ public class CharacterDictionary : Singleton<CharacterDictionary>
             try
             {
                 // A row missing "ID" deserializes with ID 0 and is keyed as 0.
-                Character str = JsonUtility.FromJson<Character>(text);
-			    AddParam(text, str.ID, str);
+                Character character = JsonUtility.FromJson<Character>(text);
+			    AddParam(text, character.ID, character);
             }
             catch
             {

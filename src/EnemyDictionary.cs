@@ -66,8 +66,8 @@ public class EnemyDictionary : Singleton<EnemyDictionary>
             try
             {
                 // Any exception here, including a null result, drops the row and logs its text.
-                Enemy str = JsonUtility.FromJson<Enemy>(text);
-			    AddParam(text, str.ID, str);
+                Enemy enemy = JsonUtility.FromJson<Enemy>(text);
+			    AddParam(text, enemy.ID, enemy);
             }
             catch
             {

@@ -82,8 +82,8 @@ public class EnemyTeamDictionary : Singleton<EnemyTeamDictionary>
             }
             try
             {
-                EnemyTeam str = UnityEngine.JsonUtility.FromJson<EnemyTeam>(text);
-			    AddParam(text, str.ID, str);
+                EnemyTeam team = UnityEngine.JsonUtility.FromJson<EnemyTeam>(text);
+			    AddParam(text, team.ID, team);
             }
             catch
             {
