@@ -91,38 +91,38 @@ public class BattleHelper
         }
         else//tartgetType 扩展方式
         {
-            // Codes of 100 and up hold three digits, for example 234 gives mainType 2, branchType2
+            // Codes of 100 and up hold three digits, for example 234 gives mainType 2, branchType
             // 3 and subType 4.
             int mainType = targetType / 100;
-            int branchType2 = targetType % 100 / 10;
+            int branchType = targetType % 100 / 10;
             int subType = targetType % 10;
-            List<CharacterView> checkWays = null;
+            List<CharacterView> side = null;
             if (mainType <= 3)
             {
                 // The side is decided only by membership in HeroViews, so any view not in that
                 // list counts as the enemy side.
                 if (mainType == 1)
                 {
-                    checkWays = HeroViews.Contains(sourceView) ? HeroViews : EnemyViews;
+                    side = HeroViews.Contains(sourceView) ? HeroViews : EnemyViews;
                 }
                 else if (mainType == 2)
                 {
-                    checkWays = HeroViews.Contains(sourceView) ? EnemyViews : HeroViews;
+                    side = HeroViews.Contains(sourceView) ? EnemyViews : HeroViews;
                 }
                 else if (mainType == 3)
                 {
-                    checkWays = HeroViews.Contains(selectView) ? HeroViews : EnemyViews;
+                    side = HeroViews.Contains(selectView) ? HeroViews : EnemyViews;
                 }
 
-                switch (branchType2)
+                switch (branchType)
                 {
                     // This takes the first subType members in list order, or the whole side when
                     // subType is at least the side's size.
                     case 1://根据规则获取{自上至下}
-                        for (int i = 0; i < checkWays.Count; i++)
+                        for (int i = 0; i < side.Count; i++)
                         {
                             if (i < subType)
-                                targetViews.Add(checkWays[i]);
+                                targetViews.Add(side[i]);
                         }
                         break;
                     case 2://战斗中选择
@@ -131,9 +131,9 @@ public class BattleHelper
                             // When subType covers the whole side, the side list itself is returned
                             // rather than a copy, so any change the caller makes also changes that
                             // list.
-                            if (subType >= checkWays.Count)
+                            if (subType >= side.Count)
                             {
-                                targetViews = checkWays;
+                                targetViews = side;
                             }
                             else
                             {
@@ -151,7 +151,7 @@ public class BattleHelper
                                     mousePos = Camera.main.ScreenToWorldPoint(InputHelper.GetMouseOrTouchPoint());
                                     GameObject one = null;
                                     GameObject two = null;
-                                    foreach (var item in checkWays)
+                                    foreach (var item in side)
                                     {
                                         if (item.gameObject != selectView.gameObject)
                                         {
@@ -190,7 +190,7 @@ public class BattleHelper
                         // The code works on a copy so that removing entries leaves the side list
                         // intact. It drops random entries until subType remain; if subType is at
                         // least the count, cutNum is zero or less and every entry is kept.
-                        targetViews = new List<CharacterView>(checkWays);
+                        targetViews = new List<CharacterView>(side);
                         int cutNum = targetViews.Count - subType;
                         for (int i = 0; i < cutNum; i++)
                         {
@@ -228,7 +228,7 @@ public class BattleHelper
             }
             else if (mainType == 4)
             {
-                switch (branchType2)
+                switch (branchType)
                 {
                     // The order is all heroes first, then all enemies.
                     case 4://全体角色
