@@ -15,25 +15,25 @@ public class HighActionTree
     /// </summary>
     public static HighAction CloneHighAction(HighAction source)
     {     
-        HighAction temp = HighActionDictionary.GetNewParam(source.ID);
+        HighAction clone = HighActionDictionary.GetNewParam(source.ID);
         //有可能引用出错的风险
-        temp.ActionTarget = source.ActionTarget;
-        temp.PreActionWorkTime = source.PreActionWorkTime;
-        temp.PreBuffDuration = source.PreBuffDuration;
-        temp.TargetVfx = source.TargetVfx;
-        temp.actionWorkTime = source.actionWorkTime;
-        temp.BuffDuration = source.BuffDuration;
+        clone.ActionTarget = source.ActionTarget;
+        clone.PreActionWorkTime = source.PreActionWorkTime;
+        clone.PreBuffDuration = source.PreBuffDuration;
+        clone.TargetVfx = source.TargetVfx;
+        clone.actionWorkTime = source.actionWorkTime;
+        clone.BuffDuration = source.BuffDuration;
         // Only element 0's values are copied, and the array reference is shared with the source.
-        // When temp has this array, source must have at least one entry.
-        if (temp.BaseAction1 != null)
+        // When clone has this array, source must have at least one entry.
+        if (clone.BaseAction1 != null)
         {
-            temp.BaseAction1[0].values = source.BaseAction1[0].values;
+            clone.BaseAction1[0].values = source.BaseAction1[0].values;
         }
-        if (temp.BaseAction2 != null)
+        if (clone.BaseAction2 != null)
         {
-            temp.BaseAction2[0].values = source.BaseAction2[0].values;
+            clone.BaseAction2[0].values = source.BaseAction2[0].values;
         }
 
-        return temp;
+        return clone;
     }
 }
