@@ -350,8 +350,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                                         // halfway up the sprite, assuming 100 pixels per unit; z
                                         // -1 draws it in front. Example: a 400 px tall sprite
                                         // gives a 2 unit offset.
-                                        Vector3 pos2 = new Vector3(0f, targetViews[i].CharacterImage.sprite.rect.height / 200f, -1f);
-                                        EffectManager.CreateEffect(highAction.TargetVfx, targetViews[i].transform.position + pos2, Quaternion.identity, null, null);
+                                        Vector3 pos = new Vector3(0f, targetViews[i].CharacterImage.sprite.rect.height / 200f, -1f);
+                                        EffectManager.CreateEffect(highAction.TargetVfx, targetViews[i].transform.position + pos, Quaternion.identity, null, null);
                                     }
                                     if (highAction.ActionDelay > 0f)
                                     {
@@ -391,13 +391,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                             {
                                 if (!(targetViews[i] == null) && !targetViews[i].characterInBattleModel.isDead && !(sourceCharacter == null) && !sourceCharacter.characterInBattleModel.isDead)
                                 {
-                                    bool baseOver2 = false;
+                                    bool baseOver = false;
                                     highAction.Keywords = new List<string>(highActionKeyword);
                                     InterPreterBaseAction(highAction, sourceCharacter, targetViews[i], TriggerCard, delegate
                                     {
-                                        baseOver2 = true;
+                                        baseOver = true;
                                     }, TriggerAction);
-                                    yield return new WaitUntil(() => baseOver2 == true);
+                                    yield return new WaitUntil(() => baseOver == true);
                                 }
                             }
                             sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.EffectWorkOnce, sourceCharacter, sourceCharacter, TriggerCard, TriggerAction);
@@ -425,13 +425,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                                     {
                                         yield return new WaitForSeconds(highAction.ActionDelay);
                                     }
-                                    bool baseOver3 = false;
+                                    bool baseOver = false;
                                     highAction.Keywords = new List<string>(highActionKeyword);
                                     InterPreterBaseAction(highAction, sourceCharacter, targetViews[i], TriggerCard, delegate
                                     {
-                                        baseOver3 = true;
+                                        baseOver = true;
                                     }, TriggerAction);
-                                    yield return new WaitUntil(() => baseOver3 == true);
+                                    yield return new WaitUntil(() => baseOver == true);
                                 }
                             }
                             sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.EffectWorkOnce, sourceCharacter, sourceCharacter, TriggerCard, TriggerAction);
@@ -462,13 +462,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                         {
                             yield return new WaitForSeconds(highAction.ActionDelay);
                         }
-                        bool baseOver4 = false;
+                        bool baseOver = false;
                         highAction.Keywords = new List<string>(highActionKeyword);
                         InterPreterBaseAction(highAction, sourceCharacter, targetViews[i], TriggerCard, delegate
                         {
-                            baseOver4 = true;
+                            baseOver = true;
                         }, TriggerAction);
-                        yield return new WaitUntil(() => baseOver4 == true);
+                        yield return new WaitUntil(() => baseOver == true);
                     }
                 }
                 if (highAction.ActionInterval > 0f)
@@ -492,13 +492,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 {
                     if (!(targetViews[i] == null) && !targetViews[i].characterInBattleModel.isDead && !(sourceCharacter == null) && !sourceCharacter.characterInBattleModel.isDead)
                     {
-                        bool baseOver5 = false;
+                        bool baseOver = false;
                         highAction.Keywords = new List<string>(highActionKeyword);
                         InterPreterBaseAction(highAction, sourceCharacter, targetViews[i], TriggerCard, delegate
                         {
-                            baseOver5 = true;
+                            baseOver = true;
                         }, TriggerAction);
-                        yield return new WaitUntil(() => baseOver5 == true);
+                        yield return new WaitUntil(() => baseOver == true);
                     }
                 }
                 sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.EffectWorkOnce, sourceCharacter, sourceCharacter, TriggerCard, TriggerAction);
