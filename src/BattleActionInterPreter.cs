@@ -209,8 +209,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
     {
         // Determine picks which branch runs: middleActions1 when it passes, middleActions2
         // otherwise. An empty or null branch completes at once without starting a coroutine.
-        HighAction[] array = (DetermineInterPreter.InterPreter(highActionTree.Determine, sourceCharacter.characterInBattleModel, SelectCharacter == null ? null : SelectCharacter.characterInBattleModel, card, null, null) ? highActionTree.middleActions1 : highActionTree.middleActions2);
-        if (array == null || array.Length == 0)
+        HighAction[] branch = (DetermineInterPreter.InterPreter(highActionTree.Determine, sourceCharacter.characterInBattleModel, SelectCharacter == null ? null : SelectCharacter.characterInBattleModel, card, null, null) ? highActionTree.middleActions1 : highActionTree.middleActions2);
+        if (branch == null || branch.Length == 0)
         {
             if (CallBack != null)
             {
@@ -219,7 +219,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
         }
         else
         {
-            StartCoroutine(InterPreterMultiHighAction(array, sourceCharacter, SelectCharacter, card, CallBack));
+            StartCoroutine(InterPreterMultiHighAction(branch, sourceCharacter, SelectCharacter, card, CallBack));
         }
     }
 
@@ -255,8 +255,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             else
             {
                 CharacterView[] targetViews = BattleHelper.GetActionTarget(sourceCharacter, SelectCharacter, highActions[i].BuffTarget).ToArray();
-                CharacterView[] array = targetViews;
-                foreach (CharacterView characterView in array)
+                foreach (CharacterView characterView in targetViews)
                 {
                     if (!(characterView == null))
                     {
@@ -351,8 +350,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                                         // halfway up the sprite, assuming 100 pixels per unit; z
                                         // -1 draws it in front. Example: a 400 px tall sprite
                                         // gives a 2 unit offset.
-                                        Vector3 pos2 = new Vector3(0f, targetViews[i].CharacterImage.sprite.rect.height / 200f, -1f);
-                                        EffectManager.CreateEffect(highAction.TargetVfx, targetViews[i].transform.position + pos2, Quaternion.identity, null, null);
+                                        Vector3 pos = new Vector3(0f, targetViews[i].CharacterImage.sprite.rect.height / 200f, -1f);
+                                        EffectManager.CreateEffect(highAction.TargetVfx, targetViews[i].transform.position + pos, Quaternion.identity, null, null);
                                     }
                                     if (highAction.ActionDelay > 0f)
                                     {
@@ -392,13 +391,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                             {
                                 if (!(targetViews[i] == null) && !targetViews[i].characterInBattleModel.isDead && !(sourceCharacter == null) && !sourceCharacter.characterInBattleModel.isDead)
                                 {
-                                    bool baseOver2 = false;
+                                    bool baseOver = false;
                                     highAction.Keywords = new List<string>(highActionKeyword);
                                     InterPreterBaseAction(highAction, sourceCharacter, targetViews[i], TriggerCard, delegate
                                     {
-                                        baseOver2 = true;
+                                        baseOver = true;
                                     }, TriggerAction);
-                                    yield return new WaitUntil(() => baseOver2 == true);
+                                    yield return new WaitUntil(() => baseOver == true);
                                 }
                             }
                             sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.EffectWorkOnce, sourceCharacter, sourceCharacter, TriggerCard, TriggerAction);
@@ -426,13 +425,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                                     {
                                         yield return new WaitForSeconds(highAction.ActionDelay);
                                     }
-                                    bool baseOver3 = false;
+                                    bool baseOver = false;
                                     highAction.Keywords = new List<string>(highActionKeyword);
                                     InterPreterBaseAction(highAction, sourceCharacter, targetViews[i], TriggerCard, delegate
                                     {
-                                        baseOver3 = true;
+                                        baseOver = true;
                                     }, TriggerAction);
-                                    yield return new WaitUntil(() => baseOver3 == true);
+                                    yield return new WaitUntil(() => baseOver == true);
                                 }
                             }
                             sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.EffectWorkOnce, sourceCharacter, sourceCharacter, TriggerCard, TriggerAction);
@@ -463,13 +462,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                         {
                             yield return new WaitForSeconds(highAction.ActionDelay);
                         }
-                        bool baseOver4 = false;
+                        bool baseOver = false;
                         highAction.Keywords = new List<string>(highActionKeyword);
                         InterPreterBaseAction(highAction, sourceCharacter, targetViews[i], TriggerCard, delegate
                         {
-                            baseOver4 = true;
+                            baseOver = true;
                         }, TriggerAction);
-                        yield return new WaitUntil(() => baseOver4 == true);
+                        yield return new WaitUntil(() => baseOver == true);
                     }
                 }
                 if (highAction.ActionInterval > 0f)
@@ -493,13 +492,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 {
                     if (!(targetViews[i] == null) && !targetViews[i].characterInBattleModel.isDead && !(sourceCharacter == null) && !sourceCharacter.characterInBattleModel.isDead)
                     {
-                        bool baseOver5 = false;
+                        bool baseOver = false;
                         highAction.Keywords = new List<string>(highActionKeyword);
                         InterPreterBaseAction(highAction, sourceCharacter, targetViews[i], TriggerCard, delegate
                         {
-                            baseOver5 = true;
+                            baseOver = true;
                         }, TriggerAction);
-                        yield return new WaitUntil(() => baseOver5 == true);
+                        yield return new WaitUntil(() => baseOver == true);
                     }
                 }
                 sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.EffectWorkOnce, sourceCharacter, sourceCharacter, TriggerCard, TriggerAction);
@@ -526,13 +525,12 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
         }
         // Determine is checked against this particular target, so the same action can run
         // BaseAction1 on one target and BaseAction2 on another.
-        BaseAction[] array = (DetermineInterPreter.InterPreter(highAction.Determine, sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, TriggerAction, TriggerAction) ? highAction.BaseAction1 : highAction.BaseAction2);
+        BaseAction[] baseActions = (DetermineInterPreter.InterPreter(highAction.Determine, sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, TriggerAction, TriggerAction) ? highAction.BaseAction1 : highAction.BaseAction2);
         try
         {
-            if (array != null && array.Length > 0)
+            if (baseActions != null && baseActions.Length > 0)
             {
-                BaseAction[] array2 = array;
-                foreach (BaseAction baseAction in array2)
+                foreach (BaseAction baseAction in baseActions)
                 {
                     // Dispatch is on the text before the first underscore of the base action name,
                     // so "TB_Damage_Melee" goes to TB_Inter; a name with an unknown prefix only
@@ -605,7 +603,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             CallBack();
             return;
         }
-        int num = 0;
+        int conditionID = 0;
         switch (baseAction.name)
         {
             case "TA_ChangeActionDuration":
@@ -618,24 +616,24 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 }
             case "TA_ChangeBuffDuration":
                 {
-                    num = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                    conditionID = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
                     // The buff is found by its ID on the target; an absent ID is ignored. The second
                     // value is evaluated against that buff, so a formula can read the buff's
                     // current duration.
-                    HighAction highAction2 = targetCharacter.characterInBattleModel.list_CharacterCondition.Find((HighAction x) => x.ID == num);
-                    if (highAction2 != null)
+                    HighAction buff = targetCharacter.characterInBattleModel.list_CharacterCondition.Find((HighAction x) => x.ID == conditionID);
+                    if (buff != null)
                     {
-                        int duration = AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, highAction2);
-                        highAction2.BuffDuration = duration;
+                        int duration = AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, buff);
+                        buff.BuffDuration = duration;
                         targetCharacter.characterInBattleModel.RefreshConditions();
                     }
                     break;
                 }
             case "TA_ConsumeBuff":
-                num = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                conditionID = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
                 // Subtracts from the buff's remaining duration; RefreshConditions then removes any
                 // buff that has run out. An absent ID is ignored.
-                HighAction consumed = targetCharacter.characterInBattleModel.list_CharacterCondition.Find((HighAction x) => x.ID == num);
+                HighAction consumed = targetCharacter.characterInBattleModel.list_CharacterCondition.Find((HighAction x) => x.ID == conditionID);
                 if (consumed != null)
                 {
                     consumed.BuffDuration -= AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
@@ -647,13 +645,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 TriggerAction.Name = null;
                 break;
             case "TA_RemoveBuff":
-                num = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                HighAction highAction3 = targetCharacter.characterInBattleModel.list_CharacterCondition.Find((HighAction x) => x.ID == num);
-                if (highAction3 != null)
+                conditionID = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                HighAction removed = targetCharacter.characterInBattleModel.list_CharacterCondition.Find((HighAction x) => x.ID == conditionID);
+                if (removed != null)
                 {
                     // Setting the duration to 0 and refreshing removes the buff. An absent ID is
                     // ignored, as in ChangeBuffDuration and ConsumeBuff.
-                    highAction3.BuffDuration = 0;
+                    removed.BuffDuration = 0;
                     targetCharacter.characterInBattleModel.RefreshConditions();
                 }
                 break;
@@ -665,7 +663,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     if (buffAction != null)
                     {
                         Vector3 pos = new Vector3(0f, targetCharacter.CharacterImage.sprite.rect.height / 200f, -1f);
-                        GameObject gameObject = EffectManager.CreateEffectAndReturnEffect(highAction.TargetVfx, targetCharacter.transform.position + pos, Quaternion.identity, null, null);
+                        EffectManager.CreateEffectAndReturnEffect(highAction.TargetVfx, targetCharacter.transform.position + pos, Quaternion.identity, null, null);
                     }
                     break;
                 }
@@ -673,41 +671,40 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 TriggerAction.Keywords.Add(baseAction.values[0]);
                 break;
             case "TA_AddCondition":
-                num = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, TriggerAction);
-                HighAction newParam = HighActionDictionary.GetNewParam(num);
-                newParam.BuffDuration = AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                targetCharacter.characterInBattleModel.AddListener(newParam, sourceCharacter, targetCharacter, TriggerCard);
+                conditionID = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, TriggerAction);
+                HighAction condition = HighActionDictionary.GetNewParam(conditionID);
+                condition.BuffDuration = AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                targetCharacter.characterInBattleModel.AddListener(condition, sourceCharacter, targetCharacter, TriggerCard);
                 break;
             case "TA_AddAction":
                 {
                     // values is read in blocks of 8 table fields, one action per block; a trailing
                     // block shorter than 8 is ignored. Example: 20 values give two actions, and
                     // the last 4 values are dropped.
-                    int num2 = 8;
-                    for (int j = 0; j < baseAction.values.Length; j += num2)
+                    int blockSize = 8;
+                    for (int j = 0; j < baseAction.values.Length; j += blockSize)
                     {
-                        if (baseAction.values.Length >= j + num2)
+                        if (baseAction.values.Length >= j + blockSize)
                         {
-                            string[] array = baseAction.values.Skip(j).Take(num2).ToArray();
-                            HighAction highAction2 = ReadTable.BuildHighAction(array);
-                            if (highAction2.WorkTriggerName == TB_None)
+                            string[] block = baseAction.values.Skip(j).Take(blockSize).ToArray();
+                            HighAction blockAction = ReadTable.BuildHighAction(block);
+                            if (blockAction.WorkTriggerName == TB_None)
                             {
                                 // An immediate action is run with the target acting as both source
                                 // and selection, and nothing waits for it to finish.
-                                StartCoroutine(InterPreterHighAction(highAction2, targetCharacter, targetCharacter, TriggerCard, highAction2, null));
+                                StartCoroutine(InterPreterHighAction(blockAction, targetCharacter, targetCharacter, TriggerCard, blockAction, null));
                                 continue;
                             }
-                            CharacterView[] targetViews = BattleHelper.GetActionTarget(sourceCharacter, targetCharacter, highAction2.BuffTarget).ToArray();
-                            CharacterView[] array2 = targetViews;
-                            foreach (CharacterView characterView in array2)
+                            CharacterView[] targetViews = BattleHelper.GetActionTarget(sourceCharacter, targetCharacter, blockAction.BuffTarget).ToArray();
+                            foreach (CharacterView characterView in targetViews)
                             {
                                 if (!(characterView == null))
                                 {
                                     // Each target gets its own instance built from the block, with
                                     // its own duration; field 1 of the block is the duration
                                     // formula.
-                                    HighAction buff = ReadTable.BuildHighAction(array);
-                                    buff.BuffDuration = AttributeInterPreter.ConvorStringToInt(array[1], sourceCharacter.characterInBattleModel, characterView.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                                    HighAction buff = ReadTable.BuildHighAction(block);
+                                    buff.BuffDuration = AttributeInterPreter.ConvorStringToInt(block[1], sourceCharacter.characterInBattleModel, characterView.characterInBattleModel, TriggerCard, highAction, TriggerAction);
                                     characterView.characterInBattleModel.AddListener(buff, sourceCharacter, characterView, TriggerCard, null);
                                 }
                             }
@@ -733,13 +730,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             CallBack();
             return;
         }
-        bool flag = false;
-        bool flag2 = false;
-        int num = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-        bool flag3 = true;
+        bool isMiss = false;
+        bool isCrit = false;
+        int amount = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+        bool showText = true;
         if (baseAction.values.Length > 1)
         {
-            flag3 = ((baseAction.values[1] == "1") ? true : false);
+            showText = baseAction.values[1] == "1";
         }
         switch (baseAction.name)
         {
@@ -748,9 +745,9 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     // For PlayVfx the amount picks where to play: 0 plays at the source and any
                     // other value at the target. values[1] is then the effect name and not the
                     // text flag.
-                    CharacterView characterView2 = ((num == 0) ? sourceCharacter : targetCharacter);
-                    Vector3 pos = new Vector3(0f, characterView2.CharacterImage.sprite.rect.height / 200f, -1f);
-                    EffectManager.CreateEffect(baseAction.values[1], characterView2.transform.position + pos, Quaternion.identity, null, null);
+                    CharacterView vfxTarget = ((amount == 0) ? sourceCharacter : targetCharacter);
+                    Vector3 pos = new Vector3(0f, vfxTarget.CharacterImage.sprite.rect.height / 200f, -1f);
+                    EffectManager.CreateEffect(baseAction.values[1], vfxTarget.transform.position + pos, Quaternion.identity, null, null);
                     break;
                 }
             case "TB_PlayAnimation":
@@ -758,31 +755,31 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 break;
             case "TB_Damage_Back":
                 // Back damage is dealt to the source, but the number pops up over the target.
-                sourceCharacter.characterInBattleModel.Damage(num);
-                if (flag3)
+                sourceCharacter.characterInBattleModel.Damage(amount);
+                if (showText)
                 {
-                    AdventureControl.ShowText(num.ToString(), Utils_Color.Damage_White, targetCharacter, 60);
+                    AdventureControl.ShowText(amount.ToString(), Utils_Color.Damage_White, targetCharacter, 60);
                 }
                 break;
             case "TB_Damage_Extra":
-                targetCharacter.characterInBattleModel.Damage(num);
-                if (flag3)
+                targetCharacter.characterInBattleModel.Damage(amount);
+                if (showText)
                 {
-                    AdventureControl.ShowText(num.ToString(), Utils_Color.Damage_White, targetCharacter, 60);
+                    AdventureControl.ShowText(amount.ToString(), Utils_Color.Damage_White, targetCharacter, 60);
                 }
                 break;
             case "TB_Damage_Skill":
                 if (highAction.Keywords.Contains("AK_TrueDamage"))
                 {
-                    targetCharacter.characterInBattleModel.Damage_True(num);
+                    targetCharacter.characterInBattleModel.Damage_True(amount);
                 }
                 else
                 {
-                    targetCharacter.characterInBattleModel.Damage(num);
+                    targetCharacter.characterInBattleModel.Damage(amount);
                 }
-                if (flag3)
+                if (showText)
                 {
-                    AdventureControl.ShowText(num.ToString(), Utils_Color.Damage_White, targetCharacter, 60);
+                    AdventureControl.ShowText(amount.ToString(), Utils_Color.Damage_White, targetCharacter, 60);
                 }
                 targetCharacter.PlayAnimation("Hurt");
                 break;
@@ -796,48 +793,48 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 targetCharacter.PlayAnimation("Hurt");
                 // Order matters: base amount, then melee modifiers, then crit doubling, then miss
                 // zeroing. Example: 5 becomes 7 after modifiers, 14 on a crit, 0 on a miss.
-                num = sourceCharacter.characterInBattleModel.GetMeleeAttackNum(num);
-                flag2 = BattleHelper.ChecckCrit(sourceCharacter, (TriggerCard == null) ? null : TriggerCard.Card, TriggerAction, 1);
-                num = (flag2 ? (num * 2) : num);
+                amount = sourceCharacter.characterInBattleModel.GetMeleeAttackNum(amount);
+                isCrit = BattleHelper.ChecckCrit(sourceCharacter, (TriggerCard == null) ? null : TriggerCard.Card, TriggerAction, 1);
+                amount = (isCrit ? (amount * 2) : amount);
                 if (highAction.Keywords.Contains("AK_Miss"))
                 {
-                    flag = true;
+                    isMiss = true;
                     // CrackShot on either the action or the card cancels Miss.
                     if (highAction.Keywords.Contains("AK_CrackShot") || highAction.Keywords.Contains("CK_CrackShot"))
                     {
-                        flag = false;
+                        isMiss = false;
                     }
                 }
-                if (flag)
+                if (isMiss)
                 {
-                    num = 0;
-                    if (flag3)
+                    amount = 0;
+                    if (showText)
                     {
                         AdventureControl.ShowText(LocalizationManager.GetParam("UI_Text_Miss"), Utils_Color.Damage_Black, targetCharacter, 60);
                     }
                 }
-                else if (flag3)
+                else if (showText)
                 {
-                    AdventureControl.ShowText(num.ToString(), (flag2 ? Utils_Color.Damage_Orgine : Utils_Color.Damage_White), targetCharacter, (!flag2) ? 60 : 120);
+                    AdventureControl.ShowText(amount.ToString(), (isCrit ? Utils_Color.Damage_Orgine : Utils_Color.Damage_White), targetCharacter, (!isCrit) ? 60 : 120);
                 }
                 // The final dealt number is stored on the action so later base actions and data
                 // records can read it.
-                highAction.currentWordActionValue = num;
+                highAction.currentWordActionValue = amount;
                 if (sourceCharacter == BattleHelper.GetHeroView() && targetCharacter != BattleHelper.GetHeroView())
                 {
                     // Only hero hits on a non-hero count toward achievements; a missed hit counts
                     // as 0.
-                    SingletonComponent<AchievementControl>.Instance.MakeAttack(num);
+                    SingletonComponent<AchievementControl>.Instance.MakeAttack(amount);
                 }
                 if (highAction.Keywords.Contains("AK_TrueDamage"))
                 {
-                    targetCharacter.characterInBattleModel.Damage_True(num);
+                    targetCharacter.characterInBattleModel.Damage_True(amount);
                 }
                 else
                 {
-                    targetCharacter.characterInBattleModel.Damage(num);
+                    targetCharacter.characterInBattleModel.Damage(amount);
                 }
-                if (flag2 && !flag)
+                if (isCrit && !isMiss)
                 {
                     sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.Crit, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 }
@@ -845,7 +842,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.Melee_AttackAfter, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 // The target's "after" events are skipped on a miss, but the attacker's still
                 // fire.
-                if (!flag)
+                if (!isMiss)
                 {
                     targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.BeAttackedAfter, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                     targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.Melee_BeAttackedAfter, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
@@ -858,107 +855,107 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.Range_BeAttacked, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 targetCharacter.PlayAnimation("Hurt");
                 // Same sequence as melee but with ranged modifiers and crit type 2.
-                num = sourceCharacter.characterInBattleModel.GetRangeAttackNum(num);
-                flag2 = BattleHelper.ChecckCrit(sourceCharacter, (TriggerCard == null) ? null : TriggerCard.Card, TriggerAction, 2);
-                num = (flag2 ? (num * 2) : num);
+                amount = sourceCharacter.characterInBattleModel.GetRangeAttackNum(amount);
+                isCrit = BattleHelper.ChecckCrit(sourceCharacter, (TriggerCard == null) ? null : TriggerCard.Card, TriggerAction, 2);
+                amount = (isCrit ? (amount * 2) : amount);
                 if (highAction.Keywords.Contains("AK_Miss"))
                 {
-                    flag = true;
+                    isMiss = true;
                     if (highAction.Keywords.Contains("AK_CrackShot") || highAction.Keywords.Contains("CK_CrackShot"))
                     {
-                        flag = false;
+                        isMiss = false;
                     }
                 }
-                if (flag)
+                if (isMiss)
                 {
-                    num = 0;
-                    if (flag3)
+                    amount = 0;
+                    if (showText)
                     {
                         AdventureControl.ShowText(LocalizationManager.GetParam("UI_Text_Miss"), Utils_Color.Damage_Black, targetCharacter, 60);
                     }
                 }
-                else if (flag3)
+                else if (showText)
                 {
-                    AdventureControl.ShowText(num.ToString(), (flag2 ? Utils_Color.Damage_Orgine : Utils_Color.Damage_White), targetCharacter, (!flag2) ? 60 : 120);
+                    AdventureControl.ShowText(amount.ToString(), (isCrit ? Utils_Color.Damage_Orgine : Utils_Color.Damage_White), targetCharacter, (!isCrit) ? 60 : 120);
                 }
-                highAction.currentWordActionValue = num;
+                highAction.currentWordActionValue = amount;
                 if (sourceCharacter == BattleHelper.GetHeroView() && targetCharacter != BattleHelper.GetHeroView())
                 {
-                    SingletonComponent<AchievementControl>.Instance.MakeAttack(num);
+                    SingletonComponent<AchievementControl>.Instance.MakeAttack(amount);
                 }
                 if (highAction.Keywords.Contains("AK_TrueDamage"))
                 {
-                    targetCharacter.characterInBattleModel.Damage_True(num);
+                    targetCharacter.characterInBattleModel.Damage_True(amount);
                 }
                 else
                 {
-                    targetCharacter.characterInBattleModel.Damage(num);
+                    targetCharacter.characterInBattleModel.Damage(amount);
                 }
-                if (flag2 && !flag)
+                if (isCrit && !isMiss)
                 {
                     sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.Crit, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 }
                 sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.AttackAfter, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.Range_AttackAfter, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
-                if (!flag)
+                if (!isMiss)
                 {
                     targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.BeAttackedAfter, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                     targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.Range_BeAttackedAfter, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 }
                 break;
             case "TB_SetHealthMax":
-                num = targetCharacter.characterInBattleModel.GetHealthNum(num);
+                amount = targetCharacter.characterInBattleModel.GetHealthNum(amount);
                 // The maximum is changed by the difference, so the result equals the modified
                 // target. Example: max 30 and target 40 changes it by +10. The bar is then rebuilt
                 // with the new maximum.
-                targetCharacter.characterInBattleModel.health.ChangeMaxValue(num - targetCharacter.characterInBattleModel.health.GetMaxValue());
-                highAction.currentWordActionValue = num;
+                targetCharacter.characterInBattleModel.health.ChangeMaxValue(amount - targetCharacter.characterInBattleModel.health.GetMaxValue());
+                highAction.currentWordActionValue = amount;
                 targetCharacter.healthBar.InitCharacterStateBar(targetCharacter.tag == "Hero", targetCharacter.characterInBattleModel.health.GetMaxValue(), targetCharacter.characterInBattleModel.health.GetValue());
                 break;
             case "TB_AddHealth":
-                num = targetCharacter.characterInBattleModel.GetHealthNum(num);
-                targetCharacter.characterInBattleModel.ChangeHealth(num);
+                amount = targetCharacter.characterInBattleModel.GetHealthNum(amount);
+                targetCharacter.characterInBattleModel.ChangeHealth(amount);
                 targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.AddHealth, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
-                highAction.currentWordActionValue = num;
-                if (flag3)
+                highAction.currentWordActionValue = amount;
+                if (showText)
                 {
-                    AdventureControl.ShowText("+" + num, Utils_Color.Damage_Green, targetCharacter, 60);
+                    AdventureControl.ShowText("+" + amount, Utils_Color.Damage_Green, targetCharacter, 60);
                 }
                 break;
             case "TB_LoseHealth":
                 // LoseHealth and LoseArmor skip the health and armor modifiers that AddHealth and
                 // AddArmor apply.
-                targetCharacter.characterInBattleModel.ChangeHealth(-num);
+                targetCharacter.characterInBattleModel.ChangeHealth(-amount);
                 targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.LoseHealth, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
-                highAction.currentWordActionValue = num;
-                if (flag3)
+                highAction.currentWordActionValue = amount;
+                if (showText)
                 {
-                    AdventureControl.ShowText("-" + num, Utils_Color.White, targetCharacter, 60);
+                    AdventureControl.ShowText("-" + amount, Utils_Color.White, targetCharacter, 60);
                 }
                 break;
             case "TB_AddArmor":
-                num = targetCharacter.characterInBattleModel.GetArmorNum(num);
-                targetCharacter.characterInBattleModel.ChangeArmor(num);
-                highAction.currentWordActionValue = num;
+                amount = targetCharacter.characterInBattleModel.GetArmorNum(amount);
+                targetCharacter.characterInBattleModel.ChangeArmor(amount);
+                highAction.currentWordActionValue = amount;
                 targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.AddArmor, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 break;
             case "TB_LoseArmor":
-                targetCharacter.characterInBattleModel.ChangeArmor(-num);
-                highAction.currentWordActionValue = num;
+                targetCharacter.characterInBattleModel.ChangeArmor(-amount);
+                highAction.currentWordActionValue = amount;
                 targetCharacter.characterInBattleModel.EventListener(EventTriggerEnum.LoseArmor, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
                 break;
             case "TB_MeleeAttackbase":
-                targetCharacter.characterInBattleModel.MeleeAttackbase += num;
+                targetCharacter.characterInBattleModel.MeleeAttackbase += amount;
                 targetCharacter.characterInBattleModel.UpdateActionView();
                 break;
             case "TB_RangeAttackbase":
-                targetCharacter.characterInBattleModel.RangeAttackbase += num;
+                targetCharacter.characterInBattleModel.RangeAttackbase += amount;
                 targetCharacter.characterInBattleModel.UpdateActionView();
                 break;
             case "TB_AddAttackbase":
                 // AddAttackbase raises both melee and ranged base by the same amount.
-                targetCharacter.characterInBattleModel.MeleeAttackbase += num;
-                targetCharacter.characterInBattleModel.RangeAttackbase += num;
+                targetCharacter.characterInBattleModel.MeleeAttackbase += amount;
+                targetCharacter.characterInBattleModel.RangeAttackbase += amount;
                 targetCharacter.characterInBattleModel.UpdateActionView();
                 break;
             case "TB_Dizziness":
@@ -992,8 +989,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 break;
             case "TC_CloneCard":
                 {
-                    int value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    BattleCardState nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value0);
+                    int stateValue = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                    BattleCardState nextState = (BattleCardState)stateValue;
                     // The clone is a fresh copy from the table at its base definition, so upgrades
                     // made in battle are kept only when the ID itself changed.
                     ViewBase<BattleDeckView>.Instance.AddOneNewCardNoEvent(CardDictionary.GetNewParam(TriggerCard.Card.ID), nextState, CallBack);
@@ -1008,13 +1005,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 break;
             case "TC_ChangeCardState":
                 {
-                    int value0_ccs = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    int value0_ = AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    BattleCardModel battleCardModel = ViewBase<BattleDeckView>.Instance.GetAllCard().Find((BattleCardModel x) => x.DeckID == value0_ccs);
+                    int deckID = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                    int stateValue = AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                    BattleCardModel battleCardModel = ViewBase<BattleDeckView>.Instance.GetAllCard().Find((BattleCardModel x) => x.DeckID == deckID);
                     if (battleCardModel != null)
                     {
-                        BattleCardState nextState2 = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value0_);
-                        ViewBase<BattleDeckView>.Instance.ChangeCardDeckState(battleCardModel, null, nextState2, null);
+                        BattleCardState nextState = (BattleCardState)stateValue;
+                        ViewBase<BattleDeckView>.Instance.ChangeCardDeckState(battleCardModel, null, nextState, null);
                     }
                     break;
                 }
@@ -1032,10 +1029,10 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
     private IEnumerator TD_Inter(BaseAction baseAction, HighAction highAction, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel TriggerCard, UnityEngine.Events.UnityAction CallBack, HighAction TriggerAction = null)
     {
         int value0 = 0;
-        int value = 0;
+        int value1 = 0;
         int value2 = 0;
         int value3 = 0;
-        int value0_ = 0;
+        int value4 = 0;
         BattleCardState nextState = BattleCardState.M_DECK;
         switch (baseAction.name)
         {
@@ -1044,8 +1041,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 break;
             case "TD_Deck_GetTheTop":
                 value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                value = Utils_Mathf.StrToInt(baseAction.values[1]);
-                nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value);
+                value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
+                nextState = (BattleCardState)value1;
                 // nextState is computed but not used; cards always go to DECK.
                 ViewBase<BattleDeckView>.Instance.DrawCardToOtherDeck(value0, BattleCardState.DECK, CallBack);
                 break;
@@ -1060,40 +1057,40 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TD_Hand_DropSomeCard":
                 {
                     value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    value = Utils_Mathf.StrToInt(baseAction.values[1]);
+                    value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
                     value3 = Utils_Mathf.StrToInt(baseAction.values[3]);
-                    value0_ = Utils_Mathf.StrToInt(baseAction.values[4]);
-                    List<CardView> list = ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value2, false);
+                    value4 = Utils_Mathf.StrToInt(baseAction.values[4]);
+                    List<CardView> cardViews = ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value2, false);
                     // In easy mode, when the count covers every eligible card, no choice is
                     // offered and all of them are discarded automatically.
-                    if (Global.EasyModel && value0 >= list.Count)
+                    if (Global.EasyModel && value0 >= cardViews.Count)
                     {
                         value3 = 0;
                     }
                     // The discard count is clamped to the eligible cards. When fewer are needed,
                     // random cards are removed until exactly value0 are left. Example: 5 eligible
                     // and 2 needed removes 3 at random.
-                    if (value0 > list.Count)
+                    if (value0 > cardViews.Count)
                     {
-                        value0 = list.Count;
+                        value0 = cardViews.Count;
                     }
-                    else if (value0 < list.Count)
+                    else if (value0 < cardViews.Count)
                     {
-                        int num = list.Count - value0;
-                        for (int i = 0; i < num; i++)
+                        int surplus = cardViews.Count - value0;
+                        for (int i = 0; i < surplus; i++)
                         {
-                            list.RemoveAt(Utils_Mathf.Range(0, list.Count));
+                            cardViews.RemoveAt(Utils_Mathf.Range(0, cardViews.Count));
                         }
                     }
                     if (value3 == 0)
                     {
-                        nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value0_);
-                        ViewBase<BattleDeckView>.Instance.DisCards(list.ToArray(), nextState, CallBack);
+                        nextState = (BattleCardState)value4;
+                        ViewBase<BattleDeckView>.Instance.DisCards(cardViews.ToArray(), nextState, CallBack);
                     }
                     else if (value0 > 0)
                     {
-                        ViewBase<PickCardView>.Instance.InitView(value0, value2, 10, value0_, CallBack);
+                        ViewBase<PickCardView>.Instance.InitView(value0, value2, 10, value4, CallBack);
                     }
                     else if (CallBack != null)
                     {
@@ -1101,7 +1098,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     }
                     // values[1] equal to 1 publishes the number actually discarded as the action's
                     // value.
-                    if (value == 1)
+                    if (value1 == 1)
                     {
                         highAction.currentWordActionValue = value0;
                     }
@@ -1112,40 +1109,40 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TD_Hand_Upgrade":
                 {
                     value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    value = Utils_Mathf.StrToInt(baseAction.values[1]);
+                    value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
                     value3 = Utils_Mathf.StrToInt(baseAction.values[3]);
-                    // value 6 means the hand. It uses the on-screen card views, either picked at
+                    // value1 6 means the hand. It uses the on-screen card views, either picked at
                     // random (value3 0) or chosen by the player.
-                    if (value == 6)
+                    if (value1 == 6)
                     {
                         if (value3 == 0)
                         {
-                            List<CardView> list2 = ViewBase<BattleDeckView>.Instance.ShowCanUpGradeCard(value2, false);
-                            if (value0 > list2.Count)
+                            List<CardView> cardViews = ViewBase<BattleDeckView>.Instance.ShowCanUpGradeCard(value2, false);
+                            if (value0 > cardViews.Count)
                             {
-                                value0 = list2.Count;
+                                value0 = cardViews.Count;
                             }
-                            else if (value0 < list2.Count)
+                            else if (value0 < cardViews.Count)
                             {
-                                int num2 = list2.Count - value0;
-                                for (int j = 0; j < num2; j++)
+                                int surplus = cardViews.Count - value0;
+                                for (int j = 0; j < surplus; j++)
                                 {
-                                    list2.RemoveAt(Utils_Mathf.Range(0, list2.Count));
+                                    cardViews.RemoveAt(Utils_Mathf.Range(0, cardViews.Count));
                                 }
                             }
-                            nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value);
-                            ViewBase<BattleDeckView>.Instance.UpGradeCard(list2.ToArray(), BattleCardState.M_HAND, nextState, CallBack);
+                            nextState = (BattleCardState)value1;
+                            ViewBase<BattleDeckView>.Instance.UpGradeCard(cardViews.ToArray(), BattleCardState.M_HAND, nextState, CallBack);
                         }
                         else
                         {
-                            ViewBase<PickCardView>.Instance.InitView(value0, value2, 11, value, CallBack);
+                            ViewBase<PickCardView>.Instance.InitView(value0, value2, 11, value1, CallBack);
                         }
                     }
                     else
                     {
                         List<BattleCardModel> targetCards = null;
-                        switch (value)
+                        switch (value1)
                         {
                             case 5:
                                 targetCards = ViewBase<BattleDeckView>.Instance.GetAllDeckCard();
@@ -1173,13 +1170,13 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                             {
                                 if (value0 < targetCards.Count)
                                 {
-                                    int num3 = targetCards.Count - value0;
-                                    for (int j = 0; j < num3; j++)
+                                    int surplus = targetCards.Count - value0;
+                                    for (int j = 0; j < surplus; j++)
                                     {
                                         targetCards.RemoveAt(Utils_Mathf.Range(0, targetCards.Count));
                                     }
                                 }
-                                nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value);
+                                nextState = (BattleCardState)value1;
                                 foreach (BattleCardModel item in targetCards)
                                 {
                                     // Upgrading replaces the card definition in place, so the card
@@ -1209,11 +1206,10 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     // of the chosen type.
                     value0 = 1;
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
-                    value0_ = Utils_Mathf.StrToInt(baseAction.values[4]);
-                    int count2 = BattleDeckView.GetCardInListByType(ViewBase<BattleDeckView>.Instance.GetAllHandCard(), value2).Count;
-                    if (count2 > 0)
+                    value4 = Utils_Mathf.StrToInt(baseAction.values[4]);
+                    if (BattleDeckView.GetCardInListByType(ViewBase<BattleDeckView>.Instance.GetAllHandCard(), value2).Count > 0)
                     {
-                        ViewBase<PickCardView>.Instance.InitView(value0, value2, 12, value0_, CallBack);
+                        ViewBase<PickCardView>.Instance.InitView(value0, value2, 12, value4, CallBack);
                     }
                     else if (CallBack != null)
                     {
@@ -1225,14 +1221,14 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 {
                     value0 = 2;
                     value2 = AttributeInterPreter.ConvorStringToInt(baseAction.values[2], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    List<CardView> list3 = ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value2, false);
-                    value0_ = Utils_Mathf.StrToInt(baseAction.values[4]);
+                    List<CardView> cardViews = ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value2, false);
+                    value4 = Utils_Mathf.StrToInt(baseAction.values[4]);
                     // Fusion needs at least two eligible cards; only then are they highlighted and
                     // the picker opened.
-                    if (list3.Count >= 2)
+                    if (cardViews.Count >= 2)
                     {
                         ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value2, true);
-                        ViewBase<PickCardView>.Instance.InitView(value0, value2, 13, value0_, CallBack);
+                        ViewBase<PickCardView>.Instance.InitView(value0, value2, 13, value4, CallBack);
                     }
                     else if (CallBack != null)
                     {
@@ -1243,8 +1239,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TD_Common_AddNewCardForever":
                 {
                     value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    value = Utils_Mathf.StrToInt(baseAction.values[1]);
-                    nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value);
+                    value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
+                    nextState = (BattleCardState)value1;
                     BattleCardModel card = new BattleCardModel(CardDictionary.GetNewParam(value0), BattleCardState.MIDDLE, true);
                     ViewBase<BattleDeckView>.Instance.AddOneNewCard(card, nextState, CallBack);
                     // Also added to the adventure deck, so the card stays after this battle ends.
@@ -1253,8 +1249,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 }
             case "TD_Common_AddNewCard":
                 value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                value0_ = Utils_Mathf.StrToInt(baseAction.values[4]);
-                nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value0_);
+                value4 = Utils_Mathf.StrToInt(baseAction.values[4]);
+                nextState = (BattleCardState)value4;
                 ViewBase<BattleDeckView>.Instance.AddOneNewCard(new BattleCardModel(CardDictionary.GetNewParam(value0), BattleCardState.MIDDLE), nextState, CallBack);
                 break;
             case "TD_Common_AddNewCardByRandom":
@@ -1262,8 +1258,8 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
                     value3 = Utils_Mathf.StrToInt(baseAction.values[3]);
-                    value0_ = Utils_Mathf.StrToInt(baseAction.values[4]);
-                    nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value0_);
+                    value4 = Utils_Mathf.StrToInt(baseAction.values[4]);
+                    nextState = (BattleCardState)value4;
                     // The callback fires only after all value0 cards have been added; with value0
                     // 0 it relies on WaitAllFinishHandle to fire at once.
                     WaitAllFinishHandle waitFinish = new WaitAllFinishHandle(CallBack, value0);
@@ -1277,36 +1273,36 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TD_Common_GetOneCard":
                 {
                     value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    value = Utils_Mathf.StrToInt(baseAction.values[1]);
+                    value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
                     value3 = Utils_Mathf.StrToInt(baseAction.values[3]);
-                    List<BattleCardModel> list4 = null;
-                    switch (value)
+                    List<BattleCardModel> targetCards = null;
+                    switch (value1)
                     {
                         case 5:
-                            list4 = ViewBase<BattleDeckView>.Instance.GetAllDeckCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllDeckCard();
                             break;
                         case 6:
-                            list4 = ViewBase<BattleDeckView>.Instance.GetAllHandCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllHandCard();
                             break;
                         case 7:
-                            list4 = ViewBase<BattleDeckView>.Instance.GetAllDisCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllDisCard();
                             break;
                         case 10:
-                            list4 = ViewBase<BattleDeckView>.Instance.GetAllCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllCard();
                             break;
                     }
-                    nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value2);
-                    list4 = BattleDeckView.GetCardInListByType(list4, value0);
-                    if (list4.Count > 0)
+                    nextState = (BattleCardState)value2;
+                    targetCards = BattleDeckView.GetCardInListByType(targetCards, value0);
+                    if (targetCards.Count > 0)
                     {
                         if (value3 == 0)
                         {
-                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(list4, 5, 1, nextState, CallBack);
+                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(targetCards, 5, 1, nextState, CallBack);
                         }
                         else
                         {
-                            ViewBase<BattleDeckView>.Instance.ChangeCardDeckState(list4[Utils_Mathf.Range(0, list4.Count)], null, nextState, CallBack);
+                            ViewBase<BattleDeckView>.Instance.ChangeCardDeckState(targetCards[Utils_Mathf.Range(0, targetCards.Count)], null, nextState, CallBack);
                         }
                     }
                     else if (CallBack != null)
@@ -1318,32 +1314,32 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TD_Common_ChangeCardState":
                 {
                     value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    value = Utils_Mathf.StrToInt(baseAction.values[1]);
+                    value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
-                    List<BattleCardModel> list5 = null;
-                    switch (value)
+                    List<BattleCardModel> targetCards = null;
+                    switch (value1)
                     {
                         case 5:
-                            list5 = ViewBase<BattleDeckView>.Instance.GetAllDeckCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllDeckCard();
                             break;
                         case 6:
-                            list5 = ViewBase<BattleDeckView>.Instance.GetAllHandCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllHandCard();
                             break;
                         case 7:
-                            list5 = ViewBase<BattleDeckView>.Instance.GetAllDisCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllDisCard();
                             break;
                         case 10:
-                            list5 = ViewBase<BattleDeckView>.Instance.GetAllCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllCard();
                             break;
                     }
-                    nextState = (BattleCardState)System.Enum.ToObject(typeof(BattleCardState), value2);
+                    nextState = (BattleCardState)value2;
                     if (value0 < 1)
                     {
                         // A deck ID below 1 falls back to the card ID set on SourceCard, the part
                         // after the underscore in "cardID_deckID".
                         value0 = int.Parse(highAction.SourceCard.Split('_')[1]);
                     }
-                    BattleCardModel battleCardModel = list5.Find((BattleCardModel x) => x.DeckID == value0);
+                    BattleCardModel battleCardModel = targetCards.Find((BattleCardModel x) => x.DeckID == value0);
                     if (battleCardModel != null)
                     {
                         ViewBase<BattleDeckView>.Instance.ChangeCardDeckState(battleCardModel, null, nextState, CallBack);
@@ -1357,71 +1353,71 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
             case "TD_FreeAmmo":
                 {
                     value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    value = Utils_Mathf.StrToInt(baseAction.values[1]);
+                    value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
                     value3 = Utils_Mathf.StrToInt(baseAction.values[3]);
-                    value0_ = Utils_Mathf.StrToInt(baseAction.values[4]);
-                    int value4 = AttributeInterPreter.ConvorStringToInt(baseAction.values[5], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                    List<BattleCardModel> list6 = null;
-                    switch (value)
+                    value4 = Utils_Mathf.StrToInt(baseAction.values[4]);
+                    int value5 = AttributeInterPreter.ConvorStringToInt(baseAction.values[5], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+                    List<BattleCardModel> targetCards = null;
+                    switch (value1)
                     {
                         case 5:
-                            list6 = ViewBase<BattleDeckView>.Instance.GetAllDeckCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllDeckCard();
                             break;
                         case 6:
-                            list6 = ViewBase<BattleDeckView>.Instance.GetAllHandCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllHandCard();
                             break;
                         case 7:
-                            list6 = ViewBase<BattleDeckView>.Instance.GetAllDisCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllDisCard();
                             break;
                         case 10:
-                            list6 = ViewBase<BattleDeckView>.Instance.GetAllCard();
+                            targetCards = ViewBase<BattleDeckView>.Instance.GetAllCard();
                             break;
                     }
-                    list6 = BattleDeckView.GetCardInListByType(list6, value2);
+                    targetCards = BattleDeckView.GetCardInListByType(targetCards, value2);
                     // value3 0 lets the player choose through the dialog; the callback below is
                     // fired only once the dialog has closed, after the player has chosen.
-                    if (value3 == 0 && list6.Count > 0)
+                    if (value3 == 0 && targetCards.Count > 0)
                     {
-                        if (value0 > list6.Count)
+                        if (value0 > targetCards.Count)
                         {
-                            value0 = list6.Count;
+                            value0 = targetCards.Count;
                         }
-                        if (value0_ == 0)
+                        if (value4 == 0)
                         {
-                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(list6, 11, value0, value4, CallBack);
+                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(targetCards, 11, value0, value5, CallBack);
                         }
                         else
                         {
-                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(list6, 12, value0, value4, CallBack);
+                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(targetCards, 12, value0, value5, CallBack);
                         }
                         yield return new WaitUntil(() => !ViewBase<UpgradeOrRemoveCardsView>.isInit);
                     }
                     else
                     {
-                        if (value0 > list6.Count)
+                        if (value0 > targetCards.Count)
                         {
-                            value0 = list6.Count;
+                            value0 = targetCards.Count;
                         }
-                        else if (value0 < list6.Count)
+                        else if (value0 < targetCards.Count)
                         {
-                            int num4 = list6.Count - value0;
-                            for (int j = 0; j < num4; j++)
+                            int surplus = targetCards.Count - value0;
+                            for (int j = 0; j < surplus; j++)
                             {
-                                list6.RemoveAt(Utils_Mathf.Range(0, list6.Count));
+                                targetCards.RemoveAt(Utils_Mathf.Range(0, targetCards.Count));
                             }
                         }
-                        foreach (BattleCardModel item2 in list6)
+                        foreach (BattleCardModel card in targetCards)
                         {
-                            // value0_ 0 gives temporary free ammo; any other value gives permanent
+                            // value4 0 gives temporary free ammo; any other value gives permanent
                             // free ammo.
-                            if (value0_ == 0)
+                            if (value4 == 0)
                             {
-                                item2.FreeAmmoTem = value4;
+                                card.FreeAmmoTem = value5;
                             }
                             else
                             {
-                                item2.FreeAmmo = value4;
+                                card.FreeAmmo = value5;
                             }
                         }
                     }
@@ -1433,12 +1429,12 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 }
             case "TD_Transform":
                 value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-                value = Utils_Mathf.StrToInt(baseAction.values[1]);
+                value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
                 value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
                 if (ViewBase<BattleDeckView>.Instance.GetAllHandCard().Count > 0)
                 {
-                    ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value, true);
-                    ViewBase<PickCardView>.Instance.InitView(value0, value, 14, 6, CallBack);
+                    ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value1, true);
+                    ViewBase<PickCardView>.Instance.InitView(value0, value1, 14, 6, CallBack);
                     // Set after InitView so the third picker value holds the transform parameter.
                     ViewBase<PickCardView>.Instance.values[2] = value2;
                 }
@@ -1472,24 +1468,24 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 break;
             case "TE_UpdateCharacter":
                 {
-                    Character newParam = CharacterDictionary.GetNewParam(Utils_Mathf.StrToInt(baseAction.values[0]));
-                    targetCharacter.CharacterImage.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite(newParam.SpritePackage, newParam.Sprite);
+                    Character character = CharacterDictionary.GetNewParam(Utils_Mathf.StrToInt(baseAction.values[0]));
+                    targetCharacter.CharacterImage.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite(character.SpritePackage, character.Sprite);
                     break;
                 }
             case "TE_UpgradeCharacter":
                 {
-                    Enemy newParam2 = EnemyDictionary.GetNewParam(Utils_Mathf.StrToInt(baseAction.values[0]));
-                    targetCharacter.gameObject.GetComponent<EnemyControl>().SetEnemy(newParam2);
-                    Character newParam3 = CharacterDictionary.GetNewParam(newParam2.CharacherID);
-                    targetCharacter.CharacterImage.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite(newParam3.SpritePackage, newParam3.Sprite);
-                    if (newParam2.CharacterAbilitys != null)
+                    Enemy enemy = EnemyDictionary.GetNewParam(Utils_Mathf.StrToInt(baseAction.values[0]));
+                    targetCharacter.gameObject.GetComponent<EnemyControl>().SetEnemy(enemy);
+                    Character character = CharacterDictionary.GetNewParam(enemy.CharacherID);
+                    targetCharacter.CharacterImage.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite(character.SpritePackage, character.Sprite);
+                    if (enemy.CharacterAbilitys != null)
                     {
-                        StartCoroutine(InterPreterMultiHighAction(newParam2.CharacterAbilitys, targetCharacter, targetCharacter, null, null));
+                        StartCoroutine(InterPreterMultiHighAction(enemy.CharacterAbilitys, targetCharacter, targetCharacter, null, null));
                     }
                     targetCharacter.characterInBattleModel.UpdateActionView();
                     // The action icon sits above the new sprite: height over 100 plus 0.8 units,
                     // plus the character's own offset.
-                    targetCharacter.acionIcon.transform.localPosition = new Vector2(0f, targetCharacter.CharacterImage.sprite.rect.height / 100f + 0.8f) + newParam3.ActionIconPos;
+                    targetCharacter.acionIcon.transform.localPosition = new Vector2(0f, targetCharacter.CharacterImage.sprite.rect.height / 100f + 0.8f) + character.ActionIconPos;
                     break;
                 }
             case "TE_InsertAction":
@@ -1518,18 +1514,18 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                 break;
             case "TE_EnemyFriend":
                 {
-                    int num = -1;
+                    int emptySlot = -1;
                     // Scans from slot 2 down to 0, so the lowest empty slot wins.
                     for (int j = 2; j >= 0; j--)
                     {
                         if (BattleHelper.EnemySetViews[j] == null)
                         {
-                            num = j;
+                            emptySlot = j;
                         }
                     }
-                    if (num > -1)
+                    if (emptySlot > -1)
                     {
-                        CharacterView characterView = SingletonComponent<BattleControl>.Instance.InsEnemy(num, EnemyDictionary.GetNewParam(Utils_Mathf.StrToInt(baseAction.values[0])), AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction), AttributeInterPreter.ConvorStringToInt(baseAction.values[2], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction));
+                        CharacterView characterView = SingletonComponent<BattleControl>.Instance.InsEnemy(emptySlot, EnemyDictionary.GetNewParam(Utils_Mathf.StrToInt(baseAction.values[0])), AttributeInterPreter.ConvorStringToInt(baseAction.values[1], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction), AttributeInterPreter.ConvorStringToInt(baseAction.values[2], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction));
                         SingletonComponent<BattleControl>.Instance.InterPreterMultiHighAction(EnemyDictionary.GetNewParam(Utils_Mathf.StrToInt(baseAction.values[0])).CharacterAbilitys, characterView, characterView, null, null);
                     }
                     break;
@@ -1576,16 +1572,16 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
     /// </summary>
     private void TH_Inter(BaseAction baseAction, HighAction highAction, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel TriggerCard, UnityEngine.Events.UnityAction CallBack, HighAction TriggerAction = null)
     {
-        int num = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+        int amount = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
         switch (baseAction.name)
         {
             case "TH_AddAmmo":
                 sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.AddAmmo, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
-                SingletonComponent<BattleControl>.Instance.Ammo.ChangeValue(num);
+                SingletonComponent<BattleControl>.Instance.Ammo.ChangeValue(amount);
                 break;
             case "TH_LoseAmmo":
                 sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.LoseAmmo, sourceCharacter, targetCharacter, TriggerCard, TriggerAction);
-                SingletonComponent<BattleControl>.Instance.Ammo.ChangeValue(-num);
+                SingletonComponent<BattleControl>.Instance.Ammo.ChangeValue(-amount);
                 break;
             case "TH_UseAmmo":
                 {
@@ -1593,38 +1589,38 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     // how much was spent.
                     HighAction eventAction = new HighAction
                     {
-                        currentWordActionValue = num
+                        currentWordActionValue = amount
                     };
                     sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.UseAmmo, sourceCharacter, targetCharacter, TriggerCard, eventAction);
-                    SingletonComponent<BattleControl>.Instance.Ammo.ChangeValue(-num);
+                    SingletonComponent<BattleControl>.Instance.Ammo.ChangeValue(-amount);
                     break;
                 }
             case "TH_AddMoney":
-                SingletonComponent<AdventureControl>.Instance.ChangeCoin(num);
-                highAction.currentWordActionValue = num;
+                SingletonComponent<AdventureControl>.Instance.ChangeCoin(amount);
+                highAction.currentWordActionValue = amount;
                 break;
             case "TH_LoseMoney":
-                SingletonComponent<AdventureControl>.Instance.ChangeCoin(-num);
-                highAction.currentWordActionValue = num;
+                SingletonComponent<AdventureControl>.Instance.ChangeCoin(-amount);
+                highAction.currentWordActionValue = amount;
                 break;
             case "TH_ReplcaeRelics":
                 {
                     int oldID = Utils_Mathf.StrToInt(baseAction.values[0]);
                     int replaceID = Utils_Mathf.StrToInt(baseAction.values[1]);
-                    Relics relics3 = AdventureData.Relics.Find((Relics x) => x.ID == oldID);
-                    if (relics3 != null)
+                    Relics relics = AdventureData.Relics.Find((Relics x) => x.ID == oldID);
+                    if (relics != null)
                     {
-                        AdventureData.Relics[AdventureData.Relics.IndexOf(relics3)] = RelicsDictionary.GetParam(replaceID);
+                        AdventureData.Relics[AdventureData.Relics.IndexOf(relics)] = RelicsDictionary.GetParam(replaceID);
                     }
                     break;
                 }
             case "TH_RemoveRelics":
                 {
                     int removeID = Utils_Mathf.StrToInt(baseAction.values[0]);
-                    Relics relics2 = AdventureData.Relics.Find((Relics x) => x.ID == removeID);
-                    if (relics2 != null)
+                    Relics relics = AdventureData.Relics.Find((Relics x) => x.ID == removeID);
+                    if (relics != null)
                     {
-                        AdventureData.Relics.Remove(relics2);
+                        AdventureData.Relics.Remove(relics);
                     }
                     break;
                 }
@@ -1741,75 +1737,75 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
     /// Pushes (right) or pulls (left) an enemy one slot along three fixed positions spaced 4.05
     /// units apart. Dead enemies do not move.
     /// </summary>
-    private void MoveEnemy(bool isPush, CharacterView characterView1)
+    private void MoveEnemy(bool isPush, CharacterView enemyView)
     {
-        if (characterView1.characterInBattleModel.health.GetValue() <= 0)
+        if (enemyView.characterInBattleModel.health.GetValue() <= 0)
         {
             return;
         }
-        Vector3[] array = new Vector3[3];
-        for (int i = 0; i < array.Length; i++)
+        Vector3[] slotPositions = new Vector3[3];
+        for (int i = 0; i < slotPositions.Length; i++)
         {
-            array[i] = new Vector3(-1.2f + (float)i * 4.05f, -1.1f, 0f);
+            slotPositions[i] = new Vector3(-1.2f + i * 4.05f, -1.1f, 0f);
         }
-        Vector3 vector = (isPush ? new Vector3(0.5f, 0f, 0f) : new Vector3(-0.5f, 0f, 0f));
-        int index = BattleHelper.EnemySetViews.IndexOf(characterView1);
-        if (!characterView1.characterInBattleModel.CanMove)
+        Vector3 nudge = (isPush ? new Vector3(0.5f, 0f, 0f) : new Vector3(-0.5f, 0f, 0f));
+        int index = BattleHelper.EnemySetViews.IndexOf(enemyView);
+        if (!enemyView.characterInBattleModel.CanMove)
         {
-            characterView1.PlayAnimation("BeAttack");
+            enemyView.PlayAnimation("BeAttack");
         }
         else if ((isPush && index == 2) || (!isPush && index == 0))
         {
-            Tweener tweener = characterView1.transform.DOMove(array[index] + vector, 0.3f);
-            characterView1.characterInBattleModel.Damage_True(3);
-            AdventureControl.ShowText(3.ToString(), Utils_Color.Damage_Black, characterView1);
+            Tweener tweener = enemyView.transform.DOMove(slotPositions[index] + nudge, 0.3f);
+            enemyView.characterInBattleModel.Damage_True(3);
+            AdventureControl.ShowText(3.ToString(), Utils_Color.Damage_Black, enemyView);
             tweener.OnComplete(delegate
             {
-                characterView1.transform.DOMove(array[index], 0.2f);
+                enemyView.transform.DOMove(slotPositions[index], 0.2f);
             });
         }
         else
         {
-            int num = (isPush ? (index + 1) : (index - 1));
-            CharacterView characterView2 = BattleHelper.EnemySetViews[num];
-            if (characterView2 != null)
+            int nextIndex = (isPush ? (index + 1) : (index - 1));
+            CharacterView neighbour = BattleHelper.EnemySetViews[nextIndex];
+            if (neighbour != null)
             {
-                if (characterView2.characterInBattleModel.CanMove)
+                if (neighbour.characterInBattleModel.CanMove)
                 {
                     // Slots are swapped in the array before the tween runs, so the logical order
                     // changes at once.
-                    BattleHelper.EnemySetViews[num] = characterView1;
-                    BattleHelper.EnemySetViews[index] = characterView2;
-                    Tweener tweener2 = characterView1.transform.DOMove(array[num] + vector, 0.3f);
+                    BattleHelper.EnemySetViews[nextIndex] = enemyView;
+                    BattleHelper.EnemySetViews[index] = neighbour;
+                    Tweener tweener2 = enemyView.transform.DOMove(slotPositions[nextIndex] + nudge, 0.3f);
                     tweener2.OnComplete(delegate
                     {
-                        characterView1.transform.DOMove(array[num], 0.2f);
-                        characterView2.transform.DOMove(array[index], 0.2f);
+                        enemyView.transform.DOMove(slotPositions[nextIndex], 0.2f);
+                        neighbour.transform.DOMove(slotPositions[index], 0.2f);
                     });
                 }
                 else
                 {
                     // A blocker that cannot move stops the move; both take 3 true damage, and the
                     // mover snaps back to its slot.
-                    Tweener tweener3 = characterView1.transform.DOMove(array[num] - 3f * vector, 0.3f);
+                    Tweener tweener3 = enemyView.transform.DOMove(slotPositions[nextIndex] - 3f * nudge, 0.3f);
                     tweener3.OnComplete(delegate
                     {
-                        characterView1.characterInBattleModel.Damage_True(3);
-                        AdventureControl.ShowText(3.ToString(), Utils_Color.Damage_Black, characterView1);
-                        characterView2.characterInBattleModel.Damage_True(3);
-                        AdventureControl.ShowText(3.ToString(), Utils_Color.Damage_Black, characterView2);
-                        characterView1.transform.DOMove(array[index], 0.2f);
+                        enemyView.characterInBattleModel.Damage_True(3);
+                        AdventureControl.ShowText(3.ToString(), Utils_Color.Damage_Black, enemyView);
+                        neighbour.characterInBattleModel.Damage_True(3);
+                        AdventureControl.ShowText(3.ToString(), Utils_Color.Damage_Black, neighbour);
+                        enemyView.transform.DOMove(slotPositions[index], 0.2f);
                     });
                 }
             }
             else
             {
-                BattleHelper.EnemySetViews[num] = characterView1;
-                BattleHelper.EnemySetViews[index] = characterView2;
-                Tweener tweener4 = characterView1.transform.DOMove(array[num] + vector, 0.3f);
+                BattleHelper.EnemySetViews[nextIndex] = enemyView;
+                BattleHelper.EnemySetViews[index] = neighbour;
+                Tweener tweener4 = enemyView.transform.DOMove(slotPositions[nextIndex] + nudge, 0.3f);
                 tweener4.OnComplete(delegate
                 {
-                    characterView1.transform.DOMove(array[num], 0.2f);
+                    enemyView.transform.DOMove(slotPositions[nextIndex], 0.2f);
                 });
             }
             // The living-enemy list is rebuilt in slot order after every move, so attack order
