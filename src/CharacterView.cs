@@ -112,34 +112,34 @@ public class CharacterView : MonoBehaviour
     /// <summary>
     /// 显示下回合所让的动作
     /// </summary>
-    /// <param name="het"></param>
-    public void ShowNextTurnAction(EnemyAction het)
+    /// <param name="enemyAction"></param>
+    public void ShowNextTurnAction(EnemyAction enemyAction)
     {
         //类型，数量（Num，±Damege）；
         int num = 0;
-        string numS = string.Empty;
+        string numText = string.Empty;
 
         //运用行动的是动作（0无， 1攻击， 2防御， 3强化， 4弱化， 5治疗，6抽卡，7特殊）
-        int at = 0;
-        var action = BattleHelper.GetMainAction(het.TurnActions, out at);
+        int intent = 0;
+        var action = BattleHelper.GetMainAction(enemyAction.TurnActions, out intent);
 
         // A type already set on the action wins; otherwise the computed one is stored on it so
         // later calls show the same intent.
-        if (het.actionType > 0)
+        if (enemyAction.actionType > 0)
         {
-            at = het.actionType;
+            intent = enemyAction.actionType;
         }
         else
         {
-            het.actionType = at;
+            enemyAction.actionType = intent;
         }
 
         acionIcon.gameObject.SetActive(true);
-        switch (at)
+        switch (intent)
         {
             case 1:
             case 2:
-                if (at == 1)
+                if (intent == 1)
                 {
                     acionIcon.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("icons", "Action_01");
                 }
@@ -150,15 +150,15 @@ public class CharacterView : MonoBehaviour
 
                 // Attack and defend show a number taken from the first base action's first value;
                 // it stays 0 unless the name is melee or ranged damage.
-                var da = AttributeInterPreter.ConvorStringToInt(action.BaseAction1[0].values[0], characterInBattleModel, BattleHelper.GetHeroData(), null, action);
+                var baseValue = AttributeInterPreter.ConvorStringToInt(action.BaseAction1[0].values[0], characterInBattleModel, BattleHelper.GetHeroData(), null, action);
 
                 if (action.BaseAction1[0].name.Equals("TB_Damage_Melee"))
                 {
-                    num = characterInBattleModel.GetMeleeAttackNum(da);
+                    num = characterInBattleModel.GetMeleeAttackNum(baseValue);
                 }
                 else if (action.BaseAction1[0].name.Equals("TB_Damage_Range"))
                 {
-                    num = characterInBattleModel.GetRangeAttackNum(da);
+                    num = characterInBattleModel.GetRangeAttackNum(baseValue);
                 }
 
                 action.actionWorkTime = AttributeInterPreter.ConvorStringToInt(action.PreActionWorkTime, characterInBattleModel, BattleHelper.GetHeroData(), null, action);
@@ -166,11 +166,11 @@ public class CharacterView : MonoBehaviour
                 // Several hits show as "damage X count", e.g. "6X3".
                 if (action.actionWorkTime > 1)
                 {
-                    numS = string.Format("{0}X{1}", num, action.actionWorkTime);
+                    numText = string.Format("{0}X{1}", num, action.actionWorkTime);
                 }
                 else
                 {
-                    numS = num.ToString();
+                    numText = num.ToString();
                 }
 
                 break;
@@ -194,19 +194,19 @@ public class CharacterView : MonoBehaviour
                 break;
         }
 
-        EnemyIntentions = at;
+        EnemyIntentions = intent;
 
         // The icon stays hidden when the default case hid it for type 0 or an unknown type, so no
         // earlier sprite shows as this turn's intent.
-        if (at >= 1 && at <= 7)
+        if (intent >= 1 && intent <= 7)
         {
             acionIcon.gameObject.SetActive(true);
         }
 
-        if (numS != string.Empty)
+        if (numText != string.Empty)
         {
             actionNum.gameObject.SetActive(true);
-            actionNum.text = numS;
+            actionNum.text = numText;
         }
         else
         {
