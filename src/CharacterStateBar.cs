@@ -22,7 +22,7 @@ public class CharacterStateBar : MonoBehaviour
     private Text ArmorText;
 
     Transform conditionBar;
-    Transform conditionBar_Botton;
+    Transform conditionBar_Bottom;
 
     float damageTime;
     bool canChange;
@@ -41,7 +41,7 @@ public class CharacterStateBar : MonoBehaviour
         filldamage = transform.Find("FillArea/Fill_damage").GetComponent<Image>();
 
         conditionBar = transform.Find("conditionBar").GetComponent<Transform>();
-        conditionBar_Botton = transform.Find("conditionBar_Bottom").GetComponent<Transform>();
+        conditionBar_Bottom = transform.Find("conditionBar_Bottom").GetComponent<Transform>();
 
         ArmorIcon.GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("element", "CharacterStateBar_protect");
         ArmorIcon.SetActive(false);
@@ -50,7 +50,7 @@ public class CharacterStateBar : MonoBehaviour
     public void InitCharacterStateBar(bool isHero, int maxHealth, int health)
     {
         Utils_Transform.DeleteAllChild(conditionBar);
-        Utils_Transform.DeleteAllChild(conditionBar_Botton);
+        Utils_Transform.DeleteAllChild(conditionBar_Bottom);
 
         healthSlider.maxValue = maxHealth;
         healthSlider.value = maxHealth;
@@ -97,34 +97,34 @@ public class CharacterStateBar : MonoBehaviour
             healthSlider.value = targetValue;
 
             // Same truncation as in InitCharacterStateBar, e.g. 45/100 gives 0.45.
-            float Temp = (int)(targetValue / healthSlider.maxValue * 100) / 100f;
+            float targetFill = (int)(targetValue / healthSlider.maxValue * 100) / 100f;
 
             if (Time.time > damageTime + 0.5f)
             {
                 if (smoothBar)
                 {
-                    if (filldamage.fillAmount != Temp)
+                    if (filldamage.fillAmount != targetFill)
                     {
-                        float a = Mathf.Abs((filldamage.fillAmount - Temp));
+                        float gap = Mathf.Abs((filldamage.fillAmount - targetFill));
                         // Stop within 0.02 and snap, because the lerp below never lands exactly on
                         // the target and canChange would stay true.
-                        if (a < 0.02)
+                        if (gap < 0.02)
                         {
                             canChange = false;
-                            filldamage.fillAmount = Temp;
+                            filldamage.fillAmount = targetFill;
                         }
                         else
                         {
                             // Dividing by the gap makes the step speed up as the gap shrinks: with
                             // gap 0.5 at 60 fps the factor is about 0.067, with gap 0.05 it is
                             // about 0.67.
-                            filldamage.fillAmount = Mathf.Lerp(filldamage.fillAmount, Temp, Time.deltaTime * healthLoseSpeed / a);
+                            filldamage.fillAmount = Mathf.Lerp(filldamage.fillAmount, targetFill, Time.deltaTime * healthLoseSpeed / gap);
                         }
                     }
                 }
                 else
                 {
-                    filldamage.fillAmount = Temp;
+                    filldamage.fillAmount = targetFill;
                 }
             }
         }
@@ -177,53 +177,53 @@ public class CharacterStateBar : MonoBehaviour
     /// Icons whose action left the list are destroyed first, then the survivors are fetched again
     /// so the lookup below only sees live views.
     /// </summary>
-    public void OnConditionChange(List<HighAction> helist)
+    public void OnConditionChange(List<HighAction> conditions)
     {
-        List<ConditionView> tt = new List<ConditionView>(GetComponentsInChildren<ConditionView>());
+        List<ConditionView> conditionViews = new List<ConditionView>(GetComponentsInChildren<ConditionView>());
 
-        for (int i = 0; i < tt.Count; i++)
+        for (int i = 0; i < conditionViews.Count; i++)
         {
-            if (!helist.Contains(tt[i].highAction))
+            if (!conditions.Contains(conditionViews[i].highAction))
             {
-                Destroy(tt[i].gameObject);
+                Destroy(conditionViews[i].gameObject);
             }
         }
 
-        tt = new List<ConditionView>(GetComponentsInChildren<ConditionView>());
+        conditionViews = new List<ConditionView>(GetComponentsInChildren<ConditionView>());
 
-        foreach (HighAction he in helist)
+        foreach (HighAction condition in conditions)
         {
             // A condition kept from last time is refreshed and animated only when its duration is
             // positive and its text differs from the last shown value.
-            if (LastConditionlist.Contains(he))
+            if (LastConditionlist.Contains(condition))
             {
-                if (he.BuffDuration > 0 && he.BuffDuration.ToString() != he.PreBuffDuration)
+                if (condition.BuffDuration > 0 && condition.BuffDuration.ToString() != condition.PreBuffDuration)
                 {
-                    ConditionView pre = tt.Find(x => x.highAction.ID == he.ID);
-                    if (pre != null && he != null)
+                    ConditionView shownView = conditionViews.Find(x => x.highAction.ID == condition.ID);
+                    if (shownView != null && condition != null)
                     {
-                        pre.SetCondition(he);
+                        shownView.SetCondition(condition);
 
-                        he.PreBuffDuration = he.BuffDuration.ToString();
+                        condition.PreBuffDuration = condition.BuffDuration.ToString();
 
-                        pre.GetComponent<Animation>().Play();
+                        shownView.GetComponent<Animation>().Play();
                     }
                     else
                     {
                         // No surviving view with that ID, so a new icon is built instead.
-                        AddNewCondition(he);
+                        AddNewCondition(condition);
                     }
                 }
             }
             else
             {
-                AddNewCondition(he);
+                AddNewCondition(condition);
             }
         }
 
         // Keeps the caller's list itself, so a later change to that list also changes what the
         // next call compares against.
-        LastConditionlist = helist;
+        LastConditionlist = conditions;
     }
 
     public void AddNewCondition(HighAction highAction)
@@ -244,9 +244,9 @@ public class CharacterStateBar : MonoBehaviour
             //TipView
             var pos = (Vector2)(transform.localPosition + tip.transform.localPosition + conditionBar.transform.localPosition);
             Vector2 rectsize = new Vector2(600, 200);
-            var tmp = tip.AddComponent<TipViewHelper>();
+            var tipHelper = tip.AddComponent<TipViewHelper>();
 
-            tmp.Init(highAction.Name, string.Empty, highAction.Description, string.Empty, rectsize, pos + new Vector2(400, -150), Vector2.zero, 5);
+            tipHelper.Init(highAction.Name, string.Empty, highAction.Description, string.Empty, rectsize, pos + new Vector2(400, -150), Vector2.zero, 5);
 
             if (ShowAni)
             {
@@ -255,17 +255,17 @@ public class CharacterStateBar : MonoBehaviour
         }
         else if (highAction.Name.ToLower().Contains("bottom"))
         {
-            var tip = SingletonComponent<PrefabManager>.Instance.GetConditionPrefab(Vector2.zero, Vector3.one, conditionBar_Botton);
+            var tip = SingletonComponent<PrefabManager>.Instance.GetConditionPrefab(Vector2.zero, Vector3.one, conditionBar_Bottom);
 
             var conditionView = tip.AddComponent<ConditionView>();
             conditionView.SetCondition(highAction);
 
             //TipView
-            var pos = (Vector2)(transform.localPosition + tip.transform.localPosition + conditionBar_Botton.transform.localPosition);
+            var pos = (Vector2)(transform.localPosition + tip.transform.localPosition + conditionBar_Bottom.transform.localPosition);
             Vector2 rectsize = new Vector2(600, 200);
-            var tmp = tip.AddComponent<TipViewHelper>();
+            var tipHelper = tip.AddComponent<TipViewHelper>();
 
-            tmp.Init(highAction.Name, string.Empty, highAction.Description, string.Empty, rectsize, pos + new Vector2(400, 150), Vector2.zero, 6);
+            tipHelper.Init(highAction.Name, string.Empty, highAction.Description, string.Empty, rectsize, pos + new Vector2(400, 150), Vector2.zero, 6);
 
             if (ShowAni)
             {
