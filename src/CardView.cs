@@ -98,12 +98,12 @@ public class CardView : MonoBehaviour {
         //当前情况若存在选中目标，且点击设备上的其他部分
         if (isSelect && !Global.CannotAutoUnselect && InputHelper.MouseDownOrTouchPoint()) {
             if (InputHelper.isMouseDownOrTouchPointOnGameObject()) {
-                PointerEventData _data = new PointerEventData(Utils_Transform.GetEventSystem());
-                _data.pressPosition = InputHelper.GetMouseOrTouchPoint();
-                _data.position = InputHelper.GetMouseOrTouchPoint();
-                List<RaycastResult> list = new List<RaycastResult>();
-                Utils_Transform.GetGraphicRaycaster().Raycast(_data, list);
-                if (list.Count == 0 || (list[0].gameObject.tag != "Card" && list[0].gameObject.tag != "Relics" && list[0].gameObject.tag != "ConfirmButton")) {
+                PointerEventData pointerData = new PointerEventData(Utils_Transform.GetEventSystem());
+                pointerData.pressPosition = InputHelper.GetMouseOrTouchPoint();
+                pointerData.position = InputHelper.GetMouseOrTouchPoint();
+                List<RaycastResult> results = new List<RaycastResult>();
+                Utils_Transform.GetGraphicRaycaster().Raycast(pointerData, results);
+                if (results.Count == 0 || (results[0].gameObject.tag != "Card" && results[0].gameObject.tag != "Relics" && results[0].gameObject.tag != "ConfirmButton")) {
                     // Passing null to OnPointerClick toggles the selection through SelectComponent
                     // instead of setting isSelect directly.
                     GetComponent<SelectComponent>().OnPointerClick(null);
@@ -198,9 +198,9 @@ public class CardView : MonoBehaviour {
         //加载卡片的攻击类型
         Attack.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("cards", "CardIcons_back");
         AmmoIcon.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("cards", "Ammo_InCard");
-        bool _attacktype = true;
+        bool showAttack = true;
 
-        int hightweight = 0;
+        int weight = 0;
         CharacterInBattleModel hero = BattleHelper.GetHeroData();
 
         // Only the first base action of the branch that currently holds decides the icon and the
@@ -208,21 +208,21 @@ public class CardView : MonoBehaviour {
         if (_card.UseEvent.middleActions1 != null || _card.UseEvent.middleActions2 != null)//如果存在原子事件
         {
             bool determine = DetermineInterPreter.InterPreter(_card.UseEvent.Determine, hero, null, _battlecard, null, null);
-            // hightweight is filled as an out argument but not read afterwards.
-            HighAction _realAction = determine ? BattleHelper.GetMainAction(_card.UseEvent.middleActions1, out hightweight) : BattleHelper.GetMainAction(_card.UseEvent.middleActions2, out hightweight);
-            if (_realAction != null) {
-                if (string.IsNullOrEmpty(_realAction.WorkTriggerName) || _realAction.WorkTriggerName == "None") {
-                    BaseAction[] _datas = DetermineInterPreter.InterPreter(_realAction.Determine, hero, null, _battlecard, _realAction, null) ? _realAction.BaseAction1 : _realAction.BaseAction2;
+            // weight is filled as an out argument but not read afterwards.
+            HighAction mainAction = determine ? BattleHelper.GetMainAction(_card.UseEvent.middleActions1, out weight) : BattleHelper.GetMainAction(_card.UseEvent.middleActions2, out weight);
+            if (mainAction != null) {
+                if (string.IsNullOrEmpty(mainAction.WorkTriggerName) || mainAction.WorkTriggerName == "None") {
+                    BaseAction[] baseActions = DetermineInterPreter.InterPreter(mainAction.Determine, hero, null, _battlecard, mainAction, null) ? mainAction.BaseAction1 : mainAction.BaseAction2;
 
-                    if (_datas != null && _datas.Length > 0) {
+                    if (baseActions != null && baseActions.Length > 0) {
 
-                        BaseAction _Action = _datas[0];
+                        BaseAction firstAction = baseActions[0];
                         int value = 0;
                         int fixvalue = 0;
-                        switch (_Action.name) {
+                        switch (firstAction.name) {
                             case "TB_Damage_Melee":
                                 AttackIcon.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("cards", "CardIcons_melee");
-                                value = AttributeInterPreter.ConvorStringToInt(_Action.values[0], hero, null, _battlecard, _realAction, null);
+                                value = AttributeInterPreter.ConvorStringToInt(firstAction.values[0], hero, null, _battlecard, mainAction, null);
                                 if (hero != null) {
                                     fixvalue = value;
                                     value = hero.GetMeleeAttackNum(value);
@@ -242,7 +242,7 @@ public class CardView : MonoBehaviour {
                                 break;
                             case "TB_Damage_Range":
                                 AttackIcon.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("cards", "CardIcons_range");
-                                value = AttributeInterPreter.ConvorStringToInt(_Action.values[0], hero, null, _battlecard, _realAction, null);
+                                value = AttributeInterPreter.ConvorStringToInt(firstAction.values[0], hero, null, _battlecard, mainAction, null);
                                 if (hero != null) {
                                     fixvalue = value;
                                     value = hero.GetRangeAttackNum(value);
@@ -260,11 +260,11 @@ public class CardView : MonoBehaviour {
                                 break;
                             case "TB_Damage_Skill":
                                 AttackIcon.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("cards", "CardIcons_skill");
-                                value = AttributeInterPreter.ConvorStringToInt(_Action.values[0], hero, null, _battlecard, _realAction, null);
+                                value = AttributeInterPreter.ConvorStringToInt(firstAction.values[0], hero, null, _battlecard, mainAction, null);
                                 break;
                             case "TB_AddHealth":
                                 AttackIcon.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("cards", "CardIcons_heal");
-                                value = AttributeInterPreter.ConvorStringToInt(_Action.values[0], hero, null, _battlecard, _realAction, null);
+                                value = AttributeInterPreter.ConvorStringToInt(firstAction.values[0], hero, null, _battlecard, mainAction, null);
                                 if (hero != null) {
                                     fixvalue = value;
                                     value = hero.GetHealthNum(value);
@@ -282,11 +282,11 @@ public class CardView : MonoBehaviour {
                             case "TB_LoseHealth":
                                 AttackIcon.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("cards", "CardIcons_heal");
                                 // Lost health is shown as a negative number using the heal icon.
-                                value = -AttributeInterPreter.ConvorStringToInt(_Action.values[0], hero, null, _battlecard, _realAction, null);
+                                value = -AttributeInterPreter.ConvorStringToInt(firstAction.values[0], hero, null, _battlecard, mainAction, null);
                                 break;
                             case "TB_AddArmor":
                                 AttackIcon.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("cards", "CardIcons_protect");
-                                value = AttributeInterPreter.ConvorStringToInt(_Action.values[0], hero, null, _battlecard, _realAction, null);
+                                value = AttributeInterPreter.ConvorStringToInt(firstAction.values[0], hero, null, _battlecard, mainAction, null);
                                 if (hero != null) {
                                     fixvalue = value;
                                     value = hero.GetArmorNum(value);
@@ -301,31 +301,31 @@ public class CardView : MonoBehaviour {
                                 }
                                 break;
                             default:
-                                _attacktype = false;
+                                showAttack = false;
                                 break;
                         }
 
-                        // For action names not handled here, value stays 0, but _attacktype is
+                        // For action names not handled here, value stays 0, but showAttack is
                         // false so the attack block is hidden anyway.
-                        string _str = value.ToString();
+                        string valueText = value.ToString();
 
                         if (Global.Inbattle) {
                             if (_card.KeyWords.Contains("CK_AttackRandomInBattle")) {
-                                _str = "?";
+                                valueText = "?";
                             }
                         } else {
                             if (_card.KeyWords.Contains("CK_AttackRandomWithOutBattle")) {
-                                _str = "?";
+                                valueText = "?";
                             }
                         }
 
                         // A work time other than "1" is evaluated and shown as a repeat count. For
                         // example, a value of 3 with a time of 2 shows "3X2", and the
                         // random-keyword checks can turn either part into "?".
-                        if (_realAction.PreActionWorkTime == "1") {
-                            AttackText.text = _str;
+                        if (mainAction.PreActionWorkTime == "1") {
+                            AttackText.text = valueText;
                         } else {
-                            string timestr = AttributeInterPreter.ConvorStringToInt(_realAction.PreActionWorkTime, hero, hero, null, _realAction, null).ToString();
+                            string timestr = AttributeInterPreter.ConvorStringToInt(mainAction.PreActionWorkTime, hero, hero, null, mainAction, null).ToString();
 
                             if (Global.Inbattle) {
                                 if (_card.KeyWords.Contains("CK_WorkTimeRandomInBattle")) {
@@ -336,19 +336,19 @@ public class CardView : MonoBehaviour {
                                     timestr = "?";
                                 }
                             }
-                            AttackText.text = string.Format("{0}X{1}", _str, timestr);
+                            AttackText.text = string.Format("{0}X{1}", valueText, timestr);
                         }
                     } else {
-                        _attacktype = false;
+                        showAttack = false;
                     }
                 } else {
-                    _attacktype = false;
+                    showAttack = false;
                 }
             } else {
-                _attacktype = false;
+                showAttack = false;
             }
         } else {
-            _attacktype = false;
+            showAttack = false;
         }
 
         // CardAmmo is compared as a raw string, so only the literal "0" hides the ammo icon. An
@@ -365,7 +365,7 @@ public class CardView : MonoBehaviour {
             AmmoText.enabled = false;
         }
 
-        if (!_attacktype) {
+        if (!showAttack) {
             Attack.enabled = false;
             AttackIcon.enabled = false;
             AttackText.enabled = false;
@@ -400,7 +400,7 @@ public class CardView : MonoBehaviour {
         if (Global.raycastUI) {
             // A parent other than setTransform means the card is being lifted out of a deck slot,
             // so the slot count is lowered first.
-            bool parentchange = transform.parent == setTransform ? false : true;
+            bool parentchange = transform.parent != setTransform;
 
             if (parentchange) {
                 //Main的计数器减一
@@ -408,9 +408,9 @@ public class CardView : MonoBehaviour {
             }
         } else {
             //获取预选数据
-            List<CharacterView> __PreSelectGroup = BattleHelper.GetPreSelectGroup((int)_card.CardTargetType, _card.CardTarget);
+            List<CharacterView> preSelectGroup = BattleHelper.GetPreSelectGroup((int)_card.CardTargetType, _card.CardTarget);
             //预选
-            BattleHelper.PreSelect(__PreSelectGroup);
+            BattleHelper.PreSelect(preSelectGroup);
         }
         //脱离
         transform.SetParent(Utils_Transform.GetCanvasRectTransform());
@@ -441,15 +441,15 @@ public class CardView : MonoBehaviour {
 
             // 判断卡片是否可用
             if (CheckCardCanUse(selectTarget) && _card.CardTargetType != CardTargetEnum.DoNotNeed) {
-                CharacterView __AimView = null;
+                CharacterView aimView = null;
                 if (_card.CardTargetType == CardTargetEnum.TargetSelf)
-                    __AimView = BattleHelper.GetHeroView();
+                    aimView = BattleHelper.GetHeroView();
                 else
-                    __AimView = selectTarget.GetComponent<CharacterView>();
+                    aimView = selectTarget.GetComponent<CharacterView>();
 
-                List<CharacterView> __checkGroup = BattleHelper.GetActionTarget(BattleHelper.GetHeroView(), __AimView, _card.CardTarget);
+                List<CharacterView> targetGroup = BattleHelper.GetActionTarget(BattleHelper.GetHeroView(), aimView, _card.CardTarget);
 
-                BattleHelper.Select(__checkGroup);
+                BattleHelper.Select(targetGroup);
             } else {
                 BattleHelper.UnSelectAll();
             }
@@ -477,12 +477,12 @@ public class CardView : MonoBehaviour {
 
                 Utils_Transform.GetCanvas().gameObject.BroadcastMessage("AddorRemoveOneElement", 1);
             } else if (selectTarget != null && selectTarget.name == "Card(Clone)") {
-                CardView _card = selectTarget.GetComponent<CardView>();
+                CardView otherCard = selectTarget.GetComponent<CardView>();
 
                 // A card counts as slotted when its parent differs from its own setTransform.
                 // Dropping onto a slotted card swaps them, sending the other card back to its home
                 // parent. Dropping onto an unslotted card returns this one.
-                bool parentchange = selectTarget.transform.parent == _card.setTransform ? false : true;
+                bool parentchange = selectTarget.transform.parent != otherCard.setTransform;
 
                 if (parentchange) {
                     transform.SetParent(selectTarget.transform.parent);
@@ -491,9 +491,9 @@ public class CardView : MonoBehaviour {
 
                     m_animator.SetTrigger("UnSelected");
 
-                    _card.transform.SetParent(_card.setTransform);
+                    otherCard.transform.SetParent(otherCard.setTransform);
 
-                    _card.transform.localPosition = Vector3.zero;
+                    otherCard.transform.localPosition = Vector3.zero;
                 } else {
                     //归位
                     ReSetCard();
@@ -535,9 +535,9 @@ public class CardView : MonoBehaviour {
                     // view is used as the target instead of reading a CharacterView from it.
                     if (_card.CardTargetType != CardTargetEnum.DoNotNeed && _card.CardTargetType != CardTargetEnum.TargetSelf) {
                         //执行攻击过程
-                        CharacterView __AimView = selectTarget.GetComponent<CharacterView>();
+                        CharacterView aimView = selectTarget.GetComponent<CharacterView>();
 
-                        SingletonComponent<BattleControl>.Instance.InterPreterHighActionTree(_card.UseEvent, BattleHelper.GetHeroView(), __AimView, _battlecard, UseCard);
+                        SingletonComponent<BattleControl>.Instance.InterPreterHighActionTree(_card.UseEvent, BattleHelper.GetHeroView(), aimView, _battlecard, UseCard);
                     } else {
                         //这种情况下，选取中的和事件执行对象均为自己
                         SingletonComponent<BattleControl>.Instance.InterPreterHighActionTree(_card.UseEvent, BattleHelper.GetHeroView(), BattleHelper.GetHeroView(), _battlecard, UseCard);
@@ -546,9 +546,9 @@ public class CardView : MonoBehaviour {
                     BattleHelper.GetHeroData().EventListener(EventTriggerEnum.UseCard, BattleHelper.GetHeroView(), BattleHelper.GetHeroView(), _battlecard, null, null);
                     if (_card.CardTargetType != CardTargetEnum.DoNotNeed && _card.CardTargetType != CardTargetEnum.TargetSelf) {
                         //执行攻击过程
-                        CharacterView __AimView = selectTarget.GetComponent<CharacterView>();
+                        CharacterView aimView = selectTarget.GetComponent<CharacterView>();
 
-                        SingletonComponent<BattleControl>.Instance.InterPreterHighActionTree(_card.UseEvent, BattleHelper.GetHeroView(), __AimView, _battlecard, null);
+                        SingletonComponent<BattleControl>.Instance.InterPreterHighActionTree(_card.UseEvent, BattleHelper.GetHeroView(), aimView, _battlecard, null);
                     } else {
                         //这种情况下，选取中的和事件执行对象均为自己
                         SingletonComponent<BattleControl>.Instance.InterPreterHighActionTree(_card.UseEvent, BattleHelper.GetHeroView(), BattleHelper.GetHeroView(), _battlecard, null);
@@ -620,8 +620,8 @@ public class CardView : MonoBehaviour {
     /// so CheckCardCanUse must run before CannotUseRet is inspected.
     /// </summary>
     int CannotUseRet = 0; //1为CK_CannotUse判定,2为使用条件判定,3为子弹判定
-    bool ret1 = false;
-    bool ret2 = false;
+    bool targetValid = false;
+    bool ammoEnough = false;
 
     /// <summary>
     /// This returns true only when the card has no CK_CannotUse keyword, the target is valid, the
@@ -630,8 +630,8 @@ public class CardView : MonoBehaviour {
     /// </summary>
     private bool CheckCardCanUse(GameObject selectGO) {
         CannotUseRet = 0;
-        ret1 = false;
-        ret2 = false;
+        targetValid = false;
+        ammoEnough = false;
         CharacterView selectCharacter = null;
 
         if (_card.KeyWords.Contains("CK_CannotUse")) {
@@ -642,39 +642,39 @@ public class CardView : MonoBehaviour {
         // Cards with no target or with a self target pass the target check without looking at
         // selectGO, so a drop over empty space is allowed for them.
         if (_card.CardTargetType == CardTargetEnum.DoNotNeed || _card.CardTargetType == CardTargetEnum.TargetSelf) {
-            ret1 = true;
+            targetValid = true;
         } else if (selectGO != null) {
             selectCharacter = selectGO.GetComponent<CharacterView>();
 
             if (selectCharacter != null && selectCharacter.CannotPreSelectedState == false) {
-                ret1 = true;
+                targetValid = true;
             }
         }
 
         // The use condition is evaluated even when the target check already failed, so
-        // CannotUseRet can be 2 while ret1 was already false. The picked character's model is
+        // CannotUseRet can be 2 while targetValid was already false. The picked character's model is
         // passed only when a CharacterView was found on the dragged-over object.
         if (!DetermineInterPreter.InterPreter(_card.Determine, BattleHelper.GetHeroData(), selectCharacter != null ? selectCharacter.characterInBattleModel : null, _battlecard, null, null)) {
             CannotUseRet = 2;
             Debug.Log(_card.Determine.name);
-            ret1 = false;
+            targetValid = false;
         }
 
         if (_card.KeyWords.Contains("CK_AmmoRandom")) {
-            ret2 = true;
+            ammoEnough = true;
         } else {
             // CannotUseRet is overwritten in order, so when several checks fail the last one wins.
             // An ammo shortfall (3) masks a failed use condition (2), and UseTargetDecision only
             // reacts to 3.
             if (CalCardAmmo() > SingletonComponent<BattleControl>.Instance.Ammo.GetValue()) {
                 CannotUseRet = 3;
-                ret2 = false;
+                ammoEnough = false;
             } else {
-                ret2 = true;
+                ammoEnough = true;
             }
         }
 
-        return ret1 && ret2;
+        return targetValid && ammoEnough;
     }
 
     public int CalCardAmmo() {
