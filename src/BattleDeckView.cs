@@ -24,7 +24,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
 
     private Text DrawCardDeckText;
     private Text DisCardDeckText;
-    private Button DrawDeckButoon;
+    private Button DrawDeckButton;
     private Button DisDeckButton;
 
     private Transform CommonCard;
@@ -61,16 +61,16 @@ public class BattleDeckView : ViewBase<BattleDeckView>
             Card BattleCard = CardDictionary.GetNewParam(card.Card.ID);
             //默认每张初始卡牌都能出现，防止卡牌参数被修改， 保持战斗逻辑顺畅
             BattleCard.KeyWords = new List<string>(card.Card.KeyWords);
-            BattleCardModel BattleCardModel = new BattleCardModel(BattleCard, BattleCardState.DECK, true, card.DeckID);
+            BattleCardModel battleCardModel = new BattleCardModel(BattleCard, BattleCardState.DECK, true, card.DeckID);
             // First-turn cards go to the front so the opening deal draws them first.
             if (BattleCard.KeyWords.Contains("CK_FirstTurnInHand"))
             {
-                CardsinBattle.Insert(0, BattleCardModel);
+                CardsinBattle.Insert(0, battleCardModel);
             }
             else
             {
 
-                CardsinBattle.Add(BattleCardModel);
+                CardsinBattle.Add(battleCardModel);
             }
 
 
@@ -82,14 +82,15 @@ public class BattleDeckView : ViewBase<BattleDeckView>
         DrawCardDeck = transform.Find("DrawCardDeck").gameObject;
         DisCardDeck = transform.Find("DisCardDeck").gameObject;
         handCardDeck = transform.Find("HandCardDeck").gameObject;
-        DrawDeckButoon = DrawCardDeck.transform.Find("Deck_Back1").GetComponent<Button>();
+        DrawDeckButton = DrawCardDeck.transform.Find("Deck_Back1").GetComponent<Button>();
         DisDeckButton = DisCardDeck.transform.Find("Deck_Back1").GetComponent<Button>();
-        DrawDeckButoon.onClick.AddListener(CheckDeckCard);
+        DrawDeckButton.onClick.AddListener(CheckDeckCard);
         DisDeckButton.onClick.AddListener(CheckDisCard);
         //默认赋值
         DrawCardDeckText = DrawCardDeck.transform.Find("Num_Dot/Num").GetComponent<Text>();
         DisCardDeckText = DisCardDeck.transform.Find("Num_Dot/Num").GetComponent<Text>();
-        CanvasGroup = handCardDeck.transform.GetComponent<CanvasGroup>();; CommonAnimator = transform.Find("CommonAnimator").GetComponent<Animator>();
+        CanvasGroup = handCardDeck.transform.GetComponent<CanvasGroup>();
+        CommonAnimator = transform.Find("CommonAnimator").GetComponent<Animator>();
         CommonCard = CommonAnimator.transform.Find("Shuffle/Card_Type");
         DrawCardAnimator = DrawCardDeck.GetComponent<Animator>();
         DisCardAnimator = DisCardDeck.GetComponent<Animator>();
@@ -101,7 +102,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
             (CardSlots[i]).GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("cards", "Empty_01");
         }
         DrawCardDeckText.text = GetAllDeckCard().Count.ToString();
-        DisCardDeckText.text = GetAllDisCard().Count.ToString(); ;
+        DisCardDeckText.text = GetAllDisCard().Count.ToString();
         base.Open(null);
     }
 
@@ -565,8 +566,8 @@ public class BattleDeckView : ViewBase<BattleDeckView>
         {
             if (!CheckHaveAnyCardCanUse())
             {
-                Vector2 vector2 = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(),ViewBase<BattleMainView>.Instance.EndTurnButton.transform);
-                ViewBase<TipView>.Instance.ShowTip(Vector2.zero, 1, new Vector2(vector2.x - 420f,vector2.y+200f), new Vector2(420f, -130f), LocalizationManager.GetParam("Tutorial_EndTurn"));
+                Vector2 endTurnPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(),ViewBase<BattleMainView>.Instance.EndTurnButton.transform);
+                ViewBase<TipView>.Instance.ShowTip(Vector2.zero, 1, new Vector2(endTurnPos.x - 420f,endTurnPos.y+200f), new Vector2(420f, -130f), LocalizationManager.GetParam("Tutorial_EndTurn"));
                 Global.SingleDatas.SetData("Tutorial_EndTurn", 1);
                 ViewBase<BattleMainView>.Instance.EndTurnButton.gameObject.SetActive(true);
             }
@@ -740,15 +741,15 @@ public class BattleDeckView : ViewBase<BattleDeckView>
         cardView2.GetBattleCardModel().CardState = BattleCardState.MIDDLE;
 
         // The fused card is built from both sources before they are consumed.
-        var FusionCard = new BattleCardModel(AdventureControl.FusionCard(cardView1.GetCardModel(), cardView2.GetCardModel()), BattleCardState.MIDDLE);
+        var fusedCard = new BattleCardModel(AdventureControl.FusionCard(cardView1.GetCardModel(), cardView2.GetCardModel()), BattleCardState.MIDDLE);
         UpdateCardState(cardView1.GetBattleCardModel(), cardView1, BattleCardState.M_CONSUME);
         UpdateCardState(cardView2.GetBattleCardModel(), cardView2, BattleCardState.M_CONSUME);
         CommonPlayAnimation("Fusion");
         yield return new WaitForSeconds(0.65f);
         SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(cardView1.gameObject);
         SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(cardView2.gameObject);
-        AddCardToAllCard(FusionCard);
-        CardView cardView = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(FusionCard, Vector3.zero, Vector3.one, CommonCard);
+        AddCardToAllCard(fusedCard);
+        CardView cardView = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(fusedCard, Vector3.zero, Vector3.one, CommonCard);
         cardView.transform.localPosition = Vector3.zero;
         yield return new WaitForSeconds(0.85f);
         var ie = IE_ChangeCardDeckSourceState(null, cardView, nextState,
@@ -840,7 +841,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
         var source = card != null ? card.CardState : cardView.GetBattleCardModel().CardState;
 
         // A full hand turns every move into hand into a move into the discard pile.
-        bool full = GetOneCardSlot() == null ? true : false;
+        bool full = GetOneCardSlot() == null;
 
         if (nextState == BattleCardState.M_HAND || nextState == BattleCardState.HAND)
         {
@@ -1250,14 +1251,14 @@ public class BattleDeckView : ViewBase<BattleDeckView>
                 // The card is taken out first so the deck count and index below are computed
                 // without it; RemoveCardToAllCard then removes it from FakeList as well.
                 CardsinBattle.Remove(battleCardModel);
-                int num = GetAllDeckCard().Count;
-                num = Utils_Mathf.Range(0, num);
+                int insertIndex = GetAllDeckCard().Count;
+                insertIndex = Utils_Mathf.Range(0, insertIndex);
                 // Utils_Mathf.Range is used here as a random pick in [0, deck count). The card
                 // goes in just before the chosen deck card's position in the whole list, so it
                 // lands among the deck cards; with an empty deck it goes to the front.
-                num = GetAllDeckCard().Count > 0 ? CardsinBattle.IndexOf(GetAllDeckCard()[num]) : 0;
+                insertIndex = GetAllDeckCard().Count > 0 ? CardsinBattle.IndexOf(GetAllDeckCard()[insertIndex]) : 0;
                 RemoveCardToAllCard(battleCardModel);
-                InsertCardToAllCard(num, battleCardModel);
+                InsertCardToAllCard(insertIndex, battleCardModel);
                 battleCardModel.Inhand = false;
                 break;
             case BattleCardState.DECK:
@@ -1394,33 +1395,33 @@ public class BattleDeckView : ViewBase<BattleDeckView>
 
     public void ClearAllCardFreeAmmo()
     {
-        var carModels = GetAllCard();
-        foreach (var item in carModels)
+        var cardModels = GetAllCard();
+        foreach (var item in cardModels)
         {
             item.FreeAmmoTem = 0;
         }
     }
     private Transform GetOneCardSlot()
     {
-        Transform cardSlotTem = null;
+        Transform emptySlot = null;
         foreach (var cardSlot in CardSlots)
         {
             // The first empty slot in order is returned, or null when all of them are filled;
             // callers treat null as a full hand.
             if (cardSlot != handCardDeck.transform && cardSlot.GetComponentsInChildren<Transform>().Length == 1)
             {
-                cardSlotTem = cardSlot;
+                emptySlot = cardSlot;
                 break;
             }
         }
-        return cardSlotTem;
+        return emptySlot;
     }
     /// <summary>
     /// 显示可弃牌的卡牌
     /// </summary>
     public List<CardView> ShowCanDisCard(int type, bool hide)
     {
-        List<CardView> Tem = new List<CardView>();
+        List<CardView> candidates = new List<CardView>();
         for (int i = 0; i < CardSlots.Length; i++)
         {
             CardView cv = CardSlots[i].GetComponentInChildren<CardView>();
@@ -1431,7 +1432,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
                 {
                     if (!cv.GetCardModel().KeyWords.Contains("CK_CannotConsume"))
                     {
-                        Tem.Add(cv);
+                        candidates.Add(cv);
                         continue;
                     }
 
@@ -1442,7 +1443,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
             if (hide)
                 CardSlots[i].gameObject.SetActive(false);
         }
-        return Tem;
+        return candidates;
     }
 
     /// <summary>
@@ -1450,7 +1451,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
     /// </summary>
     public List<CardView> ShowCanUpGradeCard(int type, bool hide)
     {
-        List<CardView> Tem = new List<CardView>();
+        List<CardView> candidates = new List<CardView>();
         for (int i = 0; i < CardSlots.Length; i++)
         {
             CardView cv = CardSlots[i].GetComponentInChildren<CardView>();
@@ -1461,7 +1462,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
                     // Only cards whose UpgradeCardID is above 10000 count as upgradable.
                     if (cv.GetCardModel().UpgradeCardID > 10000)
                     {
-                        Tem.Add(cv);
+                        candidates.Add(cv);
                         continue;
                     }
 
@@ -1470,7 +1471,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
             if (hide)
                 CardSlots[i].gameObject.SetActive(false);
         }
-        return Tem;
+        return candidates;
     }
 
     /// <summary>
