@@ -5,8 +5,8 @@ using DG.Tweening;
 public class DragCompent : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDragHandler
 {
     private Canvas canva;
-    private RectTransform dragObjRect;
-    private Vector3 dregOffset;
+    private RectTransform canvasRect;
+    private Vector3 dragOffset;
     /// <summary>
     /// Static, so every card shares one drag flag, and ending or breaking any drag clears it for
     /// all.
@@ -23,7 +23,7 @@ public class DragCompent : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
     Ray ray;
     void Start()
     {
-        dragObjRect = Utils_Transform.GetCanvasRectTransform();
+        canvasRect = Utils_Transform.GetCanvasRectTransform();
     }
 
     public void OnBeginDrag(PointerEventData eventData)
@@ -38,7 +38,7 @@ public class DragCompent : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
         image.raycastTarget = false;
         isDrag = true;
         // The grab offset keeps the card from jumping so its centre sits under the pointer.
-        dregOffset = transform.position - ObjFollowMouse(eventData);//图片与点击位置偏移
+        dragOffset = transform.position - ObjFollowMouse(eventData);//图片与点击位置偏移
 
         if (canvsGroup != null)
         {
@@ -57,7 +57,7 @@ public class DragCompent : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
         if (isDrag)
         {
             // The card keeps the grab offset and is also shifted one unit back on z.
-            transform.position = ObjFollowMouse(eventData) + dregOffset + new Vector3(0, 0, -1f);
+            transform.position = ObjFollowMouse(eventData) + dragOffset + new Vector3(0, 0, -1f);
             if (OnDragAction != null)
             {
                 GameObject nowCell = MouseRayCast(eventData);
@@ -101,7 +101,7 @@ public class DragCompent : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
     private Vector3 ObjFollowMouse(PointerEventData eventData)
     {
         //image local position change to canvas localposition
-        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(dragObjRect, eventData.position, eventData.pressEventCamera, out var localPos))
+        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(canvasRect, eventData.position, eventData.pressEventCamera, out var localPos))
         {
         }
         else
