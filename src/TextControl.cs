@@ -6,14 +6,14 @@ using UnityEngine.UI;
 /// </summary>
 public class TextControl : MonoBehaviour {
 
-    private LocalizationListener locallisnter;
+    private LocalizationListener localListener;
     private Text text;
     private Image icon;
     private void Awake()
     {
         text = transform.Find("Text").GetComponent<Text>();
         icon = transform.Find("Image").GetComponent<Image>();
-        locallisnter = transform.Find("Text").GetComponent<LocalizationListener>();
+        localListener = transform.Find("Text").GetComponent<LocalizationListener>();
     }
 
     /// <summary>
@@ -51,9 +51,9 @@ public class TextControl : MonoBehaviour {
 
         // When a LocalizationListener is present, the string is used as a localization key instead
         // of literal text.
-        if (locallisnter != null)
+        if (localListener != null)
         {
-            locallisnter.Key = str;
+            localListener.Key = str;
         }
         else
         {
@@ -92,9 +92,9 @@ public class TextControl : MonoBehaviour {
         }
 
         text.color = color;
-        if (locallisnter != null)
+        if (localListener != null)
         {
-            locallisnter.Key = str;
+            localListener.Key = str;
         }
         else
         {
