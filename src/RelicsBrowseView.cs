@@ -48,7 +48,7 @@ public class RelicsBrowseView : ViewBase<RelicsBrowseView>
         {
             this.OnConfirm = OnConfirm;
             this.OnSelect = OnSelect;
-            this.SelectGroup.InitCompent(1, 1, (bool state, GameObject selectGO) => { OnElementSelect(state, selectGO); }, (bool state) => { OnSelectaEnough(state); });
+            this.SelectGroup.InitCompent(1, 1, (bool state, GameObject selectGO) => { OnElementSelect(state, selectGO); }, (bool state) => { OnSelectEnough(state); });
         }
         else
         {
@@ -67,13 +67,13 @@ public class RelicsBrowseView : ViewBase<RelicsBrowseView>
 
         for (int i = 0; i < relicss.Length; i++)
         {
-            GameObject obj = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(Vector3.zero, Vector3.one, horizontal);
-            obj.GetComponent<Image>().raycastTarget = true;
-            RelicsView relicsView = obj.AddComponent<RelicsView>();
+            GameObject relicItem = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(Vector3.zero, Vector3.one, horizontal);
+            relicItem.GetComponent<Image>().raycastTarget = true;
+            RelicsView relicsView = relicItem.AddComponent<RelicsView>();
             relicsView.SetRelices(relicss[i]);
 
-            obj.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 2, null, relicss[i]);
-            SelectComponent selectComponent = obj.AddComponent<SelectComponent>();
+            relicItem.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 2, null, relicss[i]);
+            SelectComponent selectComponent = relicItem.AddComponent<SelectComponent>();
             selectComponent.OnSelected = relicsView.OnSelected;
             selectComponent.canDoubleClick = false;
             this.SelectGroup.AddElement(selectComponent);
@@ -83,7 +83,7 @@ public class RelicsBrowseView : ViewBase<RelicsBrowseView>
     {
         OnSelect(state, selectGO, confirmButtonText);
     }
-    void OnSelectaEnough(bool state)
+    void OnSelectEnough(bool state)
     {
         confirmButtonState = state;
         if (!state)
