@@ -11,11 +11,11 @@ public class AutoFringe : MonoBehaviour
         // Nothing changes when there is no fringe config or its ID is 0.
         if (config == null || config.ID == 0) return;
         // With left 80 and right 40, the width shrinks by 120 and x moves by 20.
-        var transform = this.GetComponent<RectTransform>();
+        var rect = this.GetComponent<RectTransform>();
         // 刘海屏左边右边都会有间隔， 要把一些元素的长度刚好缩短到中间，所以要加上两边间隔
-        transform.sizeDelta = new Vector2(transform.sizeDelta.x - (config.LeftOffset + config.RightOffset), transform.sizeDelta.y);
+        rect.sizeDelta = new Vector2(rect.sizeDelta.x - (config.LeftOffset + config.RightOffset), rect.sizeDelta.y);
         // 然后位置有一点偏移，要把偏移加回去 （左右偏移不一样）
-        transform.anchoredPosition = new Vector2(transform.anchoredPosition.x + (config.LeftOffset - config.RightOffset) / 2, transform.anchoredPosition.y);
+        rect.anchoredPosition = new Vector2(rect.anchoredPosition.x + (config.LeftOffset - config.RightOffset) / 2, rect.anchoredPosition.y);
     }
 
     static public void GetPhoneScreenInfo()
