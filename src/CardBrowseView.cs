@@ -119,18 +119,18 @@ public class CardBrowseView : ViewBase<CardBrowseView>
     {
         if (state)
         {
-            RectTransform showTip = go.GetComponent<RectTransform>();
+            RectTransform selectedRect = go.GetComponent<RectTransform>();
             // The content scrolls only when the selected card lies outside the viewport. Cards
             // above the canvas centre use the -200 offset and others use -505.
-            if (Utils_Transform.IsFallInContent(showTip, contentTrans.parent.GetComponent<RectTransform>(), Vector2.zero) == false)
+            if (Utils_Transform.IsFallInContent(selectedRect, contentTrans.parent.GetComponent<RectTransform>(), Vector2.zero) == false)
             {
-                if (Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), showTip).y > 0)
+                if (Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), selectedRect).y > 0)
                 {
-                    contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -200 - showTip.localPosition.y, 0);
+                    contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -200 - selectedRect.localPosition.y, 0);
                 }
                 else
                 {
-                    contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -505 - showTip.localPosition.y, 0);
+                    contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -505 - selectedRect.localPosition.y, 0);
                 }
                 go.SendMessage("ShowTipDetail");
             }
@@ -143,19 +143,19 @@ public class CardBrowseView : ViewBase<CardBrowseView>
 
     void AddCardInBrowse(BattleCardModel card)
     {
-        CardView go = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(card, Vector3.zero, Vector3.one, contentTrans);
-        cardBrowseGBs.Add(go);
+        CardView cardView = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(card, Vector3.zero, Vector3.one, contentTrans);
+        cardBrowseGBs.Add(cardView);
         // Cards become selectable only when a SelectGroup exists, and ShowCards always sets one
         // before adding cards.
         if (this.selectGroup != null)
         {
-            SelectComponent selectComp = go.gameObject.AddComponent<SelectComponent>();
-            selectComp.OnSelected = new UnityEngine.Events.UnityAction<bool>(go.OnSelected);
+            SelectComponent selectComp = cardView.gameObject.AddComponent<SelectComponent>();
+            selectComp.OnSelected = new UnityEngine.Events.UnityAction<bool>(cardView.OnSelected);
             selectComp.canDoubleClick = false;
             this.selectGroup.AddElement(selectComp);
         }
 
-        go.GetComponent<TipViewHelper>().Init(GameFlow.CardBrowser, 1, card.Card);
+        cardView.GetComponent<TipViewHelper>().Init(GameFlow.CardBrowser, 1, card.Card);
     }
 
 
