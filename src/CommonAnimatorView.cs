@@ -25,25 +25,25 @@ public class CommonAnimatorView : ViewBase<CommonAnimatorView>
 
         base.Open(OnInit);
     }
-    public void RemoveCard(CardView cardView1,UnityAction CallBack)
+    public void RemoveCard(CardView cardView,UnityAction CallBack)
     {
-        StartCoroutine(IE_RemoveCard(cardView1, CallBack));
+        StartCoroutine(IE_RemoveCard(cardView, CallBack));
     }
     /// <summary>
     /// The card is parented under the animated Shuffle/Card_Type node and zeroed so it sits in the
     /// slot the animation moves. It goes back to the pool after about 1/6 s, before the Consume
     /// trigger fires.
     /// </summary>
-    IEnumerator IE_RemoveCard(CardView cardView1, UnityAction CallBack)
+    IEnumerator IE_RemoveCard(CardView cardView, UnityAction CallBack)
     {
         this.Open();
 
-        cardView1.transform.SetParent(CommonAnimator.transform.Find("Shuffle/Card_Type"));
-        cardView1.transform.localPosition = Vector3.zero;
+        cardView.transform.SetParent(CommonAnimator.transform.Find("Shuffle/Card_Type"));
+        cardView.transform.localPosition = Vector3.zero;
         yield return new WaitForSeconds(0.16666f);
-        SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(cardView1.gameObject); ///多余的卡牌回收到池子
+        SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(cardView.gameObject); ///多余的卡牌回收到池子
         SingletonComponent<AudioManager>.Instance.SoundPlay("CARDS/remove");
-        CommonAnimator.GetComponent<Animator>().SetTrigger("Consume");
+        CommonAnimator.SetTrigger("Consume");
         // The 0.3 s wait lets the Consume animation play before the callback runs and the overlay
         // closes.
         yield return new WaitForSeconds(0.3f);
@@ -55,25 +55,25 @@ public class CommonAnimatorView : ViewBase<CommonAnimatorView>
         }
         this.Close();
     }
-    public void UpGradeCard(CardView cardView1, UnityAction CallBack)
+    public void UpGradeCard(CardView cardView, UnityAction CallBack)
     {
-        StartCoroutine(IE_UpGradeCard(cardView1, CallBack));
+        StartCoroutine(IE_UpGradeCard(cardView, CallBack));
     }
     /// <summary>
     /// Unlike removal, the card stays attached while the Upgrade animation plays. It is returned to
     /// the pool only after 0.83 s, then 0.1 s passes before the callback.
     /// </summary>
-    IEnumerator IE_UpGradeCard(CardView cardView1, UnityAction CallBack)
+    IEnumerator IE_UpGradeCard(CardView cardView, UnityAction CallBack)
     {
         this.Open();
-        cardView1.transform.SetParent(CommonAnimator.transform.Find("Shuffle/Card_Type"));
-        cardView1.transform.localPosition = Vector3.zero;
+        cardView.transform.SetParent(CommonAnimator.transform.Find("Shuffle/Card_Type"));
+        cardView.transform.localPosition = Vector3.zero;
 
         SingletonComponent<AudioManager>.Instance.SoundPlay("CARDS/upgrade(single)");
-        CommonAnimator.GetComponent<Animator>().SetTrigger("Upgrade");
+        CommonAnimator.SetTrigger("Upgrade");
         yield return new WaitForSeconds(0.83f);
 
-        SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(cardView1.gameObject);
+        SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(cardView.gameObject);
         yield return new WaitForSeconds(0.1f);
         if (CallBack != null)
         {
