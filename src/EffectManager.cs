@@ -103,7 +103,7 @@ public static class EffectManager
                 }
 
                 // The rot argument turns the prefab's own rotation, so identity keeps it as made.
-                objPrefab = GameObject.Instantiate(objPrefab, pos, rot * objPrefab.transform.rotation, parent) as GameObject;
+                objPrefab = GameObject.Instantiate(objPrefab, pos, rot * objPrefab.transform.rotation, parent);
                 // Keeps the instance name equal to the prefab name, without the "(Clone)" suffix
                 // Instantiate adds.
                 objPrefab.name = name;
@@ -150,7 +150,7 @@ public static class EffectManager
                     pos.y = -1.1f;
                 }
 
-                objPrefab = GameObject.Instantiate(objPrefab, pos, rot * objPrefab.transform.rotation, parent) as GameObject;
+                objPrefab = GameObject.Instantiate(objPrefab, pos, rot * objPrefab.transform.rotation, parent);
                 objPrefab.name = name;
             }
 
