@@ -1,4 +1,3 @@
-using System.Security.Cryptography;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -15,7 +14,7 @@ public class PickCardView : ViewBase<PickCardView>
     private Button Button_confirm;
     private Button Button_Hide;
     private GameObject HideFlag;
-    private Transform[] sets;
+    private Transform[] slots;
     private int useCardCount = 0;
     private int UseCardType;
     private int UseCardFunction;
@@ -59,13 +58,13 @@ public class PickCardView : ViewBase<PickCardView>
 
         if (selectCardNum > 0)
         {
-            sets = new Transform[selectCardNum];
+            slots = new Transform[selectCardNum];
             for (int i = 0; i < selectCardNum; i++)
             {
                 var slot = SingletonComponent<PrefabManager>.Instance.GetCardSlotPerfab(Vector3.zero, Vector3.one, Horizontal);
                 slot.GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("cards", "Empty_01");
                 slot.name = "CardSlot";
-                sets[i] = slot.transform;
+                slots[i] = slot.transform;
             }
             Global.raycastUI = true;
             this.useCardCount = 0;
