@@ -97,8 +97,8 @@ public class FringeConfigDictionary : Singleton<FringeConfigDictionary>
             try
             {
                 // Absent offsets deserialize as 0.
-                FringeConfig str = UnityEngine.JsonUtility.FromJson<FringeConfig>(text);
-			    AddParam(text, str.ID, str);
+                FringeConfig config = UnityEngine.JsonUtility.FromJson<FringeConfig>(text);
+			    AddParam(text, config.ID, config);
             }
             catch
             {
