@@ -80,15 +80,15 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
     }
     //加载冒险
     public void LoadAdventure(DataRegister BattleDatas){
-        Skin skin = SkinDictionary.GetNewParam((int)BattleDatas.GetValue("SkinID"));
+        Skin skin = SkinDictionary.GetNewParam(BattleDatas.GetValue("SkinID"));
         AdventureData.CurrentSkin = skin;
         AdventureData.heroData = new CharacterInBattleModel(
             CharacterDictionary.GetNewParam(skin.CharacherID),
-               (int)BattleDatas.GetValue("Health"),
-               (int)BattleDatas.GetValue("HealthMax"));
+               BattleDatas.GetValue("Health"),
+               BattleDatas.GetValue("HealthMax"));
         //创建货币
         AdventureData.Coins = new CharacterAttribute(9999,  //货币存储上限
-                                                    (int)BattleDatas.GetValue("Coin"), //货币初始数量
+                                                    BattleDatas.GetValue("Coin"), //货币初始数量
                                                     null,  //无效果的
                                                     null);
         // The save stores elapsed seconds, so the start time is moved back by that amount. For
@@ -143,7 +143,7 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
                         var eventC = EventConfigDictionary.GetParam(eventID);
                         // This sets the shared event config in the dictionary, so it changes which
                         // events GetOneEvent can still pick.
-                        eventC.Enable = (int)val;
+                        eventC.Enable = val;
                         break;
 
                      case "Map":
@@ -174,10 +174,10 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
 
         // Modifiers are rebuilt from the loaded relic lists before anything reads them.
         RefreshRelicsEffect();
-        AdventureData.Stage = (int)BattleDatas.GetValue("Stage");
-        AdventureData.level = (int)BattleDatas.GetValue("Level");
-        AdventureData.TotalLevel = (int)BattleDatas.GetValue("TotalLevel");
-        AdventureData.actionPoint = (int)BattleDatas.GetValue("ActionPoints");
+        AdventureData.Stage = BattleDatas.GetValue("Stage");
+        AdventureData.level = BattleDatas.GetValue("Level");
+        AdventureData.TotalLevel = BattleDatas.GetValue("TotalLevel");
+        AdventureData.actionPoint = BattleDatas.GetValue("ActionPoints");
         // The stage ids come only from the StageID records, in the order they were stored.
         AdventureData.AllStageID = allStageIDs.ToArray();
 
@@ -203,7 +203,7 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
             lConfig.Difficulty = AdventureData.layerConfigs[AdventureData.layerConfigs.Count/2].Difficulty;
         }
         //设置BossTeam
-        Global.BossTeam = EnemyTeamDictionary.GetParam((int) BattleDatas.GetValue("BossTeam"));
+        Global.BossTeam = EnemyTeamDictionary.GetParam(BattleDatas.GetValue("BossTeam"));
 
 
         //准备战斗场景
