@@ -124,18 +124,15 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
                         AdventureData.Cards.Add(bcm);
                         break;
                     case "Relics":
-                        var relicsID = val;
-                        var relics = RelicsDictionary.GetParam(relicsID);
+                        var relics = RelicsDictionary.GetParam(val);
                         AdventureData.Relics.Add(relics);
                         break;
                      case "HideRelics":
-                        var hiderelicsID = val;
-                        var hiderelics = RelicsDictionary.GetParam(hiderelicsID);
+                        var hiderelics = RelicsDictionary.GetParam(val);
                         AdventureData.HideRelics.Add(hiderelics);
                         break;
                      case "ShowRelics":
-                        var showrelicsID = val;
-                        var showrelics = RelicsDictionary.GetParam(showrelicsID);
+                        var showrelics = RelicsDictionary.GetParam(val);
                         AdventureData.ShowRelics.Add(showrelics);
                         break;
                      case "Event":
@@ -156,8 +153,7 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
                         AdventureData.currentPoint = AdventureData.Layers[layer].m_CheckPoints[point];
                         break;
                     case "StageID":
-                        var stageID = val;
-                        allStageIDs.Add(stageID);
+                        allStageIDs.Add(val);
                         break;
                 }
             }catch{
@@ -184,10 +180,10 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
 
         // This mirrors the setup in NextStage, without advancing the stage or regenerating the
         // map.
-        var stageID1 =  AdventureData.StageID;
-        AdventureData.layerConfigs = LayerConfigDictionary.GetParamList().FindAll(x => x.MapID == stageID1 );
-        AdventureData.rewardConfigs = RewardConfigDictionary.GetParamList().FindAll(x => x.MapID == stageID1 );
-        var sConfig = StageConfigDictionary.GetParam(stageID1);
+        var stageID =  AdventureData.StageID;
+        AdventureData.layerConfigs = LayerConfigDictionary.GetParamList().FindAll(x => x.MapID == stageID );
+        AdventureData.rewardConfigs = RewardConfigDictionary.GetParamList().FindAll(x => x.MapID == stageID );
+        var sConfig = StageConfigDictionary.GetParam(stageID);
         // Layers that have no reward config get the default reward config with id 0, so there is
         // one entry per layer.
         for(int i = sConfig.LayerCount - AdventureData.rewardConfigs.Count ;i>0;i--){
