@@ -112,13 +112,13 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
         // settings are applied.
         foreach(stringIntKV kv in BattleDatas.ToArray()){
             int val = kv.value;
-            var s = kv.name.Split('_');
+            var nameParts = kv.name.Split('_');
             //判断是什么类型的记录
             try{
-                switch(s[0]){
+                switch(nameParts[0]){
                     case "Card":
                         var bcm = new BattleCardModel( CardDictionary.GetNewParam(val),
-                                                        BattleCardState.DECK,true,int.Parse(s[1]));
+                                                        BattleCardState.DECK,true,int.Parse(nameParts[1]));
                         // Loaded cards are added straight to the list, so their get-events do not
                         // fire a second time.
                         AdventureData.Cards.Add(bcm);
@@ -136,7 +136,7 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
                         AdventureData.ShowRelics.Add(showrelics);
                         break;
                      case "Event":
-                        var eventID = int.Parse(s[1]);
+                        var eventID = int.Parse(nameParts[1]);
                         var eventC = EventConfigDictionary.GetParam(eventID);
                         // This sets the shared event config in the dictionary, so it changes which
                         // events GetOneEvent can still pick.
@@ -144,7 +144,7 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
                         break;
 
                      case "Map":
-                        AdventureData.Layers = MapGenerator.DeSerializableMap(s[1]);
+                        AdventureData.Layers = MapGenerator.DeSerializableMap(nameParts[1]);
                         // The saved position packs the layer in the tens and the point in the
                         // units. For example, 23 means layer 2, point 3, so only points 0 to 9 can
                         // be stored.
@@ -363,16 +363,16 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
         EventConfig ret = null;
 
         //筛选出符合限制条件的事件
-        bool isFftind = false; 
+        bool isFound = false; 
         // Candidates are drawn without replacement until one passes its Determine check. If none
         // passes, ret still holds the last one drawn. If the list is empty, ret is null.
-        while(!isFftind && events.Count > 0){
+        while(!isFound && events.Count > 0){
             
             ret = events[Utils_Mathf.Range(0,events.Count)];
 
             events.Remove(ret);
 
-            isFftind =  DetermineInterPreter.InterPreter(ret.Determine, 
+            isFound =  DetermineInterPreter.InterPreter(ret.Determine, 
                                                        AdventureData.heroData, 
                                                        AdventureData.heroData, 
                                                        null);
@@ -414,25 +414,25 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
         // picked.
         int[] tags = new int[]{allTags[Utils_Mathf.Range(0,allTags.Length)]};
 
-        var cf = CardsFallDictionary.GetParamList().FindAll(x => {
+        var candidates = CardsFallDictionary.GetParamList().FindAll(x => {
                                                             var c =CardDictionary.GetParam(x.ID);
                                                             return x.ID < 10000 && x.UnlockState == 1
                                                             && x.GetInFusion == 1
                                                             && x.Worlds.Contains(Global.World)
                                                             && c.FusionTag.Intersect(tags).ToArray().Length > 0 ;});
         
-        // If no card in the drop table matches the chosen tag, cf is empty and indexing it fails.
-        Card create = CardDictionary.GetNewParam(cf[Utils_Mathf.Range(0,cf.Count)].ID);
+        // If no card in the drop table matches the chosen tag, candidates is empty and indexing it fails.
+        Card create = CardDictionary.GetNewParam(candidates[Utils_Mathf.Range(0,candidates.Count)].ID);
 
         // Each source card with an id above 10000 adds 50 to the chance that the result is
         // replaced by its upgraded card.
-        int temp = 0;
+        int upgradeChance = 0;
         if(sourceCard1.ID>10000)
-            temp +=50;
+            upgradeChance +=50;
         if(sourceCard2.ID>10000)
-            temp +=50;
+            upgradeChance +=50;
         //合成卡牌有概率 获得一个升级卡牌
-        if(temp > Utils_Mathf.Range(1,100) && create.UpgradeCardID > 0){
+        if(upgradeChance > Utils_Mathf.Range(1,100) && create.UpgradeCardID > 0){
             create = CardDictionary.GetNewParam(create.UpgradeCardID);
         }
 
@@ -636,10 +636,10 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
         //只有可以丢弃的遗物才属于可交换遗物
         ViewBase<RelicsBrowseView>.Instance.Open(
                     AdventureData.Relics.FindAll(x=> x.canRemove == 1).ToArray(),
-                    ReplaceRelics_OnSelectt,ReplaceRelics_OnConfirm,OnCancel);               
+                    ReplaceRelics_OnSelect,ReplaceRelics_OnConfirm,OnCancel);               
     }
     UnityAction ReplaceFinish;
-    public void ReplaceRelics_OnSelectt(bool state, GameObject go, TextControl text){
+    public void ReplaceRelics_OnSelect(bool state, GameObject go, TextControl text){
         if(state){
             text.SetText("UI_Text_Replace");
         }else{
