@@ -267,7 +267,7 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
         AdventureData.currentPoint = AdventureData.Layers[0].m_CheckPoints[0];
         
         // In mode 2, the last stage's boss is replaced by the current hunt's enemy team.
-        if(Global.Mode == 2 && AdventureData.Stage == AdventureData.AllStageID.Length-1){
+        if(Global.Mode == GameMode.Hunt && AdventureData.Stage == AdventureData.AllStageID.Length-1){
             Global.BossTeam = EnemyTeamDictionary.GetParam(Global.CurrentHuntConfig.EnemyTeamID);
         }
 

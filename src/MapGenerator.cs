@@ -26,7 +26,7 @@ public class MapGenerator  {
         startLayer.m_CheckPoints[0] = new CheckPoint(layerCount, 0);
         startLayer.m_CheckPoints[0].connectPointIndexs = new int[0];
         startLayer.m_CheckPoints[0].actionPoint = Utils_Mathf.Range(AdventureData.layerConfigs[layerCount - 1].ActionPointRange[0], AdventureData.layerConfigs[layerCount - 1].ActionPointRange[1]);
-        startLayer.m_CheckPoints[0].type = 5;
+        startLayer.m_CheckPoints[0].type = (int)CheckPointType.BOSS;
         Layer finalLayer = new Layer(0, 1);
         finalLayer.m_CheckPoints[0] = new CheckPoint(0, 0);
         layers.Insert(0, finalLayer);
@@ -102,7 +102,7 @@ public class MapGenerator  {
                 
                 cp.actionPoint = Utils_Mathf.Range(AdventureData.layerConfigs[i - 1].ActionPointRange[0], AdventureData.layerConfigs[i - 1].ActionPointRange[1]);
                 layer.m_CheckPoints[j] = cp;
-                cp.type = 0;
+                cp.type = (int)CheckPointType.BATTLE;
                 cp.prefabType = Utils_Mathf.Range(1, mapConfig.FightPrefabCount + 1);
                 bool isClacTarget = false;
                 if (influenceRowCount > 0) {

@@ -180,7 +180,7 @@ public class MapView : ViewBase<MapView>
             Content.GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("Backgrounds_Images", "MapBG_Chapter" + Global.World);
 
             //建立狩獵關卡的icon
-            if (Global.Mode == 2 && Global.AdventureData.GetValue("HuntEventState") == 1)
+            if (Global.Mode == GameMode.Hunt && Global.AdventureData.GetValue("HuntEventState") == 1)
             {
                 List<string> eventPointNames = new List<string>();
                 foreach (var layer in AdventureData.Layers)
@@ -352,11 +352,11 @@ public class MapView : ViewBase<MapView>
                 GameObject tempCP = null;
                 switch (CP.type)
                 {
-                    case 0: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Island" + CP.prefabType); break;
-                    case 1: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Tavern" + CP.prefabType); break;
-                    case 2: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Shop" + CP.prefabType); break;
-                    case 3: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Event" + CP.prefabType); break;
-                    case 5: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Boss" + CP.prefabType); break;
+                    case (int)CheckPointType.BATTLE: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Island" + CP.prefabType); break;
+                    case (int)CheckPointType.SHIP: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Tavern" + CP.prefabType); break;
+                    case (int)CheckPointType.SHOP: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Shop" + CP.prefabType); break;
+                    case (int)CheckPointType.EVENT: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Event" + CP.prefabType); break;
+                    case (int)CheckPointType.BOSS: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Boss" + CP.prefabType); break;
                 }
 
                 tempCP = Instantiate(tempCP) as GameObject;
@@ -586,19 +586,19 @@ public class MapView : ViewBase<MapView>
             }
             switch (tmpCP.type)
             {
-                case 0:
+                case (int)CheckPointType.BATTLE:
                     FlagText.Key = "UI_Text_Fight";
                     break;
-                case 1:
+                case (int)CheckPointType.SHIP:
                     FlagText.Key = "UI_Text_Tavern";
                     break;
-                case 2:
+                case (int)CheckPointType.SHOP:
                     FlagText.Key = "UI_Text_MapShop";
                     break;
-                case 3:
+                case (int)CheckPointType.EVENT:
                     FlagText.Key = "UI_Text_Event";
                     break;
-                case 5:
+                case (int)CheckPointType.BOSS:
                     FlagText.Key = "UI_Text_Boss";
                     break;
             }
