@@ -199,10 +199,10 @@ public class MapView : ViewBase<MapView>
                 var hunteventpos = Content.transform.Find(eventPointNames[Utils_Mathf.Range(0, eventPointNames.Count)]);
                 GameObject HuntEvent = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/HuntIcon", new Vector3(0, 200, 0), Vector3.one, hunteventpos);
                 HuntEvent.name = "HuntEvent";
-                var icon = HuntEvent.transform.GetComponent<Image>();
-                var iconBG = HuntEvent.transform.Find("HuntIcon").GetComponent<Image>();
-                iconBG.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("icons", "Map_BossIcon_chest01");
-                icon.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("icons", "Map_BossIcon_white");
+                var iconBg_HuntEvent = HuntEvent.transform.GetComponent<Image>();
+                var image_HuntEvent = HuntEvent.transform.Find("HuntIcon").GetComponent<Image>();
+                image_HuntEvent.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("icons", "Map_BossIcon_chest01");
+                iconBg_HuntEvent.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("icons", "Map_BossIcon_white");
             }
 
             // This runs after a delay, so the stage-entry animation plays after the first layout.
@@ -234,9 +234,9 @@ public class MapView : ViewBase<MapView>
             {
                 Destroy(Content.transform.Find("Ship").gameObject);
             }
-            CheckPoint tmp = AdventureData.currentPoint;
-            lastPointGO = Content.transform.Find(tmp.pointlayer + "_" + tmp.pointIndex).gameObject;
-            ShowCanPassRoad(tmp);
+            CheckPoint current = AdventureData.currentPoint;
+            lastPointGO = Content.transform.Find(current.pointlayer + "_" + current.pointIndex).gameObject;
+            ShowCanPassRoad(current);
 
             ReplacePoint(lastPointGO);
 
@@ -245,7 +245,7 @@ public class MapView : ViewBase<MapView>
             // screen 1920 tall: the first term is 1800 and the constant tail is -180 + 90. A point
             // at y = -1800 then gives 1800 + 1800 - 960 - 90 = 2550, inside the 0..2040 range, so
             // the result is 2040.
-            y = Mathf.Clamp(AdventureData.Layers.Count * height / 2 - tmp.pos.y - Global.ScreenRealSize.y / 2 - height / 2 + height / 4, 0, AdventureData.Layers.Count * height + height - Global.ScreenRealSize.y);
+            y = Mathf.Clamp(AdventureData.Layers.Count * height / 2 - current.pos.y - Global.ScreenRealSize.y / 2 - height / 2 + height / 4, 0, AdventureData.Layers.Count * height + height - Global.ScreenRealSize.y);
         }
         Content.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, y);
 
@@ -310,17 +310,17 @@ public class MapView : ViewBase<MapView>
         // ship adds nothing.
         if (boatLv < lastBoatType)//如果切換槳數代表有回行動點數
         {
-            int Order = pointPrefab.transform.Find("ActionPoint").GetSiblingIndex();
+            int actionPointOrder = pointPrefab.transform.Find("ActionPoint").GetSiblingIndex();
             GameObject prefab = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/Ship_Repair", new Vector3(140, 34, 0), Vector3.one, pointPrefab.transform);
-            prefab.transform.SetSiblingIndex(Order);
+            prefab.transform.SetSiblingIndex(actionPointOrder);
         }
         lastBoatType = boatLv;
     }
 
     public void UpdateActionPoint()
     {
-        CheckPoint tmp = AdventureData.currentPoint;
-        lastPointGO = Content.transform.Find(tmp.pointlayer + "_" + tmp.pointIndex).gameObject;
+        CheckPoint current = AdventureData.currentPoint;
+        lastPointGO = Content.transform.Find(current.pointlayer + "_" + current.pointIndex).gameObject;
         lastPointGO.transform.Find("ActionPoint/Text").GetComponent<Text>().text = AdventureData.actionPoint.ToString();
     }
 
@@ -500,17 +500,17 @@ public class MapView : ViewBase<MapView>
 
     public void SwitchCheckPoint(CheckPoint cp, bool state)
     {
-        GameObject test = Content.transform.Find(cp.pointlayer + "_" + cp.pointIndex).gameObject;
-        if (test == null)
+        GameObject pointGO = Content.transform.Find(cp.pointlayer + "_" + cp.pointIndex).gameObject;
+        if (pointGO == null)
         {
             Debug.Log(cp.pointlayer + "_" + cp.pointIndex);
         }
 
         //設置地圖障礙是否可以點
-        test.transform.Find("Image").GetComponent<Button>().interactable = state;
+        pointGO.transform.Find("Image").GetComponent<Button>().interactable = state;
         // The cost badge shows only on lit points one layer after the current point. This reads
         // AdventureData.currentPoint, so ShowCanPassRoad assigns it before the lighting pass runs.
-        test.transform.Find("ActionPoint").gameObject.SetActive(state && cp.pointlayer == (AdventureData.currentPoint.pointlayer + 1));//顯示行動力
+        pointGO.transform.Find("ActionPoint").gameObject.SetActive(state && cp.pointlayer == (AdventureData.currentPoint.pointlayer + 1));//顯示行動力
         cp.ShowState = state;
 
         for (int i = 0; i < cp.connectPointIndexs.Length; i++)
@@ -543,7 +543,7 @@ public class MapView : ViewBase<MapView>
     }
     public void OnClick(GameObject gb)
     {
-        string[] tmp = gb.name.Split('_');
+        string[] nameParts = gb.name.Split('_');
 
         // The ship object is named "Ship", not "layer_index". It has to be handled before the name
         // is parsed as indices.
@@ -566,15 +566,15 @@ public class MapView : ViewBase<MapView>
         }
         else
         {
-            CheckPoint tmpCP = AdventureData.Layers[int.Parse(tmp[0])].m_CheckPoints[int.Parse(tmp[1])];
-            if (tmpCP == currentSelectPoint)
+            CheckPoint clickedPoint = AdventureData.Layers[int.Parse(nameParts[0])].m_CheckPoints[int.Parse(nameParts[1])];
+            if (clickedPoint == currentSelectPoint)
             {
                 UnSelectMap();
                 return;
             }
             ShowCanPassRoad(AdventureData.currentPoint);
 
-            if (tmpCP.ShowState)
+            if (clickedPoint.ShowState)
             {
                 FlagImage.sprite = FlagImage1.sprite;
                 FlagText.SetColor(Color.black);
@@ -584,7 +584,7 @@ public class MapView : ViewBase<MapView>
                 FlagImage.sprite = FlagImage2.sprite;
                 FlagText.SetColor(Color.white);
             }
-            switch (tmpCP.type)
+            switch (clickedPoint.type)
             {
                 case (int)CheckPointType.BATTLE:
                     FlagText.Key = "UI_Text_Fight";
@@ -607,17 +607,17 @@ public class MapView : ViewBase<MapView>
             if (!isCheck)
             {
                 //需要檢查對應的地圖障礙是否可以踏上
-                if (AdventureData.currentPoint.pointlayer + 1 == int.Parse(tmp[0]))
+                if (AdventureData.currentPoint.pointlayer + 1 == int.Parse(nameParts[0]))
                 {
                     for (int i = 0; i < AdventureData.currentPoint.connectPointIndexs.Length; i++)
                     {
-                        if (int.Parse(tmp[1]) == AdventureData.currentPoint.connectPointIndexs[i])
+                        if (int.Parse(nameParts[1]) == AdventureData.currentPoint.connectPointIndexs[i])
                         {
                             string road = AdventureData.currentPoint.pointlayer + "__" + AdventureData.currentPoint.pointIndex + "to" + (AdventureData.currentPoint.pointlayer + 1) + "__" + AdventureData.currentPoint.connectPointIndexs[i];
                             Content.transform.Find(road).GetComponent<Image>().color = new Color32(255, 255, 200, 255);
 
 
-                            ConfirmText.Key = tmpCP.actionPoint + "";
+                            ConfirmText.Key = clickedPoint.actionPoint + "";
                             // With 0 points left the button turns red and shows the sinking
                             // chance. Confirming can still sink the ship.
                             if (AdventureData.actionPoint > 0)
@@ -646,7 +646,7 @@ public class MapView : ViewBase<MapView>
                     }
                 }
 
-                currentSelectPoint = tmpCP;
+                currentSelectPoint = clickedPoint;
                 ConfirmButton.interactable = true;
                 ConfirmButton.onClick.RemoveAllListeners();
                 ConfirmButton.onClick.AddListener(ConfirmEvent);
@@ -664,15 +664,15 @@ public class MapView : ViewBase<MapView>
 
     public void GiveUpGame()
     {
-        GameObject tmp_ShipGO = Content.transform.Find("Ship").gameObject;
-        tmp_ShipGO.SetActive(false);
+        GameObject shipGO = Content.transform.Find("Ship").gameObject;
+        shipGO.SetActive(false);
         Flag.gameObject.SetActive(false);
         GameObject point = SingletonComponent<PrefabManager>.Instance.GetMapPrefab((Global.UnlockDatas.GetValue("Hero_1006") == 1 ? "Admiral_" : "") + "Sink_Ship");
         SingletonComponent<AudioManager>.Instance.SoundPlay("BUTTONS/Sink");
         point = Instantiate(point) as GameObject;
         point.transform.SetParent(Content.transform);
         point.transform.localScale = Vector3.one;
-        point.GetComponent<RectTransform>().localPosition = tmp_ShipGO.transform.localPosition;
+        point.GetComponent<RectTransform>().localPosition = shipGO.transform.localPosition;
         mapflag.gameObject.SetActive(true);
         mapflag.SetTrigger("NotEnoughAP");
         StartCoroutine(Utils_Time.WaitTime(3, SingletonComponent<GameManager>.Instance.GiveUpGame));
@@ -929,8 +929,8 @@ public class MapView : ViewBase<MapView>
 
     public void TipProbabilityOfSuccessful()
     {
-        var vecTemp = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), ConfirmButton.transform);
-        TipView.Instance.ShowTip(Vector2.zero, 3, vecTemp + new Vector2(-90f, 170), new Vector2(90f, -70f), probability + "% " + LocalizationManager.GetParam("UI_Text_ProbabilityOfSuccessful"));
+        var buttonPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), ConfirmButton.transform);
+        TipView.Instance.ShowTip(Vector2.zero, 3, buttonPos + new Vector2(-90f, 170), new Vector2(90f, -70f), probability + "% " + LocalizationManager.GetParam("UI_Text_ProbabilityOfSuccessful"));
     }
 
     public void LateUpdate()
