@@ -286,7 +286,7 @@ public class MapView : ViewBase<MapView>
             boatLv = 3;
         }
 
-        pointPrefab = Instantiate(pointPrefab) as GameObject;
+        pointPrefab = Instantiate(pointPrefab);
         pointPrefab.name = "Ship";
         pointPrefab.transform.SetParent(Content.transform);
         pointPrefab.transform.localScale = Vector3.one;
@@ -359,7 +359,7 @@ public class MapView : ViewBase<MapView>
                     case (int)CheckPointType.BOSS: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Boss" + CP.prefabType); break;
                 }
 
-                tempCP = Instantiate(tempCP) as GameObject;
+                tempCP = Instantiate(tempCP);
                 tempCP.transform.SetParent(Content.transform);
                 tempCP.name = CP.pointlayer + "_" + CP.pointIndex;
                 tempCP.transform.localScale = Vector3.one;
@@ -420,7 +420,7 @@ public class MapView : ViewBase<MapView>
     /// </summary>
     private void CreateRoadBetweenTheCheckPoint(string name, Transform startCP, Transform endCP)
     {
-        GameObject go = Instantiate(roadPrefab) as GameObject;
+        GameObject go = Instantiate(roadPrefab);
         RectTransform go_RectTransform = go.GetComponent<RectTransform>();
         go.name = name;
 
@@ -669,7 +669,7 @@ public class MapView : ViewBase<MapView>
         Flag.gameObject.SetActive(false);
         GameObject point = SingletonComponent<PrefabManager>.Instance.GetMapPrefab((Global.UnlockDatas.GetValue("Hero_1006") == 1 ? "Admiral_" : "") + "Sink_Ship");
         SingletonComponent<AudioManager>.Instance.SoundPlay("BUTTONS/Sink");
-        point = Instantiate(point) as GameObject;
+        point = Instantiate(point);
         point.transform.SetParent(Content.transform);
         point.transform.localScale = Vector3.one;
         point.GetComponent<RectTransform>().localPosition = shipGO.transform.localPosition;
