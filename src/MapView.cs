@@ -531,7 +531,7 @@ public class MapView : ViewBase<MapView>
     }
 
     //檢查剩餘行動點數是否能進入關卡
-    public bool CheckCanContuine(List<Layer> layers, CheckPoint cp)
+    public bool CheckCanContinue(List<Layer> layers, CheckPoint cp)
     {
         return AdventureData.actionPoint > 0;
     }
@@ -691,7 +691,7 @@ public class MapView : ViewBase<MapView>
         }
         else
         {
-            if (!CheckCanContuine(AdventureData.Layers, AdventureData.currentPoint))
+            if (!CheckCanContinue(AdventureData.Layers, AdventureData.currentPoint))
             {
                 //定機率 第1次25%，第2次50%...第4次75%，觸發隨機事件後重置回第1次機率
                 int rate = Utils_Mathf.Range(0, 100);
