@@ -20,7 +20,7 @@ public class MapGenerator  {
         // The +1 makes the upper width limit reachable, assuming Range excludes its top as its use
         // with Count+1 suggests.
         int maxMapWidth = mapConfig.LayerCheckPointLimit[1] + 1;
-        int temp = 0, temp2 = 1;
+        int widthBeforeLast = 0, lastWidth = 1;
         Layer startLayer = new Layer(layerCount, 1);
         layers.Insert(0, startLayer);
         startLayer.m_CheckPoints[0] = new CheckPoint(layerCount, 0);
@@ -31,18 +31,18 @@ public class MapGenerator  {
         finalLayer.m_CheckPoints[0] = new CheckPoint(0, 0);
         layers.Insert(0, finalLayer);
         for (int i = layerCount - 1; i >= 1; i--) {
-            int a = Utils_Mathf.Range(mapWidth, maxMapWidth);
+            int width = Utils_Mathf.Range(mapWidth, maxMapWidth);
             // Rerolls only when the width equals both previous widths, stopping three equal layers
             // in a row; a config that allows one width only keeps it.
-            while (a == temp2 && a == temp && maxMapWidth - mapWidth > 1) {
-                a = Utils_Mathf.Range(mapWidth, maxMapWidth);
+            while (width == lastWidth && width == widthBeforeLast && maxMapWidth - mapWidth > 1) {
+                width = Utils_Mathf.Range(mapWidth, maxMapWidth);
             }
-            Layer l = new Layer(i, a);
+            Layer layer = new Layer(i, width);
             // Inserting at 1 each time keeps the list ordered by layer index, with the final layer
             // staying at 0.
-            layers.Insert(1, l);
-            temp = temp2;
-            temp2 = a;
+            layers.Insert(1, layer);
+            widthBeforeLast = lastWidth;
+            lastWidth = width;
         }
         CreatePointAndPassRoad(layers, mapConfig);
         SetAllCheckPointType(layers, mapConfig);
@@ -104,7 +104,7 @@ public class MapGenerator  {
                 layer.m_CheckPoints[j] = cp;
                 cp.type = (int)CheckPointType.BATTLE;
                 cp.prefabType = Utils_Mathf.Range(1, mapConfig.FightPrefabCount + 1);
-                bool isClacTarget = false;
+                bool advanceTarget = false;
                 if (influenceRowCount > 0) {
                     // Only one target is left, so every remaining stop links to it alone.
                     if (targetStartIndex == influenceRowCount - 1) {
@@ -112,7 +112,7 @@ public class MapGenerator  {
                     }
                     else if (j >= count - 1) {
                         if ((influenceRowCount - targetStartIndex) >= 3) {
-                            isClacTarget = true;
+                            advanceTarget = true;
                             passcount = influenceRowCount - targetStartIndex - 1;
                         }
                         else if ((influenceRowCount - targetStartIndex) == 2) {
@@ -120,7 +120,7 @@ public class MapGenerator  {
                                 passcount = 2;
                             }
                             else {
-                                isClacTarget = true;
+                                advanceTarget = true;
                                 passcount = 1;
                             }
                         }
@@ -181,7 +181,7 @@ public class MapGenerator  {
                             }
                         }
                     }
-                    if (isClacTarget) {
+                    if (advanceTarget) {
                         targetStartIndex++;
                     }
                     cp.connectPointIndexs = new int[passcount];
@@ -229,10 +229,10 @@ public class MapGenerator  {
         Layer startLayer = layers[layers.Count - 2];
         int count = startLayer.m_CheckPoints.Length;
         // At most half of the row below the start becomes shops; the rest are taverns.
-        int fightCount = count / 2;
+        int shopsLeft = count / 2;
         for (int i = 0; i < count; i++) {
-            if (Utils_Mathf.Range(0, 300) < 150 && fightCount > 0) {
-                fightCount--;
+            if (Utils_Mathf.Range(0, 300) < 150 && shopsLeft > 0) {
+                shopsLeft--;
                 SetPointInfo(layers[layers.Count - 2].m_CheckPoints[i], (int)EPointType.Shop, 7, layers);
             }
             else {
@@ -264,17 +264,17 @@ public class MapGenerator  {
             }
         }
         for (int i = 0; i < count; i++) {
-            bool checkisable = false;
-            CheckPoint surCheckPoint = null;
-            while (!checkisable && checkPoints.Count > 0) {
+            bool isAllowed = false;
+            CheckPoint candidate = null;
+            while (!isAllowed && checkPoints.Count > 0) {
                 int randIndex = Random.Range(0, checkPoints.Count);
-                surCheckPoint = checkPoints[randIndex];
-                checkisable = CheckInfluences(type, surCheckPoint, layers);
+                candidate = checkPoints[randIndex];
+                isAllowed = CheckInfluences(type, candidate, layers);
                 // A rejected candidate is dropped, so each stop is tried once per call.
-                checkPoints.Remove(surCheckPoint);
+                checkPoints.Remove(candidate);
             }
-            if (surCheckPoint != null && checkisable) {
-                SetPointInfo(surCheckPoint, type, InfluencesNum, layers);
+            if (candidate != null && isAllowed) {
+                SetPointInfo(candidate, type, InfluencesNum, layers);
             }
         }
     }
@@ -332,11 +332,11 @@ public class MapGenerator  {
             case (int)EPointType.Event:
                 // Island prefabs take 1..N; ship prefabs are shifted to 11 and up, e.g. N=3 and a
                 // roll of 5 gives 12.
-                int type2 = Utils_Mathf.Range(1, m_mapConfig.Event_IslandPrefabCount + m_mapConfig.Event_ShipPrefabCount + 1);
-                if (type2 > m_mapConfig.Event_IslandPrefabCount) {
-                    type2 = (type2 - m_mapConfig.Event_IslandPrefabCount) + 10;
+                int prefabType = Utils_Mathf.Range(1, m_mapConfig.Event_IslandPrefabCount + m_mapConfig.Event_ShipPrefabCount + 1);
+                if (prefabType > m_mapConfig.Event_IslandPrefabCount) {
+                    prefabType = (prefabType - m_mapConfig.Event_IslandPrefabCount) + 10;
                 }
-                checkPoint.prefabType = type2;
+                checkPoint.prefabType = prefabType;
                 break;
             default:
                 break;
@@ -348,12 +348,12 @@ public class MapGenerator  {
         if (direction == (int)ECheckDirection.front || direction == (int)ECheckDirection.all) {
             for (int j = 0; j < checkPoint.connectPointIndexs.Length; j++) {
                 try {
-                    CheckPoint tempCheckPoint1 = layers[pointlayer + 1].m_CheckPoints[checkPoint.connectPointIndexs[j]];
-                    SetInfluences(type, InfluencesNum, tempCheckPoint1, checkPoint, layers);
+                    CheckPoint nextPoint = layers[pointlayer + 1].m_CheckPoints[checkPoint.connectPointIndexs[j]];
+                    SetInfluences(type, InfluencesNum, nextPoint, checkPoint, layers);
                     // Spreads further while the strength stays above 5, losing 1 per layer, so
                     // strength 7 reaches two layers.
                     if (InfluencesNum > 5) {
-                        SetCheckPointInfluences((int)ECheckDirection.front, type, InfluencesNum - 1, tempCheckPoint1, layers);
+                        SetCheckPointInfluences((int)ECheckDirection.front, type, InfluencesNum - 1, nextPoint, layers);
                     }
                 }
                 catch {
@@ -366,11 +366,11 @@ public class MapGenerator  {
                 // Stops in layer 1 do not push influence back to layer 0.
                 if (pointlayer > 1) {
                     for (int j = 0; j < layers[pointlayer - 1].m_CheckPoints.Length; j++) {
-                        CheckPoint tempCheckPoint1 = layers[pointlayer - 1].m_CheckPoints[j];
-                        if (tempCheckPoint1.connectPointIndexs.Contains(pointIndex)) {
-                            SetInfluences(type, InfluencesNum, tempCheckPoint1, checkPoint, layers);
+                        CheckPoint prevPoint = layers[pointlayer - 1].m_CheckPoints[j];
+                        if (prevPoint.connectPointIndexs.Contains(pointIndex)) {
+                            SetInfluences(type, InfluencesNum, prevPoint, checkPoint, layers);
                             if (InfluencesNum > 5) {
-                                SetCheckPointInfluences((int)ECheckDirection.back, type, InfluencesNum - 1, tempCheckPoint1, layers);
+                                SetCheckPointInfluences((int)ECheckDirection.back, type, InfluencesNum - 1, prevPoint, layers);
                             }
                         }
                     }
