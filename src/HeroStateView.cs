@@ -154,15 +154,15 @@ public class HeroStateView : ViewBase<HeroStateView>
 				if (RelicsSets[x].transform.Find(AdventureData.Relics[x].name) == null)
 				{
 					Utils_Transform.DeleteAllChild(RelicsSets[x].transform);
-					GameObject temp = Object.Instantiate(relicsIcon);
-					temp.name = AdventureData.Relics[x].name;
-					temp.transform.SetParent(RelicsSets[x].rectTransform);
-					temp.transform.localPosition = Vector3.zero;
-					temp.transform.localScale = Vector3.one;
-					temp.GetComponent<Image>().sprite = AssetbundleLoader.Instance.LoadSprite("relics", AdventureData.Relics[x].Image);
+					GameObject icon = Object.Instantiate(relicsIcon);
+					icon.name = AdventureData.Relics[x].name;
+					icon.transform.SetParent(RelicsSets[x].rectTransform);
+					icon.transform.localPosition = Vector3.zero;
+					icon.transform.localScale = Vector3.one;
+					icon.GetComponent<Image>().sprite = AssetbundleLoader.Instance.LoadSprite("relics", AdventureData.Relics[x].Image);
 				
 					Relics data = AdventureData.Relics[x];
-					temp.AddComponent<TipViewHelper>().Init(GameFlow.Top, 2, null, data);
+					icon.AddComponent<TipViewHelper>().Init(GameFlow.Top, 2, null, data);
 
 				}
 			}
@@ -175,11 +175,11 @@ public class HeroStateView : ViewBase<HeroStateView>
 			// branch above.
 			if (AdventureData.RelicsMax <= x)
 			{
-				GameObject temp = Object.Instantiate(relicsIcon);
-				temp.transform.SetParent(RelicsSets[x].rectTransform);
-				temp.transform.localPosition = Vector3.zero;
-				temp.transform.localScale = Vector3.one;
-				temp.GetComponent<Image>().sprite = AssetbundleLoader.Instance.LoadSprite("element", "Icon_Lock");
+				GameObject lockIcon = Object.Instantiate(relicsIcon);
+				lockIcon.transform.SetParent(RelicsSets[x].rectTransform);
+				lockIcon.transform.localPosition = Vector3.zero;
+				lockIcon.transform.localScale = Vector3.one;
+				lockIcon.GetComponent<Image>().sprite = AssetbundleLoader.Instance.LoadSprite("element", "Icon_Lock");
 				
 			}
 		}
