@@ -815,9 +815,9 @@ public class MapView : ViewBase<MapView>
     public void OnMapMove(Vector2 pos)
     {
         //處理關主圖示
-        RectTransform RT = BossGO.transform.Find("Image").GetComponent<RectTransform>();
-        const int snapPower = 0;//提示偏移的範圍
-        if (Utils_Transform.IsFallInContent(RT, Utils_Transform.GetCanvasRectTransform(), new Vector2(snapPower, snapPower)))
+        RectTransform bossRect = BossGO.transform.Find("Image").GetComponent<RectTransform>();
+        const int bossSnapPower = 0;//提示偏移的範圍
+        if (Utils_Transform.IsFallInContent(bossRect, Utils_Transform.GetCanvasRectTransform(), new Vector2(bossSnapPower, bossSnapPower)))
         {
             //隱藏提示
             HuntBossIcon.GetComponent<RectTransform>().anchoredPosition = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), BossGO.transform) + new Vector2(0, 360);
@@ -827,7 +827,7 @@ public class MapView : ViewBase<MapView>
         else
         {
             //顯示提示
-            Vector3 bossPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), RT);
+            Vector3 bossPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), bossRect);
             Vector3 huntBossPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), HuntBossIcon.transform);
             //出界時的顯示
             HuntBossIcon.GetComponent<RectTransform>().anchoredPosition = new Vector3((Global.ScreenRealSize.x / 2 - 200), (bossPos.y < 0 ? (-Global.ScreenRealSize.y / 2 + 200) : (Global.ScreenRealSize.y / 2 - 200)), 0);
@@ -844,10 +844,10 @@ public class MapView : ViewBase<MapView>
 
 
         //處理主角圖示
-        RectTransform RT1 = lastPointGO.transform.Find("Image").GetComponent<RectTransform>();
-        const int snapPower1 = 0;//提示偏移的範圍
+        RectTransform shipRect = lastPointGO.transform.Find("Image").GetComponent<RectTransform>();
+        const int shipSnapPower = 0;//提示偏移的範圍
 
-        if (Utils_Transform.IsFallInContent(RT1, Utils_Transform.GetCanvasRectTransform(), new Vector2(snapPower1, snapPower1)))
+        if (Utils_Transform.IsFallInContent(shipRect, Utils_Transform.GetCanvasRectTransform(), new Vector2(shipSnapPower, shipSnapPower)))
         {
             //隱藏提示
             HeroIcon.gameObject.SetActive(false);
@@ -856,7 +856,7 @@ public class MapView : ViewBase<MapView>
         {
             HeroIcon.gameObject.SetActive(true);
             //顯示提示
-            Vector3 shipPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), RT1);
+            Vector3 shipPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), shipRect);
             Vector3 heroIconPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), HeroIcon.transform);
             //出界時的顯示
 
@@ -897,10 +897,10 @@ public class MapView : ViewBase<MapView>
 
     public void MoveToBoss()
     {
-        RectTransform RT = BossGO.transform.Find("Image").GetComponent<RectTransform>();
-        if (!Utils_Transform.IsFallInContent(RT, Utils_Transform.GetCanvasRectTransform(), new Vector2(0, 0)))
+        RectTransform bossRect = BossGO.transform.Find("Image").GetComponent<RectTransform>();
+        if (!Utils_Transform.IsFallInContent(bossRect, Utils_Transform.GetCanvasRectTransform(), new Vector2(0, 0)))
         {
-            Vector3 bossPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), RT);
+            Vector3 bossPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), bossRect);
             Vector3 huntBossPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), HuntBossIcon.transform);
             MapScroll.velocity = new Vector2(0, -10 * (bossPos - huntBossPos).y);
         }
@@ -908,10 +908,10 @@ public class MapView : ViewBase<MapView>
 
     public void MoveToHero()
     {
-        RectTransform RT1 = lastPointGO.transform.Find("Image").GetComponent<RectTransform>();
-        if (!Utils_Transform.IsFallInContent(RT1, Utils_Transform.GetCanvasRectTransform(), new Vector2(0, 0)))
+        RectTransform shipRect = lastPointGO.transform.Find("Image").GetComponent<RectTransform>();
+        if (!Utils_Transform.IsFallInContent(shipRect, Utils_Transform.GetCanvasRectTransform(), new Vector2(0, 0)))
         {
-            Vector3 shipPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), RT1);
+            Vector3 shipPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), shipRect);
             Vector3 heroIconPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), HeroIcon.transform);
             MapScroll.velocity = new Vector2(0, -10 * (shipPos - heroIconPos).y);
         }
