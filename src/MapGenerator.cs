@@ -284,38 +284,38 @@ public class MapGenerator  {
     /// is not all of this type.
     /// </summary>
     public static bool CheckInfluences(int type, CheckPoint checkPoint, List<Layer> layers) {
-        bool checkInfluencesRuntime = false;
+        bool isAllowed = false;
         switch (type) {
             case (int)EPointType.Tavern:
                 if (checkPoint.TavernInfluences < 5) {
-                    checkInfluencesRuntime = true;
+                    isAllowed = true;
                 }
                 break;
             case (int)EPointType.Shop:
                 if (checkPoint.shopInfluences < 5) {
-                    checkInfluencesRuntime = true;
+                    isAllowed = true;
                 }
                 break;
             case (int)EPointType.Event:
                 if (checkPoint.EventInfluences < 10) {
-                    checkInfluencesRuntime = true;
+                    isAllowed = true;
                 }
                 break;
             default:
                 break;
         }
         // Needs pointlayer >= 1; layer 0 would index -1.
-        Layer pl = layers[checkPoint.pointlayer - 1];
-        bool checkPlIsOnlyOneType = true;
-        for (int i = 0; i < pl.m_CheckPoints.Length; i++) {
-            if (pl.m_CheckPoints[i].pointIndex != checkPoint.pointIndex && pl.m_CheckPoints[i].type != type) {
-                checkPlIsOnlyOneType = false;
+        Layer layerBelow = layers[checkPoint.pointlayer - 1];
+        bool layerBelowIsAllThisType = true;
+        for (int i = 0; i < layerBelow.m_CheckPoints.Length; i++) {
+            if (layerBelow.m_CheckPoints[i].pointIndex != checkPoint.pointIndex && layerBelow.m_CheckPoints[i].type != type) {
+                layerBelowIsAllThisType = false;
             }
         }
-        if (checkPoint.type != 0 || checkPlIsOnlyOneType) {
-            checkInfluencesRuntime = false;
+        if (checkPoint.type != 0 || layerBelowIsAllThisType) {
+            isAllowed = false;
         }
-        return checkInfluencesRuntime;
+        return isAllowed;
     }
 
     public static void SetPointInfo(CheckPoint checkPoint, int type, int InfluencesNum, List<Layer> layers) {
