@@ -80,15 +80,15 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
     }
     //加载冒险
     public void LoadAdventure(DataRegister BattleDatas){
-        Skin skin = SkinDictionary.GetNewParam((int)BattleDatas.GetValue("SkinID"));
+        Skin skin = SkinDictionary.GetNewParam(BattleDatas.GetValue("SkinID"));
         AdventureData.CurrentSkin = skin;
         AdventureData.heroData = new CharacterInBattleModel(
             CharacterDictionary.GetNewParam(skin.CharacherID),
-               (int)BattleDatas.GetValue("Health"),
-               (int)BattleDatas.GetValue("HealthMax"));
+               BattleDatas.GetValue("Health"),
+               BattleDatas.GetValue("HealthMax"));
         //创建货币
         AdventureData.Coins = new CharacterAttribute(9999,  //货币存储上限
-                                                    (int)BattleDatas.GetValue("Coin"), //货币初始数量
+                                                    BattleDatas.GetValue("Coin"), //货币初始数量
                                                     null,  //无效果的
                                                     null);
         // The save stores elapsed seconds, so the start time is moved back by that amount. For
@@ -112,42 +112,39 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
         // settings are applied.
         foreach(stringIntKV kv in BattleDatas.ToArray()){
             int val = kv.value;
-            var s = kv.name.Split('_');
+            var nameParts = kv.name.Split('_');
             //判断是什么类型的记录
             try{
-                switch(s[0]){
+                switch(nameParts[0]){
                     case "Card":
                         var bcm = new BattleCardModel( CardDictionary.GetNewParam(val),
-                                                        BattleCardState.DECK,true,int.Parse(s[1]));
+                                                        BattleCardState.DECK,true,int.Parse(nameParts[1]));
                         // Loaded cards are added straight to the list, so their get-events do not
                         // fire a second time.
                         AdventureData.Cards.Add(bcm);
                         break;
                     case "Relics":
-                        var relicsID = val;
-                        var relics = RelicsDictionary.GetParam(relicsID);
+                        var relics = RelicsDictionary.GetParam(val);
                         AdventureData.Relics.Add(relics);
                         break;
                      case "HideRelics":
-                        var hiderelicsID = val;
-                        var hiderelics = RelicsDictionary.GetParam(hiderelicsID);
+                        var hiderelics = RelicsDictionary.GetParam(val);
                         AdventureData.HideRelics.Add(hiderelics);
                         break;
                      case "ShowRelics":
-                        var showrelicsID = val;
-                        var showrelics = RelicsDictionary.GetParam(showrelicsID);
+                        var showrelics = RelicsDictionary.GetParam(val);
                         AdventureData.ShowRelics.Add(showrelics);
                         break;
                      case "Event":
-                        var eventID = int.Parse(s[1]);
+                        var eventID = int.Parse(nameParts[1]);
                         var eventC = EventConfigDictionary.GetParam(eventID);
                         // This sets the shared event config in the dictionary, so it changes which
                         // events GetOneEvent can still pick.
-                        eventC.Enable = (int)val;
+                        eventC.Enable = val;
                         break;
 
                      case "Map":
-                        AdventureData.Layers = MapGenerator.DeSerializableMap(s[1]);
+                        AdventureData.Layers = MapGenerator.DeSerializableMap(nameParts[1]);
                         // The saved position packs the layer in the tens and the point in the
                         // units. For example, 23 means layer 2, point 3, so only points 0 to 9 can
                         // be stored.
@@ -156,8 +153,7 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
                         AdventureData.currentPoint = AdventureData.Layers[layer].m_CheckPoints[point];
                         break;
                     case "StageID":
-                        var stageID = val;
-                        allStageIDs.Add(stageID);
+                        allStageIDs.Add(val);
                         break;
                 }
             }catch{
@@ -174,20 +170,20 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
 
         // Modifiers are rebuilt from the loaded relic lists before anything reads them.
         RefreshRelicsEffect();
-        AdventureData.Stage = (int)BattleDatas.GetValue("Stage");
-        AdventureData.level = (int)BattleDatas.GetValue("Level");
-        AdventureData.TotalLevel = (int)BattleDatas.GetValue("TotalLevel");
-        AdventureData.actionPoint = (int)BattleDatas.GetValue("ActionPoints");
+        AdventureData.Stage = BattleDatas.GetValue("Stage");
+        AdventureData.level = BattleDatas.GetValue("Level");
+        AdventureData.TotalLevel = BattleDatas.GetValue("TotalLevel");
+        AdventureData.actionPoint = BattleDatas.GetValue("ActionPoints");
         // The stage ids come only from the StageID records, in the order they were stored.
         AdventureData.AllStageID = allStageIDs.ToArray();
 
 
         // This mirrors the setup in NextStage, without advancing the stage or regenerating the
         // map.
-        var stageID1 =  AdventureData.StageID;
-        AdventureData.layerConfigs = LayerConfigDictionary.GetParamList().FindAll(x => x.MapID == stageID1 );
-        AdventureData.rewardConfigs = RewardConfigDictionary.GetParamList().FindAll(x => x.MapID == stageID1 );
-        var sConfig = StageConfigDictionary.GetParam(stageID1);
+        var stageID =  AdventureData.StageID;
+        AdventureData.layerConfigs = LayerConfigDictionary.GetParamList().FindAll(x => x.MapID == stageID );
+        AdventureData.rewardConfigs = RewardConfigDictionary.GetParamList().FindAll(x => x.MapID == stageID );
+        var sConfig = StageConfigDictionary.GetParam(stageID);
         // Layers that have no reward config get the default reward config with id 0, so there is
         // one entry per layer.
         for(int i = sConfig.LayerCount - AdventureData.rewardConfigs.Count ;i>0;i--){
@@ -203,7 +199,7 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
             lConfig.Difficulty = AdventureData.layerConfigs[AdventureData.layerConfigs.Count/2].Difficulty;
         }
         //设置BossTeam
-        Global.BossTeam = EnemyTeamDictionary.GetParam((int) BattleDatas.GetValue("BossTeam"));
+        Global.BossTeam = EnemyTeamDictionary.GetParam(BattleDatas.GetValue("BossTeam"));
 
 
         //准备战斗场景
@@ -271,7 +267,7 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
         AdventureData.currentPoint = AdventureData.Layers[0].m_CheckPoints[0];
         
         // In mode 2, the last stage's boss is replaced by the current hunt's enemy team.
-        if(Global.Mode == 2 && AdventureData.Stage == AdventureData.AllStageID.Length-1){
+        if(Global.Mode == GameMode.Hunt && AdventureData.Stage == AdventureData.AllStageID.Length-1){
             Global.BossTeam = EnemyTeamDictionary.GetParam(Global.CurrentHuntConfig.EnemyTeamID);
         }
 
@@ -367,16 +363,16 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
         EventConfig ret = null;
 
         //筛选出符合限制条件的事件
-        bool isFftind = false; 
+        bool isFound = false; 
         // Candidates are drawn without replacement until one passes its Determine check. If none
         // passes, ret still holds the last one drawn. If the list is empty, ret is null.
-        while(!isFftind && events.Count > 0){
+        while(!isFound && events.Count > 0){
             
             ret = events[Utils_Mathf.Range(0,events.Count)];
 
             events.Remove(ret);
 
-            isFftind =  DetermineInterPreter.InterPreter(ret.Determine, 
+            isFound =  DetermineInterPreter.InterPreter(ret.Determine, 
                                                        AdventureData.heroData, 
                                                        AdventureData.heroData, 
                                                        null);
@@ -418,25 +414,25 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
         // picked.
         int[] tags = new int[]{allTags[Utils_Mathf.Range(0,allTags.Length)]};
 
-        var cf = CardsFallDictionary.GetParamList().FindAll(x => {
+        var candidates = CardsFallDictionary.GetParamList().FindAll(x => {
                                                             var c =CardDictionary.GetParam(x.ID);
                                                             return x.ID < 10000 && x.UnlockState == 1
                                                             && x.GetInFusion == 1
                                                             && x.Worlds.Contains(Global.World)
                                                             && c.FusionTag.Intersect(tags).ToArray().Length > 0 ;});
         
-        // If no card in the drop table matches the chosen tag, cf is empty and indexing it fails.
-        Card create = CardDictionary.GetNewParam(cf[Utils_Mathf.Range(0,cf.Count)].ID);
+        // If no card in the drop table matches the chosen tag, candidates is empty and indexing it fails.
+        Card create = CardDictionary.GetNewParam(candidates[Utils_Mathf.Range(0,candidates.Count)].ID);
 
         // Each source card with an id above 10000 adds 50 to the chance that the result is
         // replaced by its upgraded card.
-        int temp = 0;
+        int upgradeChance = 0;
         if(sourceCard1.ID>10000)
-            temp +=50;
+            upgradeChance +=50;
         if(sourceCard2.ID>10000)
-            temp +=50;
+            upgradeChance +=50;
         //合成卡牌有概率 获得一个升级卡牌
-        if(temp > Utils_Mathf.Range(1,100) && create.UpgradeCardID > 0){
+        if(upgradeChance > Utils_Mathf.Range(1,100) && create.UpgradeCardID > 0){
             create = CardDictionary.GetNewParam(create.UpgradeCardID);
         }
 
@@ -640,10 +636,10 @@ public class AdventureControl : SingletonComponent<AdventureControl> {
         //只有可以丢弃的遗物才属于可交换遗物
         ViewBase<RelicsBrowseView>.Instance.Open(
                     AdventureData.Relics.FindAll(x=> x.canRemove == 1).ToArray(),
-                    ReplaceRelics_OnSelectt,ReplaceRelics_OnConfirm,OnCancel);               
+                    ReplaceRelics_OnSelect,ReplaceRelics_OnConfirm,OnCancel);               
     }
     UnityAction ReplaceFinish;
-    public void ReplaceRelics_OnSelectt(bool state, GameObject go, TextControl text){
+    public void ReplaceRelics_OnSelect(bool state, GameObject go, TextControl text){
         if(state){
             text.SetText("UI_Text_Replace");
         }else{

@@ -180,7 +180,7 @@ public class MapView : ViewBase<MapView>
             Content.GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("Backgrounds_Images", "MapBG_Chapter" + Global.World);
 
             //建立狩獵關卡的icon
-            if (Global.Mode == 2 && Global.AdventureData.GetValue("HuntEventState") == 1)
+            if (Global.Mode == GameMode.Hunt && Global.AdventureData.GetValue("HuntEventState") == 1)
             {
                 List<string> eventPointNames = new List<string>();
                 foreach (var layer in AdventureData.Layers)
@@ -199,10 +199,10 @@ public class MapView : ViewBase<MapView>
                 var hunteventpos = Content.transform.Find(eventPointNames[Utils_Mathf.Range(0, eventPointNames.Count)]);
                 GameObject HuntEvent = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/HuntIcon", new Vector3(0, 200, 0), Vector3.one, hunteventpos);
                 HuntEvent.name = "HuntEvent";
-                var icon = HuntEvent.transform.GetComponent<Image>();
-                var iconBG = HuntEvent.transform.Find("HuntIcon").GetComponent<Image>();
-                iconBG.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("icons", "Map_BossIcon_chest01");
-                icon.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("icons", "Map_BossIcon_white");
+                var iconBg_HuntEvent = HuntEvent.transform.GetComponent<Image>();
+                var image_HuntEvent = HuntEvent.transform.Find("HuntIcon").GetComponent<Image>();
+                image_HuntEvent.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("icons", "Map_BossIcon_chest01");
+                iconBg_HuntEvent.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("icons", "Map_BossIcon_white");
             }
 
             // This runs after a delay, so the stage-entry animation plays after the first layout.
@@ -234,9 +234,9 @@ public class MapView : ViewBase<MapView>
             {
                 Destroy(Content.transform.Find("Ship").gameObject);
             }
-            CheckPoint tmp = AdventureData.currentPoint;
-            lastPointGO = Content.transform.Find(tmp.pointlayer + "_" + tmp.pointIndex).gameObject;
-            ShowCanPassRoad(tmp);
+            CheckPoint current = AdventureData.currentPoint;
+            lastPointGO = Content.transform.Find(current.pointlayer + "_" + current.pointIndex).gameObject;
+            ShowCanPassRoad(current);
 
             ReplacePoint(lastPointGO);
 
@@ -245,7 +245,7 @@ public class MapView : ViewBase<MapView>
             // screen 1920 tall: the first term is 1800 and the constant tail is -180 + 90. A point
             // at y = -1800 then gives 1800 + 1800 - 960 - 90 = 2550, inside the 0..2040 range, so
             // the result is 2040.
-            y = Mathf.Clamp(AdventureData.Layers.Count * height / 2 - tmp.pos.y - Global.ScreenRealSize.y / 2 - height / 2 + height / 4, 0, AdventureData.Layers.Count * height + height - Global.ScreenRealSize.y);
+            y = Mathf.Clamp(AdventureData.Layers.Count * height / 2 - current.pos.y - Global.ScreenRealSize.y / 2 - height / 2 + height / 4, 0, AdventureData.Layers.Count * height + height - Global.ScreenRealSize.y);
         }
         Content.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, y);
 
@@ -286,7 +286,7 @@ public class MapView : ViewBase<MapView>
             boatLv = 3;
         }
 
-        pointPrefab = Instantiate(pointPrefab) as GameObject;
+        pointPrefab = Instantiate(pointPrefab);
         pointPrefab.name = "Ship";
         pointPrefab.transform.SetParent(Content.transform);
         pointPrefab.transform.localScale = Vector3.one;
@@ -310,17 +310,17 @@ public class MapView : ViewBase<MapView>
         // ship adds nothing.
         if (boatLv < lastBoatType)//如果切換槳數代表有回行動點數
         {
-            int Order = pointPrefab.transform.Find("ActionPoint").GetSiblingIndex();
+            int actionPointOrder = pointPrefab.transform.Find("ActionPoint").GetSiblingIndex();
             GameObject prefab = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/Ship_Repair", new Vector3(140, 34, 0), Vector3.one, pointPrefab.transform);
-            prefab.transform.SetSiblingIndex(Order);
+            prefab.transform.SetSiblingIndex(actionPointOrder);
         }
         lastBoatType = boatLv;
     }
 
     public void UpdateActionPoint()
     {
-        CheckPoint tmp = AdventureData.currentPoint;
-        lastPointGO = Content.transform.Find(tmp.pointlayer + "_" + tmp.pointIndex).gameObject;
+        CheckPoint current = AdventureData.currentPoint;
+        lastPointGO = Content.transform.Find(current.pointlayer + "_" + current.pointIndex).gameObject;
         lastPointGO.transform.Find("ActionPoint/Text").GetComponent<Text>().text = AdventureData.actionPoint.ToString();
     }
 
@@ -352,14 +352,14 @@ public class MapView : ViewBase<MapView>
                 GameObject tempCP = null;
                 switch (CP.type)
                 {
-                    case 0: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Island" + CP.prefabType); break;
-                    case 1: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Tavern" + CP.prefabType); break;
-                    case 2: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Shop" + CP.prefabType); break;
-                    case 3: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Event" + CP.prefabType); break;
-                    case 5: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Boss" + CP.prefabType); break;
+                    case (int)CheckPointType.BATTLE: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Island" + CP.prefabType); break;
+                    case (int)CheckPointType.SHIP: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Tavern" + CP.prefabType); break;
+                    case (int)CheckPointType.SHOP: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Shop" + CP.prefabType); break;
+                    case (int)CheckPointType.EVENT: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Event" + CP.prefabType); break;
+                    case (int)CheckPointType.BOSS: tempCP = SingletonComponent<PrefabManager>.Instance.GetMapPrefab("Boss" + CP.prefabType); break;
                 }
 
-                tempCP = Instantiate(tempCP) as GameObject;
+                tempCP = Instantiate(tempCP);
                 tempCP.transform.SetParent(Content.transform);
                 tempCP.name = CP.pointlayer + "_" + CP.pointIndex;
                 tempCP.transform.localScale = Vector3.one;
@@ -420,7 +420,7 @@ public class MapView : ViewBase<MapView>
     /// </summary>
     private void CreateRoadBetweenTheCheckPoint(string name, Transform startCP, Transform endCP)
     {
-        GameObject go = Instantiate(roadPrefab) as GameObject;
+        GameObject go = Instantiate(roadPrefab);
         RectTransform go_RectTransform = go.GetComponent<RectTransform>();
         go.name = name;
 
@@ -500,17 +500,17 @@ public class MapView : ViewBase<MapView>
 
     public void SwitchCheckPoint(CheckPoint cp, bool state)
     {
-        GameObject test = Content.transform.Find(cp.pointlayer + "_" + cp.pointIndex).gameObject;
-        if (test == null)
+        GameObject pointGO = Content.transform.Find(cp.pointlayer + "_" + cp.pointIndex).gameObject;
+        if (pointGO == null)
         {
             Debug.Log(cp.pointlayer + "_" + cp.pointIndex);
         }
 
         //設置地圖障礙是否可以點
-        test.transform.Find("Image").GetComponent<Button>().interactable = state;
+        pointGO.transform.Find("Image").GetComponent<Button>().interactable = state;
         // The cost badge shows only on lit points one layer after the current point. This reads
         // AdventureData.currentPoint, so ShowCanPassRoad assigns it before the lighting pass runs.
-        test.transform.Find("ActionPoint").gameObject.SetActive(state && cp.pointlayer == (AdventureData.currentPoint.pointlayer + 1));//顯示行動力
+        pointGO.transform.Find("ActionPoint").gameObject.SetActive(state && cp.pointlayer == (AdventureData.currentPoint.pointlayer + 1));//顯示行動力
         cp.ShowState = state;
 
         for (int i = 0; i < cp.connectPointIndexs.Length; i++)
@@ -531,7 +531,7 @@ public class MapView : ViewBase<MapView>
     }
 
     //檢查剩餘行動點數是否能進入關卡
-    public bool CheckCanContuine(List<Layer> layers, CheckPoint cp)
+    public bool CheckCanContinue(List<Layer> layers, CheckPoint cp)
     {
         return AdventureData.actionPoint > 0;
     }
@@ -543,7 +543,7 @@ public class MapView : ViewBase<MapView>
     }
     public void OnClick(GameObject gb)
     {
-        string[] tmp = gb.name.Split('_');
+        string[] nameParts = gb.name.Split('_');
 
         // The ship object is named "Ship", not "layer_index". It has to be handled before the name
         // is parsed as indices.
@@ -566,15 +566,15 @@ public class MapView : ViewBase<MapView>
         }
         else
         {
-            CheckPoint tmpCP = AdventureData.Layers[int.Parse(tmp[0])].m_CheckPoints[int.Parse(tmp[1])];
-            if (tmpCP == currentSelectPoint)
+            CheckPoint clickedPoint = AdventureData.Layers[int.Parse(nameParts[0])].m_CheckPoints[int.Parse(nameParts[1])];
+            if (clickedPoint == currentSelectPoint)
             {
                 UnSelectMap();
                 return;
             }
             ShowCanPassRoad(AdventureData.currentPoint);
 
-            if (tmpCP.ShowState)
+            if (clickedPoint.ShowState)
             {
                 FlagImage.sprite = FlagImage1.sprite;
                 FlagText.SetColor(Color.black);
@@ -584,21 +584,21 @@ public class MapView : ViewBase<MapView>
                 FlagImage.sprite = FlagImage2.sprite;
                 FlagText.SetColor(Color.white);
             }
-            switch (tmpCP.type)
+            switch (clickedPoint.type)
             {
-                case 0:
+                case (int)CheckPointType.BATTLE:
                     FlagText.Key = "UI_Text_Fight";
                     break;
-                case 1:
+                case (int)CheckPointType.SHIP:
                     FlagText.Key = "UI_Text_Tavern";
                     break;
-                case 2:
+                case (int)CheckPointType.SHOP:
                     FlagText.Key = "UI_Text_MapShop";
                     break;
-                case 3:
+                case (int)CheckPointType.EVENT:
                     FlagText.Key = "UI_Text_Event";
                     break;
-                case 5:
+                case (int)CheckPointType.BOSS:
                     FlagText.Key = "UI_Text_Boss";
                     break;
             }
@@ -607,17 +607,17 @@ public class MapView : ViewBase<MapView>
             if (!isCheck)
             {
                 //需要檢查對應的地圖障礙是否可以踏上
-                if (AdventureData.currentPoint.pointlayer + 1 == int.Parse(tmp[0]))
+                if (AdventureData.currentPoint.pointlayer + 1 == int.Parse(nameParts[0]))
                 {
                     for (int i = 0; i < AdventureData.currentPoint.connectPointIndexs.Length; i++)
                     {
-                        if (int.Parse(tmp[1]) == AdventureData.currentPoint.connectPointIndexs[i])
+                        if (int.Parse(nameParts[1]) == AdventureData.currentPoint.connectPointIndexs[i])
                         {
                             string road = AdventureData.currentPoint.pointlayer + "__" + AdventureData.currentPoint.pointIndex + "to" + (AdventureData.currentPoint.pointlayer + 1) + "__" + AdventureData.currentPoint.connectPointIndexs[i];
                             Content.transform.Find(road).GetComponent<Image>().color = new Color32(255, 255, 200, 255);
 
 
-                            ConfirmText.Key = tmpCP.actionPoint + "";
+                            ConfirmText.Key = clickedPoint.actionPoint + "";
                             // With 0 points left the button turns red and shows the sinking
                             // chance. Confirming can still sink the ship.
                             if (AdventureData.actionPoint > 0)
@@ -646,7 +646,7 @@ public class MapView : ViewBase<MapView>
                     }
                 }
 
-                currentSelectPoint = tmpCP;
+                currentSelectPoint = clickedPoint;
                 ConfirmButton.interactable = true;
                 ConfirmButton.onClick.RemoveAllListeners();
                 ConfirmButton.onClick.AddListener(ConfirmEvent);
@@ -664,15 +664,15 @@ public class MapView : ViewBase<MapView>
 
     public void GiveUpGame()
     {
-        GameObject tmp_ShipGO = Content.transform.Find("Ship").gameObject;
-        tmp_ShipGO.SetActive(false);
+        GameObject shipGO = Content.transform.Find("Ship").gameObject;
+        shipGO.SetActive(false);
         Flag.gameObject.SetActive(false);
         GameObject point = SingletonComponent<PrefabManager>.Instance.GetMapPrefab((Global.UnlockDatas.GetValue("Hero_1006") == 1 ? "Admiral_" : "") + "Sink_Ship");
         SingletonComponent<AudioManager>.Instance.SoundPlay("BUTTONS/Sink");
-        point = Instantiate(point) as GameObject;
+        point = Instantiate(point);
         point.transform.SetParent(Content.transform);
         point.transform.localScale = Vector3.one;
-        point.GetComponent<RectTransform>().localPosition = tmp_ShipGO.transform.localPosition;
+        point.GetComponent<RectTransform>().localPosition = shipGO.transform.localPosition;
         mapflag.gameObject.SetActive(true);
         mapflag.SetTrigger("NotEnoughAP");
         StartCoroutine(Utils_Time.WaitTime(3, SingletonComponent<GameManager>.Instance.GiveUpGame));
@@ -691,7 +691,7 @@ public class MapView : ViewBase<MapView>
         }
         else
         {
-            if (!CheckCanContuine(AdventureData.Layers, AdventureData.currentPoint))
+            if (!CheckCanContinue(AdventureData.Layers, AdventureData.currentPoint))
             {
                 //定機率 第1次25%，第2次50%...第4次75%，觸發隨機事件後重置回第1次機率
                 int rate = Utils_Mathf.Range(0, 100);
@@ -815,9 +815,9 @@ public class MapView : ViewBase<MapView>
     public void OnMapMove(Vector2 pos)
     {
         //處理關主圖示
-        RectTransform RT = BossGO.transform.Find("Image").GetComponent<RectTransform>();
-        const int snapPower = 0;//提示偏移的範圍
-        if (Utils_Transform.IsFallInContent(RT, Utils_Transform.GetCanvasRectTransform(), new Vector2(snapPower, snapPower)))
+        RectTransform bossRect = BossGO.transform.Find("Image").GetComponent<RectTransform>();
+        const int bossSnapPower = 0;//提示偏移的範圍
+        if (Utils_Transform.IsFallInContent(bossRect, Utils_Transform.GetCanvasRectTransform(), new Vector2(bossSnapPower, bossSnapPower)))
         {
             //隱藏提示
             HuntBossIcon.GetComponent<RectTransform>().anchoredPosition = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), BossGO.transform) + new Vector2(0, 360);
@@ -827,7 +827,7 @@ public class MapView : ViewBase<MapView>
         else
         {
             //顯示提示
-            Vector3 bossPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), RT);
+            Vector3 bossPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), bossRect);
             Vector3 huntBossPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), HuntBossIcon.transform);
             //出界時的顯示
             HuntBossIcon.GetComponent<RectTransform>().anchoredPosition = new Vector3((Global.ScreenRealSize.x / 2 - 200), (bossPos.y < 0 ? (-Global.ScreenRealSize.y / 2 + 200) : (Global.ScreenRealSize.y / 2 - 200)), 0);
@@ -844,10 +844,10 @@ public class MapView : ViewBase<MapView>
 
 
         //處理主角圖示
-        RectTransform RT1 = lastPointGO.transform.Find("Image").GetComponent<RectTransform>();
-        const int snapPower1 = 0;//提示偏移的範圍
+        RectTransform shipRect = lastPointGO.transform.Find("Image").GetComponent<RectTransform>();
+        const int shipSnapPower = 0;//提示偏移的範圍
 
-        if (Utils_Transform.IsFallInContent(RT1, Utils_Transform.GetCanvasRectTransform(), new Vector2(snapPower1, snapPower1)))
+        if (Utils_Transform.IsFallInContent(shipRect, Utils_Transform.GetCanvasRectTransform(), new Vector2(shipSnapPower, shipSnapPower)))
         {
             //隱藏提示
             HeroIcon.gameObject.SetActive(false);
@@ -856,7 +856,7 @@ public class MapView : ViewBase<MapView>
         {
             HeroIcon.gameObject.SetActive(true);
             //顯示提示
-            Vector3 shipPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), RT1);
+            Vector3 shipPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), shipRect);
             Vector3 heroIconPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), HeroIcon.transform);
             //出界時的顯示
 
@@ -897,10 +897,10 @@ public class MapView : ViewBase<MapView>
 
     public void MoveToBoss()
     {
-        RectTransform RT = BossGO.transform.Find("Image").GetComponent<RectTransform>();
-        if (!Utils_Transform.IsFallInContent(RT, Utils_Transform.GetCanvasRectTransform(), new Vector2(0, 0)))
+        RectTransform bossRect = BossGO.transform.Find("Image").GetComponent<RectTransform>();
+        if (!Utils_Transform.IsFallInContent(bossRect, Utils_Transform.GetCanvasRectTransform(), new Vector2(0, 0)))
         {
-            Vector3 bossPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), RT);
+            Vector3 bossPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), bossRect);
             Vector3 huntBossPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), HuntBossIcon.transform);
             MapScroll.velocity = new Vector2(0, -10 * (bossPos - huntBossPos).y);
         }
@@ -908,10 +908,10 @@ public class MapView : ViewBase<MapView>
 
     public void MoveToHero()
     {
-        RectTransform RT1 = lastPointGO.transform.Find("Image").GetComponent<RectTransform>();
-        if (!Utils_Transform.IsFallInContent(RT1, Utils_Transform.GetCanvasRectTransform(), new Vector2(0, 0)))
+        RectTransform shipRect = lastPointGO.transform.Find("Image").GetComponent<RectTransform>();
+        if (!Utils_Transform.IsFallInContent(shipRect, Utils_Transform.GetCanvasRectTransform(), new Vector2(0, 0)))
         {
-            Vector3 shipPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), RT1);
+            Vector3 shipPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), shipRect);
             Vector3 heroIconPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), HeroIcon.transform);
             MapScroll.velocity = new Vector2(0, -10 * (shipPos - heroIconPos).y);
         }
@@ -929,8 +929,8 @@ public class MapView : ViewBase<MapView>
 
     public void TipProbabilityOfSuccessful()
     {
-        var vecTemp = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), ConfirmButton.transform);
-        TipView.Instance.ShowTip(Vector2.zero, 3, vecTemp + new Vector2(-90f, 170), new Vector2(90f, -70f), probability + "% " + LocalizationManager.GetParam("UI_Text_ProbabilityOfSuccessful"));
+        var buttonPos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), ConfirmButton.transform);
+        TipView.Instance.ShowTip(Vector2.zero, 3, buttonPos + new Vector2(-90f, 170), new Vector2(90f, -70f), probability + "% " + LocalizationManager.GetParam("UI_Text_ProbabilityOfSuccessful"));
     }
 
     public void LateUpdate()
