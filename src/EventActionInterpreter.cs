@@ -104,14 +104,14 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
                     // given by values[1], and a loss opens the end-of-trip view.
                     ViewBase<EventView>.TryClose();
                     // values[0] is the enemy team ID and values[1] is the event shown after a win.
-                    EventConfig eventConfig2 = EventConfigDictionary.GetParam(Utils_Mathf.StrToInt(baseActions[i].values[1]));
-                    EnemyTeam et = EnemyTeamDictionary.GetNewParam(Utils_Mathf.StrToInt(baseActions[i].values[0]));
-                    SingletonComponent<BattleControl>.Instance.Init(et, () =>
+                    EventConfig winEvent = EventConfigDictionary.GetParam(Utils_Mathf.StrToInt(baseActions[i].values[1]));
+                    EnemyTeam enemyTeam = EnemyTeamDictionary.GetNewParam(Utils_Mathf.StrToInt(baseActions[i].values[0]));
+                    SingletonComponent<BattleControl>.Instance.Init(enemyTeam, () =>
                     {
-                        ViewBase<EventView>.Instance.ShowEvent(eventConfig2);
+                        ViewBase<EventView>.Instance.ShowEvent(winEvent);
                     }, () =>
                     { 
-                        ViewBase<EndoftripView>.Instance.Open(0, null);
+                        ViewBase<EndoftripView>.Instance.Open((int)EndOfTravelType.Lose, null);
                     });
                     // The map is hidden only if it has been created.
                     if (ViewBase<MapView>.isInit)
@@ -258,22 +258,22 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
                 case CardUpgrade:
                     // values[0] is how many cards, values[1] is the card type filter, and
                     // values[2] is 0 for the player to choose or anything else for a random pick.
-                    int value0 = Utils_Mathf.StrToInt(baseActions[i].values[0]);
-                    int value1 = Utils_Mathf.StrToInt(baseActions[i].values[1]);
-                    int value2 = Utils_Mathf.StrToInt(baseActions[i].values[2]);
+                    int upgradeCount = Utils_Mathf.StrToInt(baseActions[i].values[0]);
+                    int upgradeType = Utils_Mathf.StrToInt(baseActions[i].values[1]);
+                    int upgradePickMode = Utils_Mathf.StrToInt(baseActions[i].values[2]);
                     // Only cards that have an upgrade target can be chosen.
                     List<BattleCardModel> cardlist = AdventureData.Cards.FindAll(x => x.Card.UpgradeCardID > 0);
-                    cardlist = BattleDeckView.GetCardInListByType(cardlist, value1);
+                    cardlist = BattleDeckView.GetCardInListByType(cardlist, upgradeType);
                     // The count is clamped to the number of candidates. Asking for 3 with 2
                     // eligible cards upgrades 2, and 0 eligible does nothing.
-                    value0 = Mathf.Clamp(value0, 0, cardlist.Count);
-                    if (value0 > 0)
+                    upgradeCount = Mathf.Clamp(upgradeCount, 0, cardlist.Count);
+                    if (upgradeCount > 0)
                     {
-                        if (value2 == 0)
+                        if (upgradePickMode == 0)
                         {
                             // Mode 3 of the shared view is passed for upgrading here. The remove
                             // case passes 4.
-                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(cardlist, 3, value0, BattleCardState.DECK, () =>
+                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(cardlist, 3, upgradeCount, BattleCardState.DECK, () =>
                              {
                                  eventfinish = true;
                              });
@@ -281,40 +281,40 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
                         }
                         else
                         {
-                            int upnum = 0;
-                            while (upnum < value0)
+                            int upgradedCount = 0;
+                            while (upgradedCount < upgradeCount)
                             {
                                 // The card is removed from the candidate list once picked, so the
                                 // same card is never upgraded twice in one action.
                                 BattleCardModel bcm = cardlist[Utils_Mathf.Range(0, cardlist.Count)];
                                 cardlist.Remove(bcm);
-                                Card upgraded_event = CardDictionary.GetNewParam(bcm.Card.UpgradeCardID);
+                                Card upgradedCard = CardDictionary.GetNewParam(bcm.Card.UpgradeCardID);
                                 // The upgraded card replaces the Card on the same model, so the
                                 // deck entry is kept and only its data changes.
-                                bcm.Card = upgraded_event;
+                                bcm.Card = upgradedCard;
                                 CardView cv = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(bcm, Vector3.zero, Vector3.one, Utils_Transform.GetCanvasRectTransform());
                                 ViewBase<CommonAnimatorView>.Instance.UpGradeCard(cv, null);
                                 // There is one second between upgrades so each animation can play.
                                 yield return new WaitForSeconds(1f);
-                                upnum++;
+                                upgradedCount++;
                             }
                         }
                     }
                     break;
 
                  case CardRemove:
-                    int value0_remove = Utils_Mathf.StrToInt(baseActions[i].values[0]);
-                    int value1_remove = Utils_Mathf.StrToInt(baseActions[i].values[1]);
-                    int value2_remove = Utils_Mathf.StrToInt(baseActions[i].values[2]);
+                    int removeCount = Utils_Mathf.StrToInt(baseActions[i].values[0]);
+                    int removeType = Utils_Mathf.StrToInt(baseActions[i].values[1]);
+                    int removePickMode = Utils_Mathf.StrToInt(baseActions[i].values[2]);
                     // Cards with CK_CannotRemove are never offered or picked.
                     List<BattleCardModel> cardlist_remove = AdventureData.Cards.FindAll(x => !x.Card.KeyWords.Contains("CK_CannotRemove"));
-                    cardlist_remove = BattleDeckView.GetCardInListByType(cardlist_remove, value1_remove);
-                    value0_remove = Mathf.Clamp(value0_remove, 0, cardlist_remove.Count);
-                    if (value0_remove > 0)
+                    cardlist_remove = BattleDeckView.GetCardInListByType(cardlist_remove, removeType);
+                    removeCount = Mathf.Clamp(removeCount, 0, cardlist_remove.Count);
+                    if (removeCount > 0)
                     {
-                        if (value2_remove == 0)
+                        if (removePickMode == 0)
                         {
-                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(cardlist_remove, 4, value0_remove, BattleCardState.DECK, () =>
+                            ViewBase<UpgradeOrRemoveCardsView>.Instance.Open(cardlist_remove, 4, removeCount, BattleCardState.DECK, () =>
                             {
                                 eventfinish = true;
                             });
@@ -322,8 +322,8 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
                         }
                         else
                         {
-                            int upnum = 0;
-                            while (upnum < value0_remove)
+                            int removedCount = 0;
+                            while (removedCount < removeCount)
                             {
                                 BattleCardModel bcm = cardlist_remove[Utils_Mathf.Range(0, cardlist_remove.Count)];
                                 cardlist_remove.Remove(bcm);
@@ -332,7 +332,7 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
                                 ViewBase<CommonAnimatorView>.Instance.RemoveCard(cv, null);
                                 // Removals are spaced half a second apart.
                                 yield return new WaitForSeconds(0.5f);
-                                upnum++;
+                                removedCount++;
                             }
                         }
                     }
@@ -357,7 +357,7 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
                     break;
             }
             // Polls every frame until the current action reports done.
-            yield return new WaitUntil(() => { bool cf = true; return eventfinish == cf; });
+            yield return new WaitUntil(() => eventfinish);
 
         }
         if (CallBack != null)
@@ -424,29 +424,29 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
 UnityEngine.Events.UnityAction CallBack = null)
     {
         // Sum of all weights. Weights 30 and 70 give 100.
-        int cale = 0;
+        int roll = 0;
         foreach (EventActionTree eventActionTree in eventOptionConfig.EventActionTrees)
         {
-            cale += eventActionTree.chance;
+            roll += eventActionTree.chance;
         }
         // The roll is taken within 0..total using Utils_Mathf.Range.
-        cale = Utils_Mathf.Range(0, cale);
-        EventActionTree eventActionTree1 = null;
+        roll = Utils_Mathf.Range(0, roll);
+        EventActionTree chosenTree = null;
         for (int p = 0; p < eventOptionConfig.EventActionTrees.Length; p++)
         {
             // The comparison is ">", so a tree takes exactly its weight in rolls and a weight of 0
             // is never picked. With 30/70, a roll of 29 picks the first tree, and a roll of 30
             // becomes 0 and picks the second.
-            if (eventOptionConfig.EventActionTrees[p].chance > cale)
+            if (eventOptionConfig.EventActionTrees[p].chance > roll)
             {
-                eventActionTree1 = eventOptionConfig.EventActionTrees[p];
+                chosenTree = eventOptionConfig.EventActionTrees[p];
                 break;
             }
             // The skipped weight is subtracted so that each later tree is compared against what
             // remains of the roll.
-            cale -= eventOptionConfig.EventActionTrees[p].chance;
+            roll -= eventOptionConfig.EventActionTrees[p].chance;
         }
-        // If no tree matched, for example when there are no trees, eventActionTree1 is null here.
-        StartCoroutine( IE_InterpreterEventEffect(eventActionTree1.baseActions, characterData, bcm, CallBack));
+        // If no tree matched, for example when there are no trees, chosenTree is null here.
+        StartCoroutine( IE_InterpreterEventEffect(chosenTree.baseActions, characterData, bcm, CallBack));
     }
 }
