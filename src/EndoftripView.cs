@@ -25,7 +25,7 @@ public class EndoftripView : ViewBase<EndoftripView>
 
     GameObject RewardImage;
 
-    Text RewardNumTexct;
+    Text RewardNumText;
 
     /// <summary>
     /// lastLevel and lastExp drive the bar animation. They start from the saved values and advance
@@ -56,24 +56,24 @@ public class EndoftripView : ViewBase<EndoftripView>
         transform.Find("BackgroundImage").GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("backgrounds_images", "ending");
         // In mode 2, a win on the final stage unlocks the hunt only if the run ends holding its
         // unlock item. For a card unlock, either the base card or its upgraded ID counts.
-        if (Global.Mode == 2 && AdventureData.Stage == AdventureData.AllStageID.Length - 1 && isWin == 1)
+        if (Global.Mode == GameMode.Hunt && AdventureData.Stage == AdventureData.AllStageID.Length - 1 && isWin == 1)
         {
-            bool Check = false;
+            bool holdsUnlockItem = false;
             int UnlockID = Global.CurrentHuntConfig.UnlockItemID;
             if (Global.CurrentHuntConfig.UnlockItemType == 1)
             {
                 Card UnlockCard = CardDictionary.GetParam(UnlockID);
                 if (AdventureData.Cards.Find(x=>x.Card.ID == UnlockCard.ID||x.Card.ID == UnlockCard.UpgradeCardID)!=null)
                 {
-                    Check = true;
+                    holdsUnlockItem = true;
                 }
             }
             else {
                 if (AdventureData.Relics.Find(x => x.ID == UnlockID) != null) {
-                    Check = true;
+                    holdsUnlockItem = true;
                 }
             }
-            if (Check)
+            if (holdsUnlockItem)
             {
                 Global.UpdateUnlockData("UnlockHunt_" + Global.CurrentHuntConfig.ID, 1);
             }
@@ -86,8 +86,8 @@ public class EndoftripView : ViewBase<EndoftripView>
 
         Button_CardsList= transform.Find("BodyPanel/SummerPanel/CardList").GetComponent<Button>();
         Button_Summer= transform.Find("BodyPanel/CardsListPanel/SummerButton").GetComponent<Button>();
-        Button_CardsList.onClick.AddListener(OpenSummer);
-        Button_Summer.onClick.AddListener(OpenCardsList);
+        Button_CardsList.onClick.AddListener(OpenCardsList);
+        Button_Summer.onClick.AddListener(OpenSummary);
 
         Text_Gold = transform.Find("BodyPanel/SummerPanel/Image_Rewards/GoldImage/Num").GetComponent<Text>();
         Text_Repute = transform.Find("BodyPanel/SummerPanel/Image_Rewards/ReputeImage/Num").GetComponent<Text>();
@@ -97,7 +97,7 @@ public class EndoftripView : ViewBase<EndoftripView>
 
 
         RewardImage = transform.Find("BodyPanel/SummerPanel/Image_Rewards/RewardImage").gameObject;
-        RewardNumTexct= transform.Find("BodyPanel/SummerPanel/Image_Rewards/RewardImage/Text").GetComponent<Text>();
+        RewardNumText= transform.Find("BodyPanel/SummerPanel/Image_Rewards/RewardImage/Text").GetComponent<Text>();
 
         RewardImage.SetActive(false);
 
@@ -214,14 +214,14 @@ public class EndoftripView : ViewBase<EndoftripView>
 
         // Level-ups are resolved and saved immediately. The Update animation only replays them
         // visually.
-        int tmpleve = lastLevel;
-        int tmpexp = lastExp+ ExpAdd;
-        LevelConfig OneLevelConfig = LevelConfigDictionary.GetParamList().Find(x => x.World == Global.World && x.Level == (tmpleve + 1));
+        int newLevel = lastLevel;
+        int newExp = lastExp+ ExpAdd;
+        LevelConfig OneLevelConfig = LevelConfigDictionary.GetParamList().Find(x => x.World == Global.World && x.Level == (newLevel + 1));
         // Strictly greater: experience exactly equal to LevelExp stays at the current level.
         // Example: level 2 with 50 exp plus 80 gained, against a 100-exp threshold, reaches level
         // 3 with 30 left over.
-        while (OneLevelConfig != null && tmpexp>OneLevelConfig.LevelExp) {
-            tmpexp -= OneLevelConfig.LevelExp;
+        while (OneLevelConfig != null && newExp>OneLevelConfig.LevelExp) {
+            newExp -= OneLevelConfig.LevelExp;
 
             canGetRewardLevel.Add(OneLevelConfig);
 
@@ -236,25 +236,25 @@ public class EndoftripView : ViewBase<EndoftripView>
                 Global.UnlockDatas.SetData("FoundRelics_" + OneLevelConfig.UnlockItemID, 1);
                 Global.UpdateUnlockData("UnlockRelics_" + OneLevelConfig.UnlockItemID, 1);
             }
-            tmpleve++;
+            newLevel++;
 
-            OneLevelConfig = LevelConfigDictionary.GetParamList().Find(x => x.World == Global.World && x.Level == (tmpleve + 1));
+            OneLevelConfig = LevelConfigDictionary.GetParamList().Find(x => x.World == Global.World && x.Level == (newLevel + 1));
 
             // At the world's top level, leftover experience is dropped.
             if (OneLevelConfig == null)
             {
-                tmpexp = 0;
+                newExp = 0;
                 break;
             }
         }
 
-        Global.SingleDatas.SetData("Level_World_" + Global.World, tmpleve);
-        Global.SingleDatas.SetData("Exp_World_" + Global.World, tmpexp);
+        Global.SingleDatas.SetData("Level_World_" + Global.World, newLevel);
+        Global.SingleDatas.SetData("Exp_World_" + Global.World, newExp);
 
         // Gold and repute are captured now and handed to the reward view when Continue is pressed.
         Button_Continue.onClick.AddListener(() => ShowAllCanGetReward(GoldAdd, ReputeAdd, canGetRewardLevel));
 
-        CardsSummer();
+        CardsSummary();
         Button_Summer.transform.parent.gameObject.SetActive(false);
 
 
@@ -331,12 +331,12 @@ public class EndoftripView : ViewBase<EndoftripView>
 
             actionTime += Time.deltaTime;
 
-            float ABValue = Mathf.Abs(ExperienceSlider.value - NextValue);
+            float distance = Mathf.Abs(ExperienceSlider.value - NextValue);
 
             // Within 0.02 of the target the bar snaps to it. Reaching maxValue with experience left
             // over counts as one visual level-up and stops this segment, so the next frame starts
             // the following one; exactly maxValue stays at the level, as the saved data does.
-            if (ABValue < 0.02&& NextValue>0)
+            if (distance < 0.02&& NextValue>0)
             {
                 ExperienceSlider.value = NextValue;
                 if (NextValue== ExperienceSlider.maxValue && Exp_Get > 0)
@@ -357,7 +357,7 @@ public class EndoftripView : ViewBase<EndoftripView>
             {
                 // The lerp step grows with elapsed time and shrinks with the distance left,
                 // clamped to 0.05..100, so the fill speeds up over the segment.
-                ExperienceSlider.value = Mathf.Lerp(ExperienceSlider.value, NextValue, Mathf.Clamp(Time.deltaTime * 120 * actionTime / ABValue,0.05f,100));
+                ExperienceSlider.value = Mathf.Lerp(ExperienceSlider.value, NextValue, Mathf.Clamp(Time.deltaTime * 120 * actionTime / distance,0.05f,100));
                 Text_Experience.text = ExperienceSlider.value + "/" + ExperienceSlider.maxValue;
 
             }
@@ -397,7 +397,7 @@ public class EndoftripView : ViewBase<EndoftripView>
             RewardImage.GetComponent<Image>().sprite= SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("element", "Icon_rewardbag0"+Global.World);
         }
         RewardImage.SetActive(true);
-        RewardNumTexct.text = GetRewardNum.ToString();
+        RewardNumText.text = GetRewardNum.ToString();
     }
 
 
@@ -411,7 +411,7 @@ public class EndoftripView : ViewBase<EndoftripView>
         this.Close();
     }
 
-    public void CardsSummer() {
+    public void CardsSummary() {
         List<BattleCardModel> Cards = AdventureData.Cards;
 
         AddCardsToPanel("UI_Text_Melee", Cards.FindAll(x => x.Card.CardType == CardTypeEnum.Melee));
@@ -476,11 +476,11 @@ public class EndoftripView : ViewBase<EndoftripView>
     /// <summary>
     /// Hides the panel holding Button_CardsList and shows the panel holding Button_Summer.
     /// </summary>
-    public void OpenSummer() {
+    public void OpenCardsList() {
         Button_CardsList.transform.parent.gameObject.SetActive(false);
         Button_Summer.transform.parent.gameObject.SetActive(true);
     }
-    public void OpenCardsList()
+    public void OpenSummary()
     {
         Button_CardsList.transform.parent.gameObject.SetActive(true);
         Button_Summer.transform.parent.gameObject.SetActive(false);
