@@ -155,7 +155,7 @@ public class FusionView : ViewBase<FusionView>
 			TextControl text = ConfirmButton.GetComponent<TextControl>();
 				if(UseType==1)
 				{
-					int price = ViewBase<TavernView>.Instance.GeRemoveMoney();
+					int price = ViewBase<TavernView>.Instance.GetRemoveMoney();
 					if (SingletonComponent<AdventureControl> .Instance.CheckCoin (price))//金币足够
 					{
 						ConfirmButton.GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("element","Button_02");
@@ -267,7 +267,7 @@ public class FusionView : ViewBase<FusionView>
 	{
 		// Coins are charged first; on failure nothing is removed and only a not-enough-coin tip
 		// shows.
-		if (SingletonComponent<AdventureControl>.Instance.UseCoin (ViewBase<TavernView>.Instance.GeRemoveMoney()))
+		if (SingletonComponent<AdventureControl>.Instance.UseCoin (ViewBase<TavernView>.Instance.GetRemoveMoney()))
 		{		
 			ResetIcons ();
 			Global.AdventureData.AddData("RemoveCardCount",1);

@@ -16,7 +16,7 @@ public class TavernView : ViewBase<TavernView>
     private SelectGroup selectGroup;
     private Button RemoveButton;//移除卡牌
     private Button SellButton;//出售遗物
-    private Button LevaeButton;//离开
+    private Button LeaveButton;//离开
     private Button MapButton;//离开
     private LocalizationListener talkInfo;
 
@@ -45,12 +45,12 @@ public class TavernView : ViewBase<TavernView>
         {
             if (Global.SingleDatas.GetValue("Tutorial_Tavern") == 0)
             {
-                LevaeButton.transform.gameObject.SetActive(false);
+                LeaveButton.transform.gameObject.SetActive(false);
                 RepairButton.transform.gameObject.SetActive(false);
                 CureButton.transform.gameObject.SetActive(false);
                 ViewBase<TutorialView>.Instance.OpenNoMask("Tutorial_Tavern", Vector2.zero, delegate ()
                 {
-                    LevaeButton.transform.gameObject.SetActive(true);
+                    LeaveButton.transform.gameObject.SetActive(true);
                     // The buttons hidden above come back only when the player dismisses this
                     // overlay; the flag is set right away, so the overlay shows once even if the
                     // view is left before it is closed.
@@ -80,14 +80,14 @@ public class TavernView : ViewBase<TavernView>
 
             SellButton = transform.Find("BodyPanel/ItemSet3").GetComponent<Button>();
             RemoveButton = transform.Find("BodyPanel/ItemSet4").GetComponent<Button>();
-            LevaeButton = transform.Find("BodyPanel/Leave").GetComponent<Button>();
+            LeaveButton = transform.Find("BodyPanel/Leave").GetComponent<Button>();
             MapButton = transform.Find("BodyPanel/CheckMapButton").GetComponent<Button>();
 
             RepairButtonText = RepairButton.transform.Find("Text").GetComponent<Text>();
             cureButtonText = CureButton.transform.Find("Text").GetComponent<Text>();
 
             SellButton.onClick.AddListener(Event_ClickSellButton);
-            LevaeButton.onClick.AddListener(Event_Leave);
+            LeaveButton.onClick.AddListener(Event_Leave);
 
 
             selectGroup = transform.GetComponent<SelectGroup>();
@@ -136,7 +136,7 @@ public class TavernView : ViewBase<TavernView>
             RepairCount = 0;
         }
 
-        RepairButtonText.text = GeRepairMoney().ToString();
+        RepairButtonText.text = GetRepairMoney().ToString();
         Text CureEffect = CureButton.transform.parent.Find("Item/Text").GetComponent<Text>();
         if (AdventureData.Event_CureImproveInTavern > 0)
         {
@@ -154,7 +154,7 @@ public class TavernView : ViewBase<TavernView>
     /// </summary>
     private void RefreshButton()
     {
-        int RepairMoney = GeRepairMoney();
+        int RepairMoney = GetRepairMoney();
         int CureMoney = GetCureMoney();
         if (AdventureData.actionPoint == AdventureData.ActionPointMax)
         {//船没损坏。船面显示修船已满
@@ -369,7 +369,7 @@ public class TavernView : ViewBase<TavernView>
         }
         // Price is read before RepairCount grows, so the player pays the current price and the
         // next one is shown after RefreshButton.
-        if (SingletonComponent<AdventureControl>.Instance.UseCoin(GeRepairMoney()))
+        if (SingletonComponent<AdventureControl>.Instance.UseCoin(GetRepairMoney()))
         {//花钱后还有钱绝对可以修吧
 
             talkInfo.Key = "UI_Text_Tavern_Repaired";
@@ -439,7 +439,7 @@ public class TavernView : ViewBase<TavernView>
 
         // The leave button is hidden first so a second click cannot open the map twice before
         // Close runs.
-        LevaeButton.gameObject.SetActive(false);
+        LeaveButton.gameObject.SetActive(false);
 
         ViewBase<MapView>.Instance.Open(null);
         TipView.HideTip();
@@ -496,11 +496,11 @@ public class TavernView : ViewBase<TavernView>
     {
         return CureBaseMoney + CureCount * CureAddMoney;
     }
-    public int GeRepairMoney()
+    public int GetRepairMoney()
     {
         return RepairBaseMoney + RepairCount * RepairAddMoney;
     }
-    public int GeRemoveMoney()
+    public int GetRemoveMoney()
     {
         return RemoveBaseMoney + RemoveCount * RemoveAddMoney;
     }

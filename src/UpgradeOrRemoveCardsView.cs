@@ -201,7 +201,7 @@ public class UpgradeOrRemoveCardsView : ViewBase<UpgradeOrRemoveCardsView>
             }
             else if(UseType == 2)
             {
-                int CostCoin = ViewBase<TavernView>.Instance.GeRemoveMoney();
+                int CostCoin = ViewBase<TavernView>.Instance.GetRemoveMoney();
                 if (SingletonComponent<AdventureControl>.Instance.CheckCoin(CostCoin))
                 {
                     ConfirmButton.GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("element", "Button_02");
@@ -450,7 +450,7 @@ public class UpgradeOrRemoveCardsView : ViewBase<UpgradeOrRemoveCardsView>
     {
         // The removal price comes from the tavern on every call; the removal count rises only
         // after payment succeeds.
-        if (SingletonComponent<AdventureControl>.Instance.UseCoin(ViewBase<TavernView>.Instance.GeRemoveMoney()))
+        if (SingletonComponent<AdventureControl>.Instance.UseCoin(ViewBase<TavernView>.Instance.GetRemoveMoney()))
         {
             BattleCardModel model = selectCard.GetBattleCardModel();
             Global.AdventureData.AddData("RemoveCardCount",1);
