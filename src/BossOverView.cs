@@ -44,10 +44,10 @@ public class BossOverView : ViewBase<BossOverView>
         SelectGroup.AddElement(select_leave);
         // Selecting an option shows its button and scales its image to 1.1. Deselecting hides the
         // button and resets the scale.
-        select_leave.OnSelected = new UnityEngine.Events.UnityAction<bool>(SetLevelButtonState);
+        select_leave.OnSelected = SetLeaveButtonState;
         SelectComponent select_continue = ContinueImage.AddComponent<SelectComponent>();
         SelectGroup.AddElement(select_continue);
-        select_continue.OnSelected = new UnityEngine.Events.UnityAction<bool>(SetContuineButtonState);
+        select_continue.OnSelected = SetContinueButtonState;
 
         HeroStateView.StaticRefresh();
         base.Open(CallBack);
@@ -59,7 +59,7 @@ public class BossOverView : ViewBase<BossOverView>
         SDKHelper.Instance.Event("StageSuccessReturn",AdventureData.StageID.ToString());//统计完成Boss选择返回
         // Close is passed as the callback, so this view closes only after the end-of-trip view has
         // run it.
-        ViewBase<EndoftripView>.Instance.Open(1, Close);
+        ViewBase<EndoftripView>.Instance.Open((int)EndOfTravelType.Win, Close);
     }
     private void Event_Continue()
     {
@@ -69,7 +69,7 @@ public class BossOverView : ViewBase<BossOverView>
         Close();
     }
 
-    private void SetLevelButtonState(bool state)
+    private void SetLeaveButtonState(bool state)
     {
         LeaveButton.gameObject.SetActive(state);
         if (state)
@@ -78,11 +78,11 @@ public class BossOverView : ViewBase<BossOverView>
         }
         else
         {
-            LeaveImage.transform.transform.localScale = Vector3.one;
+            LeaveImage.transform.localScale = Vector3.one;
         }
        
     }
-    private void SetContuineButtonState(bool state)
+    private void SetContinueButtonState(bool state)
     {
         ContinueButton.gameObject.SetActive(state);
         if (state)
