@@ -90,11 +90,11 @@ public class ShopView : ViewBase<ShopView>
 
                 cardView.gameObject.name = "Item";
                 cardView.GetComponent<TipViewHelper>().Init(GameFlow.Shop,1, cards[i]);
-                SelectComponent component = cardView.gameObject.AddComponent<SelectComponent>();
-                component.canDoubleClick = false;
-                ItemSelectGroup.AddElement(component);
-                component.OnSelected += component.GetComponent<CardView>().OnSelected;
-                component.OnSelected += component.ChangeState;
+                SelectComponent selectComponent = cardView.gameObject.AddComponent<SelectComponent>();
+                selectComponent.canDoubleClick = false;
+                ItemSelectGroup.AddElement(selectComponent);
+                selectComponent.OnSelected += selectComponent.GetComponent<CardView>().OnSelected;
+                selectComponent.OnSelected += selectComponent.ChangeState;
 
                 GameObject itemButton = SingletonComponent<PrefabManager>.Instance
                    .GetItemButtonPrefab(new Vector3(0, -230, 0), Vector3.one, parent);
@@ -107,7 +107,7 @@ public class ShopView : ViewBase<ShopView>
 
                 // This handler is added after the view's own handlers, so the price button toggles
                 // only after the card has shown its selected state.
-                component.OnSelected = component.OnSelected + ((bool state) => { OnSelectItem(state, item); });
+                selectComponent.OnSelected += (bool state) => { OnSelectItem(state, item); };
             }
 
 
@@ -127,11 +127,11 @@ public class ShopView : ViewBase<ShopView>
                     relicsView.SetRelices(relic);
                     relicsView.gameObject.name = "Item";
                     relicsView.GetComponent<TipViewHelper>().Init(GameFlow.Shop,2, null, relic);
-                    SelectComponent component = relicsView.gameObject.AddComponent<SelectComponent>();
-                    component.canDoubleClick = false;
-                    ItemSelectGroup.AddElement(component);
-                    component.OnSelected += component.GetComponent<RelicsView>().OnSelected;
-                    component.OnSelected += component.ChangeState;
+                    SelectComponent selectComponent = relicsView.gameObject.AddComponent<SelectComponent>();
+                    selectComponent.canDoubleClick = false;
+                    ItemSelectGroup.AddElement(selectComponent);
+                    selectComponent.OnSelected += selectComponent.GetComponent<RelicsView>().OnSelected;
+                    selectComponent.OnSelected += selectComponent.ChangeState;
 
                     GameObject itemButton = SingletonComponent<PrefabManager>.Instance
                      .GetItemButtonPrefab(new Vector3(0, -230, 0), Vector3.one, parent);
@@ -140,7 +140,7 @@ public class ShopView : ViewBase<ShopView>
                     Item item = new Item(2, null, relicsView, button,false, price);
                     allShopItem[i+3] = item;
 
-                    component.OnSelected = component.OnSelected + ((bool state) => { OnSelectItem(state, item); });
+                    selectComponent.OnSelected += (bool state) => { OnSelectItem(state, item); };
 
                 }
             }
@@ -162,12 +162,12 @@ public class ShopView : ViewBase<ShopView>
     {
         transform.Find("BackgroundImage").GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("backgrounds_images", "Market_bk");
         ViewBase<HeroStateView>.Instance.ShowHeroState("UI_Text_Shop");
-        RefresPrice();
+        RefreshPrice();
         base.Refresh();
         ViewBase<HeroStateView>.Instance.HideBottomButton();
     }
 
-    public void RefresPrice()   
+    public void RefreshPrice()   
     {
         for (int i = 0; i < allShopItem.Length; i++)
         {
@@ -236,7 +236,7 @@ public class ShopView : ViewBase<ShopView>
 
     public void BuyItem(Item item)
     {
-        // This must use the same formula as RefresPrice, or the price charged will differ from the
+        // This must use the same formula as RefreshPrice, or the price charged will differ from the
         // price shown.
         int price = item.Price* AdventureData.Event_ShopDiscountsImprove / 100;
 
@@ -347,8 +347,7 @@ public class ShopView : ViewBase<ShopView>
         foreach (CardView item in allCardsView)
         {
             item.GetComponent<Image>().raycastTarget = true;
-            SelectComponent component = item.GetComponent<SelectComponent>();
-            Destroy(component);
+            Destroy(item.GetComponent<SelectComponent>());
             SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(item.gameObject);
         }
 
