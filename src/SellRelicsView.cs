@@ -58,7 +58,7 @@ public class SellRelicsView : ViewBase<SellRelicsView>
         base.Open();
 
 
-        // With no relics only the empty-state text shows, and RefresItem is skipped.
+        // With no relics only the empty-state text shows, and RefreshItems is skipped.
         if (relicss.Length == 0)
         {
             NoRelicsTipTitle.gameObject.SetActive(true);
@@ -69,9 +69,9 @@ public class SellRelicsView : ViewBase<SellRelicsView>
             NoRelicsTipTitle.gameObject.SetActive(false);
             // Each entry is a slot holding the relic view and its sell button; SellRelics hides
             // the whole slot through the relic's parent.
-            Transform obj = SingletonComponent<PrefabManager>.Instance.GetItemSetPrefab(Vector3.zero, Vector3.one, horizontal).transform;
+            Transform slot = SingletonComponent<PrefabManager>.Instance.GetItemSetPrefab(Vector3.zero, Vector3.one, horizontal).transform;
 
-            RelicsView relicsView = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(new Vector3(0, 0, 0), Vector3.one, obj).AddComponent<RelicsView>();
+            RelicsView relicsView = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(new Vector3(0, 0, 0), Vector3.one, slot).AddComponent<RelicsView>();
             relicsView.SetRelices(relicss[i]);
             relicsView.gameObject.name = "Item";
 
@@ -86,11 +86,11 @@ public class SellRelicsView : ViewBase<SellRelicsView>
             selectComponent.OnSelected += selectComponent.ChangeState;
 
 
-            GameObject buy = SingletonComponent<PrefabManager>.Instance.GetItemButtonPrefab(new Vector3(0, -230, 0), Vector3.one, obj);
-            buy.name = "ItemButton";
-            ItemButton itembuy = buy.AddComponent<ItemButton>();
+            GameObject sellButton = SingletonComponent<PrefabManager>.Instance.GetItemButtonPrefab(new Vector3(0, -230, 0), Vector3.one, slot);
+            sellButton.name = "ItemButton";
+            ItemButton itemButton = sellButton.AddComponent<ItemButton>();
 
-            Item item = new Item(2, null, relicsView, itembuy, false, relicss[i].Sell);
+            Item item = new Item(2, null, relicsView, itemButton, false, relicss[i].Sell);
 
 
 
@@ -99,38 +99,38 @@ public class SellRelicsView : ViewBase<SellRelicsView>
             // Selection toggles that entry's sell button, on top of the visual state change.
             selectComponent.OnSelected += (bool state) => OnSelectItem(state, item);
         }
-        RefresItem();
+        RefreshItems();
     }
     void OnSelectItem(bool state, Item item)
     {
         item.ItemButton.SetActiveState(state);
     }
-    public void RefresItem()
+    public void RefreshItems()
     {
 
         for (int i = 0; i < allShopItem.Count; i++)
         {
 
             Item item = allShopItem[i];
-            ItemButtonState buyButtonState1 = new ItemButtonState();
+            ItemButtonState priceState = new ItemButtonState();
             // Both button states show the same price; only the second, highlighted one carries the
             // sell action.
-            buyButtonState1.text = "+" + item.Price + "[Icon_Coin]";
-            buyButtonState1.Color = Utils_Color.Yellow_Text;
-            buyButtonState1.BackGroundImageName = string.Empty;
+            priceState.text = "+" + item.Price + "[Icon_Coin]";
+            priceState.Color = Utils_Color.Yellow_Text;
+            priceState.BackGroundImageName = string.Empty;
 
-            ItemButtonState buyButtonState2 = new ItemButtonState();
-            buyButtonState2.text = "+" + item.Price + "[Icon_Coin]";
-            buyButtonState2.Color = Utils_Color.Black_Text;
-            buyButtonState2.BackGroundImageName = "Button_02";
-            buyButtonState2.ConfirmEvent = () =>
+            ItemButtonState sellState = new ItemButtonState();
+            sellState.text = "+" + item.Price + "[Icon_Coin]";
+            sellState.Color = Utils_Color.Black_Text;
+            sellState.BackGroundImageName = "Button_02";
+            sellState.ConfirmEvent = () =>
             {
                 SellRelics(item);
             };
-            buyButtonState2.needBig = true;
+            sellState.needBig = true;
 
 
-            item.ItemButton.InitItemButton(buyButtonState1, buyButtonState2);
+            item.ItemButton.InitItemButton(priceState, sellState);
             // Every button starts inactive until its relic is selected.
             item.ItemButton.SetActiveState(false);
         }
