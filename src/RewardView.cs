@@ -11,7 +11,7 @@ using DG.Tweening;
 /// </summary>
 public class RewardView : ViewBase<RewardView>
 {
-    Transform HorizontalLayoutGroup;
+    Transform horizontal;
     SelectGroup selectGroup;
     public LocalizationListener buttonText;
     private Text CoinText;
@@ -41,7 +41,7 @@ public class RewardView : ViewBase<RewardView>
             submitButton = transform.Find("BodyPanel/Button").GetComponent<Button>();
             submitButton.onClick.AddListener(OnSubmitEvent);
             buttonText = transform.Find("BodyPanel/Button/Text").GetComponent<LocalizationListener>();
-            HorizontalLayoutGroup = transform.Find("BodyPanel/Horizontal");
+            horizontal = transform.Find("BodyPanel/Horizontal");
             selectGroup = gameObject.AddComponent<SelectGroup>();
             MapButton = transform.Find("BodyPanel/CheckMapButton").GetComponent<Button>();
             MapButton.onClick.AddListener(() =>
@@ -143,7 +143,7 @@ public class RewardView : ViewBase<RewardView>
         MapButton.gameObject.SetActive(false);
         CloseEvent = onceReward.CloseEvent;
         selectGroup.InitCompent(1, 1, TipView.OnUnselectElement, OnSelectEnough);
-        Utils_Transform.DeleteAllChild(HorizontalLayoutGroup.transform);
+        Utils_Transform.DeleteAllChild(horizontal);
 
         // value holds type/ID pairs: "1" means a card, anything else a relic. An odd length reads
         // past the end of the array.
@@ -167,7 +167,7 @@ public class RewardView : ViewBase<RewardView>
         BattleCardModel battleCardModel = new BattleCardModel(card, BattleCardState.DECK, true);
 
 
-        CardView cardView = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(battleCardModel, Vector3.zero, Vector3.one, HorizontalLayoutGroup.transform);
+        CardView cardView = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(battleCardModel, Vector3.zero, Vector3.one, horizontal);
 
         SelectComponent selectComponent = cardView.gameObject.AddComponent<SelectComponent>();
         selectGroup.AddElement(selectComponent);
@@ -178,7 +178,7 @@ public class RewardView : ViewBase<RewardView>
     }
     public void AddRelicsToReward(Relics relics)
     {
-        GameObject obj = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(Vector3.zero, Vector3.one, HorizontalLayoutGroup.transform);
+        GameObject obj = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(Vector3.zero, Vector3.one, horizontal);
         RelicsView relicsView = obj.AddComponent<RelicsView>();
         relicsView.SetRelices(relics);
         SelectComponent selectComponent = obj.gameObject.AddComponent<SelectComponent>();
@@ -249,7 +249,7 @@ public class RewardView : ViewBase<RewardView>
                 Destroy(selectGroup.selectElememts[i].gameObject);
             }
         }
-        bool getState = false;
+        bool relicHandled = false;
         for (int i = 0; i < rewardCard.Count; i++)
         {
 
@@ -258,22 +258,21 @@ public class RewardView : ViewBase<RewardView>
         }
         for (int i = 0; i < rewardRelics.Count; i++)
         {
-            getState = false;
+            relicHandled = false;
             SingletonComponent<AdventureControl>.Instance.AddRelics(rewardRelics[i],
                   () =>
                   {
-                      getState = true;
+                      relicHandled = true;
               },
                   () =>
                   {
-                      getState = true;
+                      relicHandled = true;
               });
             // Each relic waits for either AddRelics callback before the next one, so grants never
             // overlap.
             yield return new WaitUntil(() =>
             {
-                bool b = true;
-                return getState == b;
+                return relicHandled;
             });
             yield return new WaitForSeconds(0.1f);
         }
