@@ -328,9 +328,9 @@ public class UpgradeOrRemoveCardsView : ViewBase<UpgradeOrRemoveCardsView>
                 case 2:
                     // In mode 2 runs that unlock a card item, removing that card or its upgrade
                     // asks for confirmation first.
-                    if(Global.Mode == 2 && Global.CurrentHuntConfig.UnlockItemType == 1)
+                    if(Global.Mode == GameMode.Hunt && Global.CurrentHuntConfig.UnlockItemType == 1)
                     {
-                        bool flag = false;
+                        bool removesUnlockItem = false;
 
                         var itemCard = CardDictionary.GetParam(Global.CurrentHuntConfig.UnlockItemID);
 
@@ -338,10 +338,10 @@ public class UpgradeOrRemoveCardsView : ViewBase<UpgradeOrRemoveCardsView>
                         // its upgrade is the one removed.
                         if (model.Card.ID == itemCard.ID || model.Card.ID == itemCard.UpgradeCardID)
                         {
-                            flag = true;
+                            removesUnlockItem = true;
                         }
 
-                        if (flag)
+                        if (removesUnlockItem)
                         {
                             ViewBase<MessageView>.Instance.ConfirmOrCancelMessage(LocalizationManager.GetParam("UI_Text_HuntLoseItemTip"), "Confirm", "Cancel", () =>
                             {
@@ -369,18 +369,18 @@ public class UpgradeOrRemoveCardsView : ViewBase<UpgradeOrRemoveCardsView>
                     });
                     break;
                 case 4:
-                    if (Global.Mode == 2 && Global.CurrentHuntConfig.UnlockItemType == 1)
+                    if (Global.Mode == GameMode.Hunt && Global.CurrentHuntConfig.UnlockItemType == 1)
                     {
-                        bool flag = false;
+                        bool removesUnlockItem = false;
 
                         var itemCard = CardDictionary.GetParam(Global.CurrentHuntConfig.UnlockItemID);
 
                         if (model.Card.ID == itemCard.ID || model.Card.ID == itemCard.UpgradeCardID)
                         {
-                            flag = true;
+                            removesUnlockItem = true;
                         }
 
-                        if (flag)
+                        if (removesUnlockItem)
                         {
                             ViewBase<MessageView>.Instance.ConfirmOrCancelMessage(LocalizationManager.GetParam("UI_Text_HuntLoseItemTip"), "Confirm", "Cancel", () =>
                             {
