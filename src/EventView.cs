@@ -53,12 +53,12 @@ public class EventView : ViewBase<EventView> {
 		Utils_Transform.DeleteAllChild(OptionsPanel.transform);
 		// One option group is drawn by weight, e.g. chances {70, 30} give the first group about
 		// seven times in ten, assuming MathfOne returns a weighted index.
-		int[] s = new int[eventConfig.RandomEventOptions.Length];
+		int[] chances = new int[eventConfig.RandomEventOptions.Length];
 		for (int i = 0; i < eventConfig.RandomEventOptions.Length; i++)
 		{
-			s[i] = eventConfig.RandomEventOptions[i].chance;
+			chances[i] = eventConfig.RandomEventOptions[i].chance;
 		}
-		RandomEventOptions randomEventOption = eventConfig.RandomEventOptions[Utils_Mathf.MathfOne(s)];
+		RandomEventOptions randomEventOption = eventConfig.RandomEventOptions[Utils_Mathf.MathfOne(chances)];
 		options = new GameObject[randomEventOption.EventOptionsID.Length];
 		for (int i = 0; i < options.Length; i++)
 		{
