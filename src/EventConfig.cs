@@ -109,8 +109,8 @@ public class EventConfigDictionary : Singleton<EventConfigDictionary>
             try
             {
                 // A row without "ID" is keyed as 0. A second such row then counts as a duplicate.
-                EventConfig str = UnityEngine.JsonUtility.FromJson<EventConfig>(text);
-			    AddParam(text, str.ID, str);
+                EventConfig config = UnityEngine.JsonUtility.FromJson<EventConfig>(text);
+			    AddParam(text, config.ID, config);
             }
             catch
             {

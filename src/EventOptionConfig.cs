@@ -103,8 +103,8 @@ public class EventOptionConfigDictionary : Singleton<EventOptionConfigDictionary
             {
                 // Parse errors and missing-ID rows are handled per row. One bad line never aborts
                 // the load.
-                EventOptionConfig str = UnityEngine.JsonUtility.FromJson<EventOptionConfig>(text);
-			    AddParam(text, str.ID, str);
+                EventOptionConfig config = UnityEngine.JsonUtility.FromJson<EventOptionConfig>(text);
+			    AddParam(text, config.ID, config);
             }
             catch
             {
