@@ -19,7 +19,7 @@ using UnityEngine.EventSystems;
 
         ItemButton itemButton;
 
-        SelectComponent sc;
+        SelectComponent selectComponent;
 
         //代表必选事件已经被选择过了
         bool isCannotSelect;
@@ -30,7 +30,7 @@ using UnityEngine.EventSystems;
 
         private void Awake()
         {
-            sc = GetComponent<SelectComponent>();
+            selectComponent = GetComponent<SelectComponent>();
 
             OptionConfig = EventOptionConfigDictionary.GetParam(int.Parse(gameObject.name));
 
@@ -77,7 +77,7 @@ using UnityEngine.EventSystems;
             }
             else
             {
-                eventImage.transform.transform.localScale = Vector3.one;
+                eventImage.transform.localScale = Vector3.one;
             }
 
             if (itemButton != null)
@@ -96,7 +96,7 @@ using UnityEngine.EventSystems;
             }
             else
             {
-                eventImage.transform.transform.localScale = Vector3.one;
+                eventImage.transform.localScale = Vector3.one;
             }
         }
 
@@ -151,7 +151,7 @@ using UnityEngine.EventSystems;
             }
             else
             {
-                sc.OnPointerClick(null);
+                selectComponent.OnPointerClick(null);
                 backTime = 0;
             }
         }
