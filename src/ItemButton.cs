@@ -20,19 +20,19 @@ public class ItemButton : MonoBehaviour
         MyBtn = this.GetComponent<Button>();
     }
 
-    public void InitItemButton(ItemButtonState ibs1, ItemButtonState ibs2,
-        ItemButtonState ibs3, ItemButtonState ibs4)
+    public void InitItemButton(ItemButtonState unSelected, ItemButtonState unSelectNotAvailable,
+        ItemButtonState selected, ItemButtonState selectNotAvailable)
     {
-        UnSelected = ibs1;
-        UnSelectNotAvailable = ibs2;
-        Selected = ibs3;
-        SelectNotAvailable = ibs4;
+        UnSelected = unSelected;
+        UnSelectNotAvailable = unSelectNotAvailable;
+        Selected = selected;
+        SelectNotAvailable = selectNotAvailable;
 
     }
 
-    public void SetActiveState(bool ActiveState, bool SeleceState)
+    public void SetActiveState(bool ActiveState, bool selectState)
     {
-        if (SeleceState)
+        if (selectState)
         {
             //当前场景为选中状态
             if (ActiveState)
@@ -70,9 +70,9 @@ public class ItemButton : MonoBehaviour
         
     }
 
-    public void SetActiveState(bool SeleceState)
+    public void SetActiveState(bool selectState)
     {
-        if (SeleceState)
+        if (selectState)
         {
             this.SwitchState(Selected);
         }
