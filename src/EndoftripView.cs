@@ -31,7 +31,7 @@ public class EndoftripView : ViewBase<EndoftripView>
     /// lastLevel and lastExp drive the bar animation. They start from the saved values and advance
     /// separately from what is written back.
     /// </summary>
-    int lastLevel, lastExp, GetRewardNum = 0;
+    int lastLevel, lastExp, rewardCount = 0;
 
     List<LevelConfig> canGetRewardLevel;
 
@@ -390,14 +390,14 @@ public class EndoftripView : ViewBase<EndoftripView>
     /// The first reward loads the world's bag icon; later rewards only raise the counter.
     /// </summary>
     public void AddOneReward() {
-        GetRewardNum++;
+        rewardCount++;
 
         if (!RewardImage.activeSelf)
         {
             RewardImage.GetComponent<Image>().sprite= SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("element", "Icon_rewardbag0"+Global.World);
         }
         RewardImage.SetActive(true);
-        RewardNumText.text = GetRewardNum.ToString();
+        RewardNumText.text = rewardCount.ToString();
     }
 
 
