@@ -180,8 +180,8 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
                 case AddCardByRandom:
                     // values[0] and values[1] go to Utils_Reward as the type parameters, and 3 is
                     // passed as the last argument.
-                    Card card_range = Utils_Reward.GetRewardCardByType(Utils_Mathf.StrToInt(baseActions[i].values[0]), Utils_Mathf.StrToInt(baseActions[i].values[1]), 3);
-                    ViewBase<MessageView>.Instance.ShowCard(card_range, "UI_Text_Confirm",true, () =>
+                    Card typeCard = Utils_Reward.GetRewardCardByType(Utils_Mathf.StrToInt(baseActions[i].values[0]), Utils_Mathf.StrToInt(baseActions[i].values[1]), 3);
+                    ViewBase<MessageView>.Instance.ShowCard(typeCard, "UI_Text_Confirm",true, () =>
                     {
                         eventfinish = true;
                     });
