@@ -46,8 +46,8 @@ public class ModeView : ViewBase<ModeView>
                 // replay the tutorial.
                 if (Global.SingleDatas.GetValue("Tutorial_FirstModePanel") == 0)
                 {
-                    var vector2 = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), Mode1Button.transform);
-                    ViewBase<TipView>.Instance.ShowTip(Vector2.zero, 0, vector2 + new Vector2(-290, 238), Vector2.zero, LocalizationManager.GetParam("Tutorial_ModePanel"), true);
+                    var modeButtonPoint = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), Mode1Button.transform);
+                    ViewBase<TipView>.Instance.ShowTip(Vector2.zero, 0, modeButtonPoint + new Vector2(-290, 238), Vector2.zero, LocalizationManager.GetParam("Tutorial_ModePanel"), true);
                     Global.SingleDatas.SetData("Tutorial_FirstModePanel", 1);
 
                     Singleton<Utils_GameSave>.Instance.QuickSave();
