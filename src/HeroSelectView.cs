@@ -123,8 +123,8 @@ public class HeroSelectView : ViewBase<HeroSelectView>
             // skin's hero, whose element is named after the hero ID.
             if (selectID != 0)
             {
-                var gameObject = HeroContent.transform.Find(SkinDictionary.GetParam(selectID).HeroID.ToString()).gameObject;
-                var selectComp = gameObject.GetComponent<SelectComponent>();
+                var heroElement = HeroContent.transform.Find(SkinDictionary.GetParam(selectID).HeroID.ToString()).gameObject;
+                var selectComp = heroElement.GetComponent<SelectComponent>();
                 selectComp.OnPointerClick(null);
             }
         }
@@ -220,10 +220,10 @@ public class HeroSelectView : ViewBase<HeroSelectView>
         {
             SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/ammoSlot", Vector3.zero, Vector3.one, AmmoContent);
         }
-        int cardsLenght = skin.Cards.Length;
+        int cardCount = skin.Cards.Length;
         // Rows of three cards at 350 each, rounded up; 7 cards give 7/3 = 2 plus 1 for the
         // remainder, so 3 rows and a height of 1050, and zero cards give 0.
-        CardsHigh = (cardsLenght / 3 + (cardsLenght % 3 == 0 ? 0 : 1)) * 350;
+        CardsHigh = (cardCount / 3 + (cardCount % 3 == 0 ? 0 : 1)) * 350;
 
         SelectGroup cardsSelectGroup = CardsContent.GetComponent<SelectGroup>();
         cardsSelectGroup.InitCompent(1, 1, OnSelectElenent);
@@ -231,14 +231,14 @@ public class HeroSelectView : ViewBase<HeroSelectView>
         // Cards from the previous hero go back to the pool before the new ones are built, so
         // CardsContent only holds this hero's cards.
         ReleaseCard();
-        for (int i = 0; i < cardsLenght; i++)
+        for (int i = 0; i < cardCount; i++)
         {
             CardView cardView = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(new BattleCardModel(CardDictionary.GetParam(skin.Cards[i]), BattleCardState.DECK, true, 1), Vector3.zero, Vector3.one, CardsContent);
             cardView.GetComponent<TipViewHelper>().Init(GameFlow.SelectHero, 1, CardDictionary.GetParam(skin.Cards[i]));
-            SelectComponent cardselcomponent = cardView.gameObject.AddComponent<SelectComponent>();
-            cardsSelectGroup.AddElement(cardselcomponent);
-            cardselcomponent.OnSelected = cardView.OnSelected;
-            cardselcomponent.canDoubleClick = false;
+            SelectComponent cardSelectComponent = cardView.gameObject.AddComponent<SelectComponent>();
+            cardsSelectGroup.AddElement(cardSelectComponent);
+            cardSelectComponent.OnSelected = cardView.OnSelected;
+            cardSelectComponent.canDoubleClick = false;
         }
 
         Utils_Transform.DeleteAllChild(SkinsContent);
@@ -253,10 +253,10 @@ public class HeroSelectView : ViewBase<HeroSelectView>
             var skinGo = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/SkinItem", Vector3.zero, Vector3.one, SkinsContent);
             var skinItemView = skinGo.AddComponent<SkinItemView>();
             skinItemView.SetSkin(skintmp, itemInfo);
-            SelectComponent component = skinItemView.transform.Find("Image").gameObject.AddComponent<SelectComponent>();
-            selectGroup.AddElement(component);
-            component.OnSelected = skinItemView.OnSelectedEvemt;
-            component.canDoubleClick = true;
+            SelectComponent skinSelectComponent = skinItemView.transform.Find("Image").gameObject.AddComponent<SelectComponent>();
+            selectGroup.AddElement(skinSelectComponent);
+            skinSelectComponent.OnSelected = skinItemView.OnSelectedEvent;
+            skinSelectComponent.canDoubleClick = true;
         }
         // Total scroll height is three titles (270), nine offsets (225) and the attribute block
         // (200), so 695 plus the ability, cards and skins heights.
@@ -267,7 +267,7 @@ public class HeroSelectView : ViewBase<HeroSelectView>
         InfoPanelContent.anchoredPosition = new Vector2(-410, 0);
 
         SwitchSkin(skin);
-        var skinItemInfo = MainShopItemInfoDictionary.GetParamList().Find(x => x.Type == 2 && x.ItemID == skin.HeroID);
+        var heroItemInfo = MainShopItemInfoDictionary.GetParamList().Find(x => x.Type == 2 && x.ItemID == skin.HeroID);
         // A locked hero shows the buy button; its listeners are cleared first so a press never
         // buys a hero shown earlier.
         if (Global.UnlockDatas.GetValue("Hero_" + skin.HeroID) == 0)
@@ -275,9 +275,9 @@ public class HeroSelectView : ViewBase<HeroSelectView>
             BuyHeroBtn.gameObject.SetActive(true);
             BuyHeroBtn.onClick.RemoveAllListeners();
             // The reputation requirement appears only while the player's reputation is below it.
-            if (Global.Repute < skinItemInfo.UnlockRepute)
+            if (Global.Repute < heroItemInfo.UnlockRepute)
             {
-                unlockConditionText.text = skinItemInfo.UnlockRepute.ToString();
+                unlockConditionText.text = heroItemInfo.UnlockRepute.ToString();
                 unlockConditionText.transform.parent.gameObject.SetActive(true);
             }
             else
@@ -286,31 +286,31 @@ public class HeroSelectView : ViewBase<HeroSelectView>
             }
 
             BuyHeroBtn.onClick.AddListener(() => {
-                MessageView.BuyItem(skinItemInfo, () => {
+                MessageView.BuyItem(heroItemInfo, () => {
                     // After purchase the hero joins the selection group and is selected through
                     // the group, so the unlock state and info refresh.
-                    HeroContent.AddElement(HeroContent.transform.Find(skinItemInfo.ItemID.ToString()).GetComponent<SelectComponent>());
-                    HeroContent.OnSelected(true, HeroContent.transform.Find(skinItemInfo.ItemID.ToString()).GetComponent<SelectComponent>());
+                    HeroContent.AddElement(HeroContent.transform.Find(heroItemInfo.ItemID.ToString()).GetComponent<SelectComponent>());
+                    HeroContent.OnSelected(true, HeroContent.transform.Find(heroItemInfo.ItemID.ToString()).GetComponent<SelectComponent>());
                 });
             });
             // Gold price has priority; the real money branch runs only when Gold is 0 or less and
             // Money is above 0.
-            if (skinItemInfo.Gold > 0)
+            if (heroItemInfo.Gold > 0)
             {
                 BuyHeroBtnText.rectTransform.localPosition = new Vector3(-70, 10, 0);
                 BuyHeroBtnText.rectTransform.sizeDelta = new Vector2(164, 116);
                 BuyHeroBtnText.alignment = TextAnchor.MiddleRight;
-                BuyHeroBtnText.GetComponent<Text>().text = skinItemInfo.Gold.ToString();
+                BuyHeroBtnText.GetComponent<Text>().text = heroItemInfo.Gold.ToString();
                 BuyHeroBtn.transform.Find("Image").gameObject.SetActive(true);
             }
-            else if (skinItemInfo.Money > 0)
+            else if (heroItemInfo.Money > 0)
             {
                 BuyHeroBtnText.rectTransform.localPosition = new Vector3(-10, 10, 0);
                 BuyHeroBtnText.rectTransform.sizeDelta = new Vector2(260, 116);
                 BuyHeroBtnText.alignment = TextAnchor.MiddleCenter;
                 unlockConditionText.transform.parent.gameObject.SetActive(false);
                 BuyHeroBtn.transform.Find("Image").gameObject.SetActive(false);
-                var sdkPrice = SDKHelper.Instance.GetItemPrice(skinItemInfo);
+                var sdkPrice = SDKHelper.Instance.GetItemPrice(heroItemInfo);
                 BuyHeroBtnText.text = LocalizationManager.GetParam(sdkPrice);
                 // When the store price cannot be loaded, the purchase listener is replaced by a
                 // network check message.
@@ -413,27 +413,27 @@ public class HeroSelectView : ViewBase<HeroSelectView>
             + AblityHigh + baseOffset;
         var cardsMax = basetitle + baseOffset + baseAttributeHigh + baseOffset
     + AblityHigh + baseOffset + CardsHigh + baseOffset;
-        int tmp = 1;
+        int currentPart = 1;
         if (InfoPanelCenter < ablityMax)
         {
-            tmp = 1;
+            currentPart = 1;
         }
         else if (InfoPanelCenter < cardsMax)
         {
-            tmp = 2;
+            currentPart = 2;
         }
         else
         {
-            tmp = 3;
+            currentPart = 3;
         }
         // The tab sprites are reloaded only when the current section differs from lastPart.
-        if (lastPart == tmp)
+        if (lastPart == currentPart)
         {
             return;
         }
-        changeButtonState(1, tmp == 1, AblityBtn);
-        changeButtonState(2, tmp == 2, CardsBtn);
-        changeButtonState(3, tmp == 3, SkinsBtn);
+        changeButtonState(1, currentPart == 1, AblityBtn);
+        changeButtonState(2, currentPart == 2, CardsBtn);
+        changeButtonState(3, currentPart == 3, SkinsBtn);
     }
 
     public void ReleaseCard()

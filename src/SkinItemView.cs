@@ -57,7 +57,7 @@ public class SkinItemView : MonoBehaviour
 		transform.Find("Image").GetComponent<SelectComponent>().selectGroup.OnSelected(true,transform.Find("Image").GetComponent<SelectComponent>());
 	}
 
-    public void OnSelectedEvemt(bool isSelect)
+    public void OnSelectedEvent(bool isSelect)
     {
         if(isSelect)
         {
@@ -68,8 +68,8 @@ public class SkinItemView : MonoBehaviour
 
 	public void OnClickWhenDonotHaveHero()
 	{
-		Vector2 tempGoPos=  Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(),ViewBase<HeroSelectView>.Instance.transform.Find("BodyPanel/Button_Buy"));
+		Vector2 buyButtonPos=  Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(),ViewBase<HeroSelectView>.Instance.transform.Find("BodyPanel/Button_Buy"));
 		// The tip is placed next to the hero view's buy button, offset by (120,170).
-		ViewBase<TipView>.Instance.ShowTip(Vector2.zero,3,tempGoPos+new Vector2(120,170),new Vector2(-120,-70),"UI_Text_PleaseBuyHeroBefore",true);
+		ViewBase<TipView>.Instance.ShowTip(Vector2.zero,3,buyButtonPos+new Vector2(120,170),new Vector2(-120,-70),"UI_Text_PleaseBuyHeroBefore",true);
 	}
 }
