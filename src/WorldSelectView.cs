@@ -26,7 +26,7 @@ public class WorldSelectView : ViewBase<WorldSelectView> {
         // per-world state only changes through RefreshWorldElement.
         if (!isInit) {
             ContentTransform = transform.Find("BodyPanel/Scroll View/Viewport/Content").GetComponent<RectTransform>();
-            WorldInfoPanel = transform.Find("WorldInfoPanel").gameObject; ;
+            WorldInfoPanel = transform.Find("WorldInfoPanel").gameObject;
             BodyPanel = transform.Find("BodyPanel").gameObject;
             BackButton = transform.Find("BodyPanel/Button_Back").GetComponent<Button>();
             HideInfoPanel();
@@ -127,14 +127,14 @@ public class WorldSelectView : ViewBase<WorldSelectView> {
             Text_Price.gameObject.SetActive(true);
             GoButtonImage.gameObject.SetActive(true);
             Text_Price.text = itemInfo.Gold.ToString();
-            GameObject gb = ContentTransform.transform.Find("worldElement" + index).gameObject;
+            GameObject worldElement = ContentTransform.transform.Find("worldElement" + index).gameObject;
             if (Global.Gold >= itemInfo.Gold) {
                 GoButton.onClick.AddListener(() => {
                     // After a purchase the panel and the list element are both rebuilt so they
                     // show the unlocked state.
                     GameManager.BuyItembyGold(itemInfo, () => {
                         Event_worldInfo(index, levelConfig);
-                        RefreshWorldElement(wc, gb);
+                        RefreshWorldElement(wc, worldElement);
                     });
                 });
             } else {
@@ -147,7 +147,7 @@ public class WorldSelectView : ViewBase<WorldSelectView> {
             Text_Price.gameObject.SetActive(true);
             GoButtonImage.gameObject.SetActive(true);
             Text_Price.text = itemInfo.Gold.ToString();
-            GameObject gb = ContentTransform.transform.Find("worldElement" + index).gameObject;
+            GameObject worldElement = ContentTransform.transform.Find("worldElement" + index).gameObject;
             GoButton.onClick.AddListener(ViewBase<PlayerStateView>.Instance.NotEnoughRepute);
         }
     }
@@ -177,19 +177,19 @@ public class WorldSelectView : ViewBase<WorldSelectView> {
 
         Text Text_Locked = worldElement.transform.Find("Text_Locked/Text").GetComponent<Text>();
         Text CompleteDegree = worldElement.transform.Find("Degree/CompleteDegree").GetComponent<Text>();
-        Text Text = worldElement.transform.Find("Degree/Text_Slider").GetComponent<Text>();
+        Text SliderText = worldElement.transform.Find("Degree/Text_Slider").GetComponent<Text>();
         Slider Slider = worldElement.transform.Find("Degree/Slider").GetComponent<Slider>();
         Text CompleteText = worldElement.transform.Find("Degree/Text_Complete").GetComponent<Text>();
-        Image ChapterText = worldElement.transform.Find("Image").GetComponent<Image>();
+        Image ChapterImage = worldElement.transform.Find("Image").GetComponent<Image>();
         Image Package = worldElement.transform.Find("Degree/Package").GetComponent<Image>();
         Package.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("element", "Icon_rewardbag0" + wc.ID);
-        ChapterText.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("element_big", "Chapter_0" + wc.ID + "name" + (LocalizationManager.lastLanguageID == 1 ? "_CN" : string.Empty));
+        ChapterImage.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("element_big", "Chapter_0" + wc.ID + "name" + (LocalizationManager.lastLanguageID == 1 ? "_CN" : string.Empty));
         worldElement.GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("element_big", wc.Image);
         MainShopItemInfo itemInfo = new List<MainShopItemInfo>(MainShopItemInfoDictionary.GetParamAll()).Find(x => x.Type == 5 && x.ItemID == wc.ID);
         LevelConfig lc = null;
         // Level configs for this world are taken in list order, so the saved level value indexes
         // straight into them.
-        List<LevelConfig> items = AllLevelConfig.FindAll(x => x.World == wc.ID);
+        List<LevelConfig> worldLevels = AllLevelConfig.FindAll(x => x.World == wc.ID);
         if (itemInfo.UnlockRepute > 0 && Global.Repute < itemInfo.UnlockRepute) {
             Text_Locked.text = (itemInfo.UnlockRepute).ToString();
         } else {
@@ -197,12 +197,12 @@ public class WorldSelectView : ViewBase<WorldSelectView> {
         }
         int Level = Global.SingleDatas.GetValue("Level_World_" + wc.ID);
         int Exp = Global.SingleDatas.GetValue("Exp_World_" + wc.ID);
-        if (items.Count > 0) {
+        if (worldLevels.Count > 0) {
             // A saved level below the config count means the world is unfinished and the config at
             // that level is the next one.
-            if (Level < items.Count) {
+            if (Level < worldLevels.Count) {
                 CompleteText.gameObject.SetActive(false);
-                lc = items[Level];
+                lc = worldLevels[Level];
                 EnterButton.onClick.AddListener(() => { Event_worldInfo(wc.ID, lc); });
                 if (Global.Repute >= itemInfo.UnlockRepute && Global.UnlockDatas.GetValue("World_" + wc.ID) == 1) {
                     ConfirmButton.gameObject.SetActive(false);
@@ -210,8 +210,8 @@ public class WorldSelectView : ViewBase<WorldSelectView> {
                     Slider.value = Exp;
                     // Integer percent of levels cleared, e.g. level 2 of 3 configs gives 2 * 100 /
                     // 3 = 66%.
-                    CompleteDegree.text = Level * 100 / items.Count + "%";
-                    Text.text = Slider.value + "/" + Slider.maxValue;
+                    CompleteDegree.text = Level * 100 / worldLevels.Count + "%";
+                    SliderText.text = Slider.value + "/" + Slider.maxValue;
                     worldElement.transform.Find("Degree").gameObject.SetActive(true);
                 } else if (Global.Repute >= itemInfo.UnlockRepute) {
                     worldElement.transform.Find("Degree").gameObject.SetActive(false);
@@ -228,10 +228,10 @@ public class WorldSelectView : ViewBase<WorldSelectView> {
                 Slider.value = 100;
                 CompleteText.gameObject.SetActive(true);
                 Package.gameObject.SetActive(false);
-                Text.gameObject.SetActive(false);
+                SliderText.gameObject.SetActive(false);
                 worldElement.transform.Find("Degree/Text_NextReward").gameObject.SetActive(false);
                 // A finished world keeps the last config so entering it still has stages to start.
-                lc = items[Level - 1];
+                lc = worldLevels[Level - 1];
                 EnterButton.onClick.AddListener(() => { Event_worldInfo(wc.ID, lc); });
                 ConfirmButton.gameObject.SetActive(false);
             }
