@@ -58,7 +58,7 @@ public class CollectionView : ViewBase<CollectionView>
             {
                 selectGroup = this.gameObject.AddComponent<SelectGroup>();
             }
-            selectGroup.InitCompent(1, 1, new UnityEngine.Events.UnityAction<bool, GameObject>(OnSelectElenent));
+            selectGroup.InitCompent(1, 1, OnSelectElenent);
 
             Toggle[] toggles = transform.GetComponentsInChildren<Toggle>();
             for (int i = 0; i < toggles.Length; i++)
@@ -66,8 +66,8 @@ public class CollectionView : ViewBase<CollectionView>
                 toggles[i].onValueChanged.AddListener(OnValueChange);
             }
             AllCards = new List<BattleCardModel>();
-            Card[] temps = CardDictionary.GetParamAll();
-            foreach(Card card in temps)
+            Card[] cards = CardDictionary.GetParamAll();
+            foreach(Card card in cards)
             {
                 // Only IDs 1 to 9999 are listed. Relics below use IDs 1 to 8999.
                 if(card.ID > 0 && card.ID < 10000)
@@ -280,20 +280,20 @@ public class CollectionView : ViewBase<CollectionView>
     {
         if (state)
         {
-            RectTransform showTip = go.GetComponent<RectTransform>();
+            RectTransform target = go.GetComponent<RectTransform>();
             RectTransform viewport = transform.Find("BodyPanel/ScrollView").GetComponent<RectTransform>();
             // Scrolls only when the selected item lies outside the scroll view. Items above the
             // canvas centre align their row to the top, and others align with a 370 offset from
             // the bottom.
-            if (Utils_Transform.IsFallInContent(showTip, viewport, Vector2.zero) == false)
+            if (Utils_Transform.IsFallInContent(target, viewport, Vector2.zero) == false)
             {
-                if (Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), showTip).y > 0)
+                if (Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), target).y > 0)
                 {
-                    contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -showTip.parent.localPosition.y, 0);
+                    contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -target.parent.localPosition.y, 0);
                 }
                 else
                 {
-                    contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -viewport.rect.height + 370 - showTip.parent.localPosition.y, 0);
+                    contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -viewport.rect.height + 370 - target.parent.localPosition.y, 0);
                 }
                 go.SendMessage("ShowTipDetail");
             }

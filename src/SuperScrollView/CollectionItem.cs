@@ -17,46 +17,46 @@ namespace SuperScrollView
 
             for (int i = rowMax; i > 0; i--)
             {
-                var temp = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/Card", Vector3.zero, Vector3.one, transform).AddComponent<CardView>();
-                CardItemList.Add(temp);
+                var cardView = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/Card", Vector3.zero, Vector3.one, transform).AddComponent<CardView>();
+                CardItemList.Add(cardView);
                 // Slot spacing is 260; with width 1000 and rowMax 3, i runs 3,2,1 giving x of
                 // -180, 80, 340, left to right.
-                temp.transform.GetComponent<RectTransform>().anchoredPosition = new Vector3(width / 2 - 260 * i + 100, 0, 0);
+                cardView.transform.GetComponent<RectTransform>().anchoredPosition = new Vector3(width / 2 - 260 * i + 100, 0, 0);
 
                 //和自身内部的不一样
-                var sc = temp.gameObject.GetComponent<SelectComponent>();
+                var selectComponent = cardView.gameObject.GetComponent<SelectComponent>();
 
-                if (sc == null)
+                if (selectComponent == null)
                 {
-                    sc = temp.gameObject.AddComponent<SelectComponent>();
+                    selectComponent = cardView.gameObject.AddComponent<SelectComponent>();
                 }
                 // Reuses a SelectComponent from the prefab if present, but always rebinds it to
                 // this view and disables double click.
-                sc.OnSelected = temp.OnSelected;
+                selectComponent.OnSelected = cardView.OnSelected;
 
-                sc.canDoubleClick = false;
+                selectComponent.canDoubleClick = false;
 
-                SelectGroup.AddElement(sc);
+                SelectGroup.AddElement(selectComponent);
             }
 
             for (int i = rowMax; i > 0; i--)
             {
-                var temp = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/Relics", Vector3.zero, Vector3.one, transform).AddComponent<RelicsView>();
-                RelicsItemList.Add(temp);
-                temp.transform.GetComponent<RectTransform>().anchoredPosition = new Vector3(width / 2 - 260 * i + 100, 0, 0);
+                var relicsView = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/Relics", Vector3.zero, Vector3.one, transform).AddComponent<RelicsView>();
+                RelicsItemList.Add(relicsView);
+                relicsView.transform.GetComponent<RectTransform>().anchoredPosition = new Vector3(width / 2 - 260 * i + 100, 0, 0);
 
                 //和自身内部的不一样
-                var sc = temp.gameObject.GetComponent<SelectComponent>();
+                var selectComponent = relicsView.gameObject.GetComponent<SelectComponent>();
 
-                if (sc == null)
+                if (selectComponent == null)
                 {
-                    sc = temp.gameObject.AddComponent<SelectComponent>();
+                    selectComponent = relicsView.gameObject.AddComponent<SelectComponent>();
                 }
-                sc.OnSelected = temp.OnSelected;
+                selectComponent.OnSelected = relicsView.OnSelected;
 
-                sc.canDoubleClick = false;
+                selectComponent.canDoubleClick = false;
 
-                SelectGroup.AddElement(sc);
+                SelectGroup.AddElement(selectComponent);
             }
         }
     }
