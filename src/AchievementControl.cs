@@ -205,8 +205,8 @@ public class AchievementControl : SingletonComponent<AchievementControl>
             // therefore lead the name.
             if (ach.DetermineName.ToLower().Contains("unlock"))
             {
-                string str = ach.DetermineName.Remove(0, 6);
-                ach.CurrentValue = Global.UnlockDatas.GetValue(str);
+                string unlockKey = ach.DetermineName.Remove(0, 6);
+                ach.CurrentValue = Global.UnlockDatas.GetValue(unlockKey);
             }
             else
             {
