@@ -94,8 +94,8 @@ public class GameTipConfigDictionary : Singleton<GameTipConfigDictionary>
             try
             {
                 // A missing IsUsed or World key gives 0 or an empty array, not an error.
-                GameTipConfig str = UnityEngine.JsonUtility.FromJson<GameTipConfig>(text);
-			    AddParam(text, str.ID, str);
+                GameTipConfig config = UnityEngine.JsonUtility.FromJson<GameTipConfig>(text);
+			    AddParam(text, config.ID, config);
             }
             catch
             {

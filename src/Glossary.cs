@@ -86,8 +86,8 @@ public class GlossaryDictionary : Singleton<GlossaryDictionary>
             try
             {
                 // Keys absent from the row leave strings null and ID 0.
-                Glossary str = UnityEngine.JsonUtility.FromJson<Glossary>(text);
-			    AddParam(text, str.ID, str);
+                Glossary glossary = UnityEngine.JsonUtility.FromJson<Glossary>(text);
+			    AddParam(text, glossary.ID, glossary);
             }
             catch
             {

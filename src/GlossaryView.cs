@@ -28,12 +28,12 @@ public class GlossaryView : ViewBase< GlossaryView > {
 			for (int i = 0; i < ItemCount; i++)
 			{
 				GameObject go = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/GlossaryRowItem",Vector3.zero,Vector3.one,contentTrans);
-				Glossary temp = GlossaryDictionary.GetParamList()[i];
+				Glossary glossary = GlossaryDictionary.GetParamList()[i];
 				Text text = go.GetComponent<Text> ();
 				// Width is set before the text is filled so preferredHeight wraps at the content
 				// width; the 100 height is only a starting value.
 				text.rectTransform.sizeDelta = new Vector2 ((int)contentTrans.rect.size.x,100);				
-				text.text = string.Format ("<color=#F7C06D>{0}</color>: {1}", LocalizationManager.GetParam (temp.Name), LocalizationManager.GetParam (temp.Des));
+				text.text = string.Format ("<color=#F7C06D>{0}</color>: {1}", LocalizationManager.GetParam (glossary.Name), LocalizationManager.GetParam (glossary.Des));
 				// Each row is as tall as its wrapped text plus 10, and every row adds 30 more to
 				// the content height, e.g. text 60 tall gives a 70 row and adds 100.
 				text.rectTransform.sizeDelta = new Vector2 ((int)contentTrans.rect.size.x,text.preferredHeight + 10);
