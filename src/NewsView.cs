@@ -56,13 +56,13 @@ public class NewsView : ViewBase<NewsView>
 
             var button = newsGO.transform.Find("Button").GetComponent<Button>();
             var titleText = newsGO.transform.Find("Text_title").GetComponent<LocalizationListener>();
-            var currentText = newsGO.transform.Find("Text_Des").GetComponent<LocalizationListener>();
-            var currentButtonText = newsGO.transform.Find("Button/Text").GetComponent<LocalizationListener>();
+            var desText = newsGO.transform.Find("Text_Des").GetComponent<LocalizationListener>();
+            var buttonText = newsGO.transform.Find("Button/Text").GetComponent<LocalizationListener>();
 
 
             titleText.Key = news.TitleText;
-            currentText.Key = news.DesText;
-            currentButtonText.Key = news.ButtonText;
+            desText.Key = news.DesText;
+            buttonText.Key = news.ButtonText;
 
             // ButtonEvent has the form "Action" or "Action-Argument"; Split keeps eventValues[1]
             // for link, package and hero actions.
