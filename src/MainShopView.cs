@@ -139,10 +139,10 @@ public class MainShopView : ViewBase<MainShopView>
 
 		for (int x = 0; x < items.Count; x++)
 		{
-			GameObject temp = PrefabManager.Instance.GetPrefabIns("Prefab/ViewElement/MainShopItem", Vector3.zero, Vector3.one, content);
-			MainShopItemView temp_view = temp.AddComponent<MainShopItemView>();
-			temp_view.RefreshItemView(items[x]);
-			temp_view.ShowInfo = ShowInfo;
+			GameObject itemObject = PrefabManager.Instance.GetPrefabIns("Prefab/ViewElement/MainShopItem", Vector3.zero, Vector3.one, content);
+			MainShopItemView itemView = itemObject.AddComponent<MainShopItemView>();
+			itemView.RefreshItemView(items[x]);
+			itemView.ShowInfo = ShowInfo;
 		}
 	}
 
