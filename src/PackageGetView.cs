@@ -73,20 +73,20 @@ public class PackageGetView : ViewBase<PackageGetView>
         {
             // The pair index maps to slots numbered from 1: pair 0 goes to Card_Type_1, pair 1 to
             // Card_Type_2.
-            var transfromImage = Unlock_Reward.Find("Shuffle/Card_Type_" + (i / 2 + 1) + "/Image");
+            var slotImage = Unlock_Reward.Find("Shuffle/Card_Type_" + (i / 2 + 1) + "/Image");
             // A slot keeps only the reward of this reveal; an earlier one is removed first.
-            Utils_Transform.DeleteAllChild(transfromImage);
+            Utils_Transform.DeleteAllChild(slotImage);
 
             var ID = Utils_Mathf.StrToInt(infos[i + 1]);
             if (infos[i] == "1")
             {
                 var card = CardDictionary.GetNewParam(ID);
-                AddCardToReward(card, transfromImage);
+                AddCardToReward(card, slotImage);
             }
             else
             {
                 var relics = RelicsDictionary.GetParam(ID);
-                AddRelicsToReward(relics, transfromImage);
+                AddRelicsToReward(relics, slotImage);
             }
         }
     }
@@ -95,19 +95,19 @@ public class PackageGetView : ViewBase<PackageGetView>
     public void AddCardToReward(Card card, Transform transformParent)
     {
         var battleCard = new BattleCardModel(card, BattleCardState.DECK, true);
-        var cardGo = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(battleCard, Vector3.zero, Vector3.one, transformParent);
+        var cardView = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(battleCard, Vector3.zero, Vector3.one, transformParent);
 
 
-        var selectComponent = cardGo.gameObject.AddComponent<SelectComponent>();
+        var selectComponent = cardView.gameObject.AddComponent<SelectComponent>();
         selectGroup.AddElement(selectComponent);
 
         // Plain assignment replaces existing handlers; ChangeState is then added so it runs after
         // the card's own handler.
-        selectComponent.OnSelected = cardGo.OnSelected;
+        selectComponent.OnSelected = cardView.OnSelected;
 
         selectComponent.OnSelected += selectComponent.ChangeState;
 
-        cardGo.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 1, card: card);
+        cardView.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 1, card: card);
 
     }
     public void AddRelicsToReward(Relics relics, Transform transformParent)

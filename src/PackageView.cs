@@ -85,17 +85,17 @@ public class PackageView : ViewBase<PackageView>
     public void AddCardToReward(Card card)
     {
         var battleCard = new BattleCardModel(card, BattleCardState.DECK, true);
-        var cardGo = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(battleCard, Vector3.zero, Vector3.one, HorizontalLayoutGroup.transform);
+        var cardView = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(battleCard, Vector3.zero, Vector3.one, HorizontalLayoutGroup.transform);
 
-        var selectComponent = cardGo.gameObject.AddComponent<SelectComponent>();
+        var selectComponent = cardView.gameObject.AddComponent<SelectComponent>();
         selectGroup.AddElement(selectComponent);
 
         // Assignment drops earlier handlers before ChangeState is added after the card's own.
-        selectComponent.OnSelected = cardGo.OnSelected;
+        selectComponent.OnSelected = cardView.OnSelected;
 
         selectComponent.OnSelected += selectComponent.ChangeState;
 
-        cardGo.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 1, card: card);
+        cardView.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 1, card: card);
 
     }
     public void AddRelicsToReward(Relics relics)
