@@ -16,13 +16,13 @@ public class UnlockRewardView : ViewBase<UnlockRewardView>
     /// Counts unopened packages; the submit button shows only when it reaches zero, and with no
     /// rewards the button never gets hidden.
     /// </summary>
-    private int LevelConfigsCount = 0;//解锁奖励的数量，点击一件奖励，该值就减1
+    private int unopenedRewardCount = 0;//解锁奖励的数量，点击一件奖励，该值就减1
     public void Open(int Gold, int repute, List<LevelConfig> levelConfigs, UnityEngine.Events.UnityAction OnInit = null, UnityEngine.Events.UnityAction CloseEvent = null)
     {//开启界面，并显示奖励
         this.CloseEvent = CloseEvent;
         // Set before anything else so clicks on packages built below count down from the right
         // total.
-        LevelConfigsCount = levelConfigs.Count;
+        unopenedRewardCount = levelConfigs.Count;
         transform.Find("BackgroundImage").GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("backgrounds_images", "Market_bk");
 
         if (!isInit)
@@ -41,7 +41,7 @@ public class UnlockRewardView : ViewBase<UnlockRewardView>
         base.Open(OnInit);
 
 
-        if (LevelConfigsCount > 0)
+        if (unopenedRewardCount > 0)
         {//有奖励
 
             // The player must open every package before leaving; each one calls ClickOneReward
@@ -72,13 +72,13 @@ public class UnlockRewardView : ViewBase<UnlockRewardView>
         GameObject package = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/Unlock_Reward", Vector3.zero, Vector3.one, HorizontalLayoutGroup.transform);
         BattleCardModel battleCardModel = new BattleCardModel(card, BattleCardState.DECK, true);
         CardView cardView = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(battleCardModel, Vector3.zero, Vector3.one, package.transform.Find("Shuffle/Image"));
-        SelectComponent cardSelectComponent = ((MonoBehaviour)cardView).gameObject.AddComponent<SelectComponent>();
+        SelectComponent cardSelectComponent = cardView.gameObject.AddComponent<SelectComponent>();
         selectGroup.AddElement(cardSelectComponent);
         cardSelectComponent.OnSelected = cardView.OnSelected;
         // Appended after the view's own handler, so the card view reacts before the select state
         // changes.
         cardSelectComponent.OnSelected += cardSelectComponent.ChangeState;
-        ((MonoBehaviour)cardView).GetComponent<TipViewHelper>().Init(GameFlow.Reward, 1, card, null);
+        cardView.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 1, card, null);
         package.transform.Find("Shuffle/Card_Type/Image").GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("element_big", "World_Package_0" + Global.World);
         package.transform.Find("Shuffle/Card_Type").GetComponent<Button>().onClick.AddListener(delegate
         {
@@ -90,16 +90,16 @@ public class UnlockRewardView : ViewBase<UnlockRewardView>
     public void AddRelicsToReward(Relics relics)
     {
         GameObject package = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/Unlock_Reward", Vector3.zero, Vector3.one, HorizontalLayoutGroup.transform);
-        GameObject gameObjectt = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(Vector3.zero, Vector3.one, package.transform.Find("Shuffle/Image"));
-        RelicsView relicsView = gameObjectt.AddComponent<RelicsView>();
+        GameObject relicsObject = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(Vector3.zero, Vector3.one, package.transform.Find("Shuffle/Image"));
+        RelicsView relicsView = relicsObject.AddComponent<RelicsView>();
         relicsView.SetRelices(relics);
-        SelectComponent relicsSelectComponent = gameObjectt.gameObject.AddComponent<SelectComponent>();
+        SelectComponent relicsSelectComponent = relicsObject.gameObject.AddComponent<SelectComponent>();
         selectGroup.AddElement(relicsSelectComponent);
         relicsSelectComponent.OnSelected = relicsView.OnSelected;
         relicsSelectComponent.OnSelected += relicsSelectComponent.ChangeState;
         // Raycasts are turned on so the relic can be selected and show its tip.
-        gameObjectt.GetComponent<Image>().raycastTarget = true;
-        gameObjectt.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 2, null, relics);
+        relicsObject.GetComponent<Image>().raycastTarget = true;
+        relicsObject.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 2, null, relics);
         package.transform.Find("Shuffle/Card_Type/Image").GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("element_big", "World_Package_0" + Global.World);
         package.transform.Find("Shuffle/Card_Type").GetComponent<Button>().onClick.AddListener(delegate
         {
@@ -111,8 +111,8 @@ public class UnlockRewardView : ViewBase<UnlockRewardView>
 
     public void ClickOneReward()
     {
-        LevelConfigsCount--;
-        if (LevelConfigsCount <= 0)
+        unopenedRewardCount--;
+        if (unopenedRewardCount <= 0)
         {
             submitButton.gameObject.SetActive(true);
         }
