@@ -100,17 +100,17 @@ public class SetView : ViewBase<SetView>
         AudioManager.Instance.SoundsMuteState = state;
     }
 
-    void Event_BgmVolume(float valume)
+    void Event_BgmVolume(float volume)
     {
         // Moving a volume slider unmutes that channel. Setting isOn also fires Event_BgmMute with
         // false when the toggle was on.
         BgmMuteToggle.isOn = false;
-        AudioManager.Instance.BgmVolume = valume;
+        AudioManager.Instance.BgmVolume = volume;
     }
-    void Event_SoundsVolume(float valume)
+    void Event_SoundsVolume(float volume)
     {
         SoundsMuteToggle.isOn = false;
-        AudioManager.Instance.SoundVolume = valume;
+        AudioManager.Instance.SoundVolume = volume;
     }
 
     /// <summary>

@@ -89,17 +89,17 @@ public class SetViewInGame : ViewBase<SetViewInGame>
         AudioManager.Instance.SoundsMuteState = state;
     }
 
-    void Event_BgmVolume(float valume)
+    void Event_BgmVolume(float volume)
     {
         // Dragging the slider clears the mute toggle. This fires Event_BgmMute(false) only if the
         // toggle was on.
         BgmMuteToggle.isOn = false;
-        AudioManager.Instance.BgmVolume = valume;
+        AudioManager.Instance.BgmVolume = volume;
     }
-    void Event_SoundsVolume(float valume)
+    void Event_SoundsVolume(float volume)
     {
         SoundsMuteToggle.isOn = false;
-        AudioManager.Instance.SoundVolume = valume;
+        AudioManager.Instance.SoundVolume = volume;
     }
 
     void Event_NextLanguage()
