@@ -16,7 +16,7 @@ public class TipView : ViewBase<TipView>
     private RectTransform HaveTittleUpgradeTransform;
     private Image HaveTittleUpgradeImage;
     private Text HaveTittleUpgradeTitle;
-    private Text HaveTittle;
+    private Text HaveTittleUpgradeText;
     private bool autoClose;
     private Sprite[] tipImages;
     private float closeCount;
@@ -37,7 +37,7 @@ public class TipView : ViewBase<TipView>
         HaveTittleUpgradeTransform = transform.Find("HaveTittleTip_Upgrade").GetComponent<RectTransform>();
         HaveTittleUpgradeImage = HaveTittleUpgradeTransform.transform.Find("Image").GetComponent<Image>();
         HaveTittleUpgradeTitle = HaveTittleUpgradeTransform.Find("Image/Text_Tittle").GetComponent<Text>();
-        HaveTittle = HaveTittleUpgradeTransform.Find("Image/Text").GetComponent<Text>();
+        HaveTittleUpgradeText = HaveTittleUpgradeTransform.Find("Image/Text").GetComponent<Text>();
 
 
         // Sprites TipBox_01 to TipBox_04 go into indexes 0 to 3. Index 2 is also used as the
@@ -78,7 +78,7 @@ public class TipView : ViewBase<TipView>
         NoTittleTip.gameObject.SetActive(true);
         // imageIndex has to be 0 to 3, matching the four sprites loaded in Awake. Any other value
         // throws.
-        NoTittleImage.GetComponent<Image>().sprite = tipImages[imageIndex];
+        NoTittleImage.sprite = tipImages[imageIndex];
         // Resizing the root to the sprite's native size gives the safe-area check the real bounds
         // of the tip.
         NoTittleImage.SetNativeSize();
@@ -195,7 +195,7 @@ public class TipView : ViewBase<TipView>
         if (upgradeStr != null)
         {
             HaveTittleUpgradeTitle.text = upgradeTitleText;
-            HaveTittle.text = upgradeStr;
+            HaveTittleUpgradeText.text = upgradeStr;
             HaveTittleUpgradeImage.sprite = tipImages[2];
             HaveTittleUpgradeImage.SetNativeSize();
             HaveTittleUpgradeTransform.gameObject.SetActive(true);
@@ -223,7 +223,7 @@ public class TipView : ViewBase<TipView>
     /// <param name="str"></param>
     /// <param name="upgradeTitleText">升级标题</param>
     /// <param name="upgradeStr"></param>
-    public void ShowTip(Vector2 TriggerPos, int imageIndex, Vector2 pos, Vector2 arrowPos, string titleText, string str,int ammo,int[] highactioIDs, string upgradeTitleText, string upgradeStr,int upgradeAmmo, int[] upgradehighactioIDs,bool autoClose = true)
+    public void ShowTip(Vector2 TriggerPos, int imageIndex, Vector2 pos, Vector2 arrowPos, string titleText, string str,int ammo,int[] highActionIDs, string upgradeTitleText, string upgradeStr,int upgradeAmmo, int[] upgradeHighActionIDs,bool autoClose = true)
     {
 
         if (isInit)
@@ -290,13 +290,13 @@ public class TipView : ViewBase<TipView>
         else
         {
             ammoIcon.gameObject.SetActive(true);
-            string str2 = ammo == 99 ? "X" : ammo.ToString();
-            ammoIcon.transform.Find("Text").GetComponent<Text>().text = str2;
+            string ammoText = ammo == 99 ? "X" : ammo.ToString();
+            ammoIcon.transform.Find("Text").GetComponent<Text>().text = ammoText;
         }
         // A null or empty list of action IDs adds no icons.
-        if (highactioIDs != null && highactioIDs.Length>0)
+        if (highActionIDs != null && highActionIDs.Length>0)
         {
-            foreach (int id in highactioIDs)
+            foreach (int id in highActionIDs)
             {
                 GameObject go = PrefabManager.Instance.GetConditionPrefab(Vector3.zero, Vector3.one, Infoicon);
                 go.transform.Find("Image").GetComponent<Image>().sprite = AssetbundleLoader.Instance.LoadSprite("icons", HighActionDictionary.GetParam(id).IconName);
@@ -308,7 +308,7 @@ public class TipView : ViewBase<TipView>
         if (upgradeStr != null)
         {
             HaveTittleUpgradeTitle.text = upgradeTitleText;
-            HaveTittle.text = upgradeStr;
+            HaveTittleUpgradeText.text = upgradeStr;
             HaveTittleUpgradeImage.sprite = tipImages[2];
             HaveTittleUpgradeImage.SetNativeSize();
             HaveTittleUpgradeTransform.gameObject.SetActive(true);
@@ -332,8 +332,8 @@ public class TipView : ViewBase<TipView>
             else
             {
                 upgradeammoIcon.gameObject.SetActive(true);
-                string upgradestr2 = upgradeAmmo == 99 ? "X" : upgradeAmmo.ToString();
-                upgradeammoIcon.transform.Find("Text").GetComponent<Text>().text = upgradestr2;
+                string upgradeAmmoText = upgradeAmmo == 99 ? "X" : upgradeAmmo.ToString();
+                upgradeammoIcon.transform.Find("Text").GetComponent<Text>().text = upgradeAmmoText;
                 if (upgradeAmmo != ammo)
                 {
                     upgradeammoIcon.transform.Find("Text").GetComponent<Text>().color = Utils_Color.Black_Text;
@@ -344,9 +344,9 @@ public class TipView : ViewBase<TipView>
                 }
             }
 
-            if (upgradehighactioIDs != null && upgradehighactioIDs.Length > 0)
+            if (upgradeHighActionIDs != null && upgradeHighActionIDs.Length > 0)
             {
-                foreach (int id in upgradehighactioIDs)
+                foreach (int id in upgradeHighActionIDs)
                 {
                     GameObject go = PrefabManager.Instance.GetConditionPrefab(Vector3.zero, Vector3.one, upgradeInfoicon);
                     go.transform.Find("Image").GetComponent<Image>().sprite = AssetbundleLoader.Instance.LoadSprite("icons", HighActionDictionary.GetParam(id).IconName);
