@@ -44,7 +44,7 @@ public class TipViewHelper : MonoBehaviour, IPointerClickHandler
         string tipTitle1 = null;
         string tipBody1 = null;
         string body2 = null;
-        int customOffset = 0;
+        int imageIndex = 0;
         Vector2 canvasPoint = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), transform);
         switch (type)
         {
@@ -94,13 +94,13 @@ public class TipViewHelper : MonoBehaviour, IPointerClickHandler
                         wndPos = GetWndPos(size, new Vector2(240, 330), new Vector2(0, 330));
                         break;
                     case GameFlow.Reward:
-                        customOffset = 1;
+                        imageIndex = 1;
                         size = new Vector2(1080, 200);
                         wndPos = GetWndPos(size, new Vector2(240, 330), new Vector2(0, 330));
                         arrowPos = new Vector2(0, -size.y / 2 - 30);
                         break;
                     case GameFlow.Shop:
-                        customOffset = 1;
+                        imageIndex = 1;
                         size = new Vector2(1080, 200);
                         wndPos = GetWndPos(size, new Vector2(240, 330), new Vector2(0, 330));
                         arrowPos = new Vector2(0, -size.y / 2 - 30);
@@ -122,11 +122,11 @@ public class TipViewHelper : MonoBehaviour, IPointerClickHandler
                         break;
                 }
 
-                ViewBase<TipView>.Instance.ShowTip(canvasPoint, customOffset, wndPos, arrowPos,
+                ViewBase<TipView>.Instance.ShowTip(canvasPoint, imageIndex, wndPos, arrowPos,
                     title1, tipBody1, cost, card.BuffHighActionIDs, title2, body2, upCost, upBuffs);
                 break;
             case 2:
-                customOffset = 1;
+                imageIndex = 1;
                 title1 = string.Format("<Size=50><color=#F7EFD8FF>{0}</color></size>", LocalizationManager.GetParam(relics.name));
                 tipBody1 = LocalizationManager.GetParam(relics.Description);
                 switch (gameFlow)
@@ -135,9 +135,9 @@ public class TipViewHelper : MonoBehaviour, IPointerClickHandler
                         size = new Vector2(820, 280);
                         wndPos = GetWndPos(size, new Vector2(240, 330), new Vector2(0, 330));
                         arrowPos = new Vector2(0, -size.y / 2 - 30);
-                        // Relic tips in battle drop the custom offset that the other relic flows
-                        // keep.
-                        customOffset = 0;
+                        // Relic tips in battle use box image 0, not the 1 that the other relic
+                        // flows keep.
+                        imageIndex = 0;
                         break;
                     case GameFlow.Reward:
                         size = new Vector2(1080, 200);
@@ -159,21 +159,21 @@ public class TipViewHelper : MonoBehaviour, IPointerClickHandler
                     default:
                         break;
                 }
-                ViewBase<TipView>.Instance.ShowTip(canvasPoint, customOffset, wndPos, arrowPos,
+                ViewBase<TipView>.Instance.ShowTip(canvasPoint, imageIndex, wndPos, arrowPos,
                     title1, tipBody1, title2, body2);
                 break;
             case 3:
                 tipTitle1 = string.Format("<Size=50><color=#F7EFD8FF>{0}</color></size>", LocalizationManager.GetParam(title1));
                 tipBody1 = LocalizationManager.GetParam(body1);
-                customOffset = 1;
-                ViewBase<TipView>.Instance.ShowTip(canvasPoint, customOffset, wndPos, arrowPos,
+                imageIndex = 1;
+                ViewBase<TipView>.Instance.ShowTip(canvasPoint, imageIndex, wndPos, arrowPos,
                     tipTitle1, tipBody1, title2, body2);
                 break;
             case 4:
                 wndPos = GetWndPos(size, new Vector2(100, 100), new Vector2(0, -200));
                 tipTitle1 = string.Format(LocalizationManager.GetParam(title1));
                 tipBody1 = LocalizationManager.GetParam(body1);
-                ViewBase<TipView>.Instance.ShowTip(canvasPoint, customOffset, wndPos, arrowPos,
+                ViewBase<TipView>.Instance.ShowTip(canvasPoint, imageIndex, wndPos, arrowPos,
                     tipTitle1, tipBody1, title2, body2);
                 break;
             case 5:
