@@ -20,7 +20,7 @@ public class FreeSizeTipView : ViewBase<FreeSizeTipView>
 
     private void Awake() {
         NoTittleTip = GetComponent<RectTransform>();
-        NoTittleImage = transform.transform.Find("Image").GetComponent<Image>();
+        NoTittleImage = transform.Find("Image").GetComponent<Image>();
         NoTittleText = transform.Find("Image/Text").GetComponent<LocalizationListener>();
         NoTittleArrow = transform.Find("arrow").GetComponent<Image>();
 
@@ -49,7 +49,7 @@ public class FreeSizeTipView : ViewBase<FreeSizeTipView>
 
         NoTittleTip.gameObject.SetActive(true);
 
-        NoTittleImage.GetComponent<Image>().sprite = tipImages[imageIndex];
+        NoTittleImage.sprite = tipImages[imageIndex];
         //设置尺寸
         float textHeight = Mathf.Clamp(NoTittleText.GetText().preferredHeight + 40, 100, 1000);
 
@@ -87,11 +87,11 @@ public class FreeSizeTipView : ViewBase<FreeSizeTipView>
         }
         //设置位置/
         NoTittleTip.anchoredPosition = offset + targetPos;
-        Vector2 zoomPos = Vector2.zero;
+        Vector2 safeShift = Vector2.zero;
 
-        if (Utils_Transform.CalUISafePos(NoTittleTip, Utils_Transform.GetCanvasRectTransform(), new Vector2(30, 50),out zoomPos) == false)
+        if (Utils_Transform.CalUISafePos(NoTittleTip, Utils_Transform.GetCanvasRectTransform(), new Vector2(30, 50),out safeShift) == false)
         {
-            offset += zoomPos;
+            offset += safeShift;
         }
 
         NoTittleTip.anchoredPosition = offset + targetPos;
@@ -100,32 +100,32 @@ public class FreeSizeTipView : ViewBase<FreeSizeTipView>
         if (showArrow)
         {
             NoTittleArrow.gameObject.SetActive(true);
-            Vector2 offsetV2 = Vector3.zero;
+            Vector2 arrowPos = Vector3.zero;
 
-            Vector3 vector3 = Vector3.zero;
+            Vector3 arrowAngles = Vector3.zero;
             //设置图标位置
             switch (Dir)
             {
                 case AnchorDir.LeftTop:
                 case AnchorDir.RightTop:
                 case AnchorDir.TopCenter:
-                    vector3 = new Vector3(0, 0, 180);
-                    offsetV2 = new Vector3(0, (NoTittleImage.rectTransform.sizeDelta.y + NoTittleArrow.rectTransform.sizeDelta.y) / 2);
+                    arrowAngles = new Vector3(0, 0, 180);
+                    arrowPos = new Vector3(0, (NoTittleImage.rectTransform.sizeDelta.y + NoTittleArrow.rectTransform.sizeDelta.y) / 2);
                     break;
                 case AnchorDir.LeftBottom:
                 case AnchorDir.RightBottom:
                 case AnchorDir.BottomCenter:
-                    vector3 = Vector3.zero;
-                    offsetV2 = new Vector3(0, -(NoTittleImage.rectTransform.sizeDelta.y + NoTittleArrow.rectTransform.sizeDelta.y) / 2);
+                    arrowAngles = Vector3.zero;
+                    arrowPos = new Vector3(0, -(NoTittleImage.rectTransform.sizeDelta.y + NoTittleArrow.rectTransform.sizeDelta.y) / 2);
                     break;
                 default:
                     break;
             }
 
             // Arrow is moved back by the same shift so it still points at targetPos.
-            offsetV2 -= zoomPos;
-            NoTittleArrow.transform.localEulerAngles = vector3;
-            NoTittleArrow.transform.localPosition = offsetV2; 
+            arrowPos -= safeShift;
+            NoTittleArrow.transform.localEulerAngles = arrowAngles;
+            NoTittleArrow.transform.localPosition = arrowPos; 
         }
         else
         {
