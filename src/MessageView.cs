@@ -12,7 +12,7 @@ public class MessageView : ViewBase<MessageView>
     private Button Button_Skip;
     private Button ConfirmButton;
     private Transform ConfirmOrCancel;
-    private string NotSelectText = string.Empty;
+    private string SelectedConfirmText = string.Empty;
     private Transform MessagePanel;
     /// <summary>
     /// Looks up the fixed child panels and hides them all so each Show call starts from a blank
@@ -55,7 +55,7 @@ public class MessageView : ViewBase<MessageView>
         // ChangeState is chained after it.
         item.OnSelected = cv.OnSelected;
         item.OnSelected += item.ChangeState;
-        NotSelectText = str;
+        SelectedConfirmText = str;
         if (canSkip)
         {
             Button_Skip.gameObject.SetActive(true);
@@ -96,16 +96,16 @@ public class MessageView : ViewBase<MessageView>
     public void ShowRelics(Relics relics, string str = "UI_Text_Confirm", bool canSkip = false, UnityEngine.Events.UnityAction Onfinish = null)
     {
         Open();
-        GameObject imgaeGo = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(new Vector3(0, 0, 0), Vector3.one, this.transform);
-        imgaeGo.AddComponent<RelicsView>().SetRelices(relics);
-        imgaeGo.GetComponent<TipViewHelper>().Init(GameFlow.Shop, 2, null, relics);
+        GameObject relicsGo = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(new Vector3(0, 0, 0), Vector3.one, this.transform);
+        relicsGo.AddComponent<RelicsView>().SetRelices(relics);
+        relicsGo.GetComponent<TipViewHelper>().Init(GameFlow.Shop, 2, null, relics);
         SelectGroup selectgroup = this.gameObject.AddComponent<SelectGroup>();
         selectgroup.InitCompent(1, 1, TipView.OnUnselectElement, OnselectEnough);
-        SelectComponent item = imgaeGo.gameObject.AddComponent<SelectComponent>();
+        SelectComponent item = relicsGo.gameObject.AddComponent<SelectComponent>();
         selectgroup.AddElement(item);
-        item.OnSelected = imgaeGo.GetComponent<RelicsView>().OnSelected;
+        item.OnSelected = relicsGo.GetComponent<RelicsView>().OnSelected;
         item.OnSelected += item.ChangeState;
-        NotSelectText = str;
+        SelectedConfirmText = str;
         if (canSkip)
         {
             Button_Skip.gameObject.SetActive(true);
@@ -141,22 +141,22 @@ public class MessageView : ViewBase<MessageView>
     /// </summary>
     public void OnselectEnough(bool state)
     {
-        LocalizationListener i = ConfirmButton.transform.Find("Text").GetComponent<LocalizationListener>();
+        LocalizationListener confirmLabel = ConfirmButton.transform.Find("Text").GetComponent<LocalizationListener>();
         if (state)
         {
             ConfirmButton.transform.localScale = Vector3.one * 1.1f;
             ConfirmButton.enabled = true;
             ConfirmButton.GetComponent<Image>().color = Utils_Color.White;
-            i.Key = NotSelectText;
-            i.SetColor(Utils_Color.Black_Text);
+            confirmLabel.Key = SelectedConfirmText;
+            confirmLabel.SetColor(Utils_Color.Black_Text);
         }
         else
         {
             ConfirmButton.transform.localScale = Vector3.one;
             ConfirmButton.enabled = false;
             ConfirmButton.GetComponent<Image>().color = Utils_Color.Empty;
-            i.Key = "UI_Text_Confirm";
-            i.SetColor(Utils_Color.White);
+            confirmLabel.Key = "UI_Text_Confirm";
+            confirmLabel.SetColor(Utils_Color.White);
         }
     }
 
