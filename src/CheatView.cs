@@ -72,24 +72,24 @@ public class CheatView : ViewBase<CheatView>
     }
     public void AddEnemy()
     {
-        int temp = -1;
-        // The loop runs downward and overwrites temp, so it ends on the lowest free slot out of
-        // 0..2; temp stays -1 when all three slots are taken.
+        int freeSlot = -1;
+        // The loop runs downward and overwrites freeSlot, so it ends on the lowest free slot out of
+        // 0..2; freeSlot stays -1 when all three slots are taken.
         for (int i = 2; i >= 0; i--)
         {
 
             if (BattleHelper.EnemySetViews[i]== null)
             {
-                temp = i;
+                freeSlot = i;
             }
 
         }
-        if (temp > -1)
+        if (freeSlot > -1)
         {
-            CharacterView ins = SingletonComponent<BattleControl>.Instance.InsEnemy(temp, EnemyDictionary.GetNewParam(Utils_Mathf.StrToInt(cardid.text)), 0, 0);
+            CharacterView enemyView = SingletonComponent<BattleControl>.Instance.InsEnemy(freeSlot, EnemyDictionary.GetNewParam(Utils_Mathf.StrToInt(cardid.text)), 0, 0);
             // A second, separate param instance is built here to run the enemy's abilities on the
             // new enemy.
-            SingletonComponent<BattleControl>.Instance.InterPreterMultiHighAction(EnemyDictionary.GetNewParam(Utils_Mathf.StrToInt(cardid.text)).CharacterAbilitys, ins, ins);
+            SingletonComponent<BattleControl>.Instance.InterPreterMultiHighAction(EnemyDictionary.GetNewParam(Utils_Mathf.StrToInt(cardid.text)).CharacterAbilitys, enemyView, enemyView);
         }
     }
     public void DoAction()
