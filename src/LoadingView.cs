@@ -66,14 +66,14 @@ public class LoadingView : ViewBase<LoadingView> {
 		// forced bundles are added without duplicates.
 		List<string> forcesLoadAssets = Singleton<SpriteDirectory>.Instance.GetImagesPackageNames(allSprites);
 
-		LoadReference Param = LoadReferenceDictionary.GetParam(world);
-		for (int x = 0; x < Param.ForceLoad.Length; x++)
+		LoadReference loadReference = LoadReferenceDictionary.GetParam(world);
+		for (int x = 0; x < loadReference.ForceLoad.Length; x++)
 		{
-			if (!forcesLoadAssets.Contains(Param.ForceLoad[x]))
-				forcesLoadAssets.Add(Param.ForceLoad[x]);
+			if (!forcesLoadAssets.Contains(loadReference.ForceLoad[x]))
+				forcesLoadAssets.Add(loadReference.ForceLoad[x]);
 		}
 
-		List<string> asyncLoadAssets = new List<string>(Param.AsyncLoad);
+		List<string> asyncLoadAssets = new List<string>(loadReference.AsyncLoad);
 
 		StartCoroutine(IE_LoadingBattle(forcesLoadAssets, asyncLoadAssets, CallBack));
 	}
