@@ -7,7 +7,7 @@ public class TutorialView : ViewBase<TutorialView>
 {
 
     private Button clickBtn;
-    private LocalizationListener toturialText;
+    private LocalizationListener tutorialText;
     private UnityEngine.Events.UnityAction CallBack;
     private Image ArrowImage;
     /// <summary>
@@ -19,7 +19,7 @@ public class TutorialView : ViewBase<TutorialView>
         if (!isInit)
         {
             clickBtn = transform.Find("BottomPanel/Button").GetComponent<Button>();
-            toturialText = transform.Find("BottomPanel/Text").GetComponent<LocalizationListener>();
+            tutorialText = transform.Find("BottomPanel/Text").GetComponent<LocalizationListener>();
             ArrowImage = transform.Find("BottomPanel/Arrow").GetComponent<Image>();
         }
         transform.Find("MaskImage").gameObject.SetActive(true);
@@ -28,7 +28,7 @@ public class TutorialView : ViewBase<TutorialView>
         base.Open();
         ArrowImage.rectTransform.anchoredPosition = arrowPos;
         this.CallBack = CallBack;
-        toturialText.Key = Text;
+        tutorialText.Key = Text;
     }
 
     /// <summary>
@@ -39,7 +39,7 @@ public class TutorialView : ViewBase<TutorialView>
         if (!isInit)
         {
             clickBtn = transform.Find("BottomPanel/Button").GetComponent<Button>();
-            toturialText = transform.Find("BottomPanel/Text").GetComponent<LocalizationListener>();
+            tutorialText = transform.Find("BottomPanel/Text").GetComponent<LocalizationListener>();
             ArrowImage = transform.Find("BottomPanel/Arrow").GetComponent<Image>();
         }
         transform.Find("MaskImage").gameObject.SetActive(true);
@@ -48,7 +48,7 @@ public class TutorialView : ViewBase<TutorialView>
         base.Open();
         ArrowImage.rectTransform.anchoredPosition = arrowPos;
         this.CallBack = CallBack;
-        toturialText.Key = Text;
+        tutorialText.Key = Text;
     }
 
     public void OpenNoMask(string Text, Vector2 arrowPos = default(Vector2), UnityEngine.Events.UnityAction CallBack = null)
@@ -56,7 +56,7 @@ public class TutorialView : ViewBase<TutorialView>
         if (!isInit)
         {
             clickBtn = transform.Find("BottomPanel/Button").GetComponent<Button>();
-            toturialText = transform.Find("BottomPanel/Text").GetComponent<LocalizationListener>();
+            tutorialText = transform.Find("BottomPanel/Text").GetComponent<LocalizationListener>();
             ArrowImage = transform.Find("BottomPanel/Arrow").GetComponent<Image>();
         }
         transform.Find("MaskImage").gameObject.SetActive(false);
@@ -65,7 +65,7 @@ public class TutorialView : ViewBase<TutorialView>
         base.Open();
         ArrowImage.rectTransform.anchoredPosition = arrowPos;
         this.CallBack = CallBack;
-        toturialText.Key = Text;
+        tutorialText.Key = Text;
     }
 
     /// <summary>
