@@ -182,12 +182,12 @@ public class CollectionView : ViewBase<CollectionView>
         if (rowIndex < 0)
             return null;
         LoopListViewItem2 item = listView.NewListViewItem("RowPrefab");
-        CollectionItem comp = item.GetComponent<CollectionItem>();
+        CollectionItem row = item.GetComponent<CollectionItem>();
         // Init runs once per pooled row item. Later calls only refill it.
         if (!item.IsInitHandlerCalled)
         {
             item.IsInitHandlerCalled = true;
-            comp.Init(rowMax, ShowItemType,selectGroup);
+            row.Init(rowMax, ShowItemType,selectGroup);
         }
         if(ShowItemType == 1)
         {
@@ -199,17 +199,17 @@ public class CollectionView : ViewBase<CollectionView>
                 if (realIndex >= ItemCount)
                 {
                     // Slots past the last item in the final row are hidden.
-                    comp.CardItemList[j].gameObject.SetActive(false);
+                    row.CardItemList[j].gameObject.SetActive(false);
                 }
                 else
                 {
-                    comp.CardItemList[j].gameObject.SetActive(true);
+                    row.CardItemList[j].gameObject.SetActive(true);
                     //这里是已解锁卡牌的样式
                     if (Global.UnlockDatas.GetValue("FoundCard_" + showCards[realIndex].Card.ID) == 1 && CardsFallDictionary.GetParam(showCards[realIndex].Card.ID)?.UnlockState == 1)
                     {
-                        comp.CardItemList[j].transform.GetComponent<Image>().raycastTarget = true;
-                        comp.CardItemList[j].RefreshCard(showCards[realIndex]);
-                        comp.CardItemList[j].GetComponent<TipViewHelper>().Init(GameFlow.Battle, 1, showCards[realIndex].Card);
+                        row.CardItemList[j].transform.GetComponent<Image>().raycastTarget = true;
+                        row.CardItemList[j].RefreshCard(showCards[realIndex]);
+                        row.CardItemList[j].GetComponent<TipViewHelper>().Init(GameFlow.Battle, 1, showCards[realIndex].Card);
 
                     }
                     //这里是未解锁卡牌的样式
@@ -217,18 +217,18 @@ public class CollectionView : ViewBase<CollectionView>
                     {
                         // Locked cards show card 0 and ignore raycasts, so they cannot be
                         // selected.
-                        comp.CardItemList[j].transform.GetComponent<Image>().raycastTarget = false;
-                        comp.CardItemList[j].RefreshCard(new BattleCardModel(CardDictionary.GetParam(0), BattleCardState.MIDDLE, false, 0));
-                        comp.CardItemList[j].GetComponent<TipViewHelper>().Init(GameFlow.Reward, 4, showCards[realIndex].Card);
+                        row.CardItemList[j].transform.GetComponent<Image>().raycastTarget = false;
+                        row.CardItemList[j].RefreshCard(new BattleCardModel(CardDictionary.GetParam(0), BattleCardState.MIDDLE, false, 0));
+                        row.CardItemList[j].GetComponent<TipViewHelper>().Init(GameFlow.Reward, 4, showCards[realIndex].Card);
                     }
                 }
             }
             // Relic slots are hidden while cards are shown, and card slots while relics are shown.
-            if (comp.RelicsItemList.Count > 0)
+            if (row.RelicsItemList.Count > 0)
             {
-                for (int j = 0; j < comp.RelicsItemList.Count; ++j)
+                for (int j = 0; j < row.RelicsItemList.Count; ++j)
                 {
-                    comp.RelicsItemList[j].gameObject.SetActive(false);
+                    row.RelicsItemList[j].gameObject.SetActive(false);
                 }
             }
         }
@@ -239,33 +239,33 @@ public class CollectionView : ViewBase<CollectionView>
                 int realIndex = rowIndex * rowMax + j;
                 if (realIndex >= ItemCount)
                 {
-                    comp.RelicsItemList[j].gameObject.SetActive(false);
+                    row.RelicsItemList[j].gameObject.SetActive(false);
                 }
                 else
                 {
-                    comp.RelicsItemList[j].gameObject.SetActive(true);
+                    row.RelicsItemList[j].gameObject.SetActive(true);
                     //这里是已解锁遗物的样式
                     if (Global.UnlockDatas.GetValue("FoundRelics_" + AllRelics[realIndex].ID) == 1)
                     {
-                        comp.RelicsItemList[j].transform.GetComponent<Image>().raycastTarget = true;
-                        comp.RelicsItemList[j].SetRelices(AllRelics[realIndex]);
-                        comp.RelicsItemList[j].GetComponent<TipViewHelper>().Init(GameFlow.Battle, 2, null,AllRelics[realIndex]);
+                        row.RelicsItemList[j].transform.GetComponent<Image>().raycastTarget = true;
+                        row.RelicsItemList[j].SetRelices(AllRelics[realIndex]);
+                        row.RelicsItemList[j].GetComponent<TipViewHelper>().Init(GameFlow.Battle, 2, null,AllRelics[realIndex]);
                     }
                     //这里是未解锁遗物的样式
                     else
                     {
-                        comp.RelicsItemList[j].transform.GetComponent<Image>().raycastTarget = false;
+                        row.RelicsItemList[j].transform.GetComponent<Image>().raycastTarget = false;
                         // Locked relics show relic 0 in place of the real one.
-                        comp.RelicsItemList[j].SetRelices(RelicsDictionary.GetParam(0));
-                        comp.RelicsItemList[j].GetComponent<TipViewHelper>().Init(GameFlow.Reward, 4, null, RelicsDictionary.GetParam(0));
+                        row.RelicsItemList[j].SetRelices(RelicsDictionary.GetParam(0));
+                        row.RelicsItemList[j].GetComponent<TipViewHelper>().Init(GameFlow.Reward, 4, null, RelicsDictionary.GetParam(0));
                     }
                 }
             }
-            if (comp.CardItemList.Count > 0)
+            if (row.CardItemList.Count > 0)
             {
-                for (int j = 0; j < comp.CardItemList.Count; ++j)
+                for (int j = 0; j < row.CardItemList.Count; ++j)
                 {
-                    comp.CardItemList[j].gameObject.SetActive(false);
+                    row.CardItemList[j].gameObject.SetActive(false);
                 }
             }
         }
