@@ -90,12 +90,12 @@ public class TipView : ViewBase<TipView>
         NoTittleText.Key = str;
 
         //全局和自定义的UI重合时的处理
-        Vector2 globaladd=Vector2.zero;
+        Vector2 safeShift=Vector2.zero;
         // CalUISafePos returns false when the tip crosses the canvas edges with a (20, 50) margin.
-        // In that case globaladd holds the correction that is added to pos.
-        if (!Utils_Transform.CalUISafePos(NoTittleTip, Utils_Transform.GetCanvasRectTransform(), new Vector2(20, 50),out globaladd))
+        // In that case safeShift holds the correction that is added to pos.
+        if (!Utils_Transform.CalUISafePos(NoTittleTip, Utils_Transform.GetCanvasRectTransform(), new Vector2(20, 50),out safeShift))
         {
-            pos += globaladd;
+            pos += safeShift;
         }
         NoTittleTip.anchoredPosition = pos;
 
@@ -109,7 +109,7 @@ public class TipView : ViewBase<TipView>
             NoTittleArrow.gameObject.SetActive(true);
             // The arrow is moved back by the same offset the panel was shifted. This keeps it
             // pointing at the original spot after the tip is pushed back inside the canvas.
-            NoTittleArrow.transform.localPosition = arrowPos-globaladd;
+            NoTittleArrow.transform.localPosition = arrowPos-safeShift;
             // An arrow above the anchor, where y > 0, is rotated 180 degrees so it points upward.
             // Otherwise it keeps its default rotation.
             if (arrowPos.y > 0)
@@ -166,10 +166,10 @@ public class TipView : ViewBase<TipView>
         HaveTittleText.text = str;
 
         //UI安全区域
-        Vector2 globaladd = Vector2.zero;
-        if (!Utils_Transform.CalUISafePos(HaveTittleTip, Utils_Transform.GetCanvasRectTransform(), new Vector2(20, 50), out globaladd))
+        Vector2 safeShift = Vector2.zero;
+        if (!Utils_Transform.CalUISafePos(HaveTittleTip, Utils_Transform.GetCanvasRectTransform(), new Vector2(20, 50), out safeShift))
         {
-            pos += globaladd;
+            pos += safeShift;
         }
         HaveTittleTip.anchoredPosition = pos;
 
@@ -180,7 +180,7 @@ public class TipView : ViewBase<TipView>
         else
         {
             HaveTittleArrow.gameObject.SetActive(true);
-            HaveTittleArrow.transform.localPosition = arrowPos-globaladd ;
+            HaveTittleArrow.transform.localPosition = arrowPos-safeShift ;
             if (arrowPos.y > 0)
             {
                 HaveTittleArrow.transform.localEulerAngles = new Vector3(0, 0, 180);
@@ -247,10 +247,10 @@ public class TipView : ViewBase<TipView>
         HaveTittleText.text = str;
 
         //UI安全区域
-        Vector2 globaladd = Vector2.zero;
-        if (!Utils_Transform.CalUISafePos(HaveTittleTip, Utils_Transform.GetCanvasRectTransform(), new Vector2(20, 50), out globaladd))
+        Vector2 safeShift = Vector2.zero;
+        if (!Utils_Transform.CalUISafePos(HaveTittleTip, Utils_Transform.GetCanvasRectTransform(), new Vector2(20, 50), out safeShift))
         {
-            pos += globaladd;
+            pos += safeShift;
         }
         HaveTittleTip.anchoredPosition = pos;
 
@@ -261,7 +261,7 @@ public class TipView : ViewBase<TipView>
         else
         {
             HaveTittleArrow.gameObject.SetActive(true);
-            HaveTittleArrow.transform.localPosition = arrowPos-globaladd ;
+            HaveTittleArrow.transform.localPosition = arrowPos-safeShift ;
             if (arrowPos.y > 0)
             {
                 HaveTittleArrow.transform.localEulerAngles = new Vector3(0, 0, 180);
