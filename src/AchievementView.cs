@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public class AchievementView : ViewBase<AchievementView>
 {
     public Toggle CurrentToggles;
-    Text CollectionText;
+    Text UnlockCountText;
     Image background;
     Button CloseButton;
     RectTransform contentTrans;
@@ -23,7 +23,7 @@ public class AchievementView : ViewBase<AchievementView>
             CloseButton = transform.Find("BodyPanel/CloseButton").GetComponent<Button>();
             contentTrans = transform.Find("BodyPanel/ScrollView/Viewport/Content").GetComponent<RectTransform>();
             mLoopListView = transform.Find("BodyPanel/ScrollView").GetComponent<LoopListView2>();
-            CollectionText = transform.Find("BodyPanel/Text").GetComponent<Text>();
+            UnlockCountText = transform.Find("BodyPanel/Text").GetComponent<Text>();
 
             background.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("backgrounds_images", "Market_bk");
             GreyMat = Resources.Load("Material/Grey") as Material;
@@ -33,7 +33,7 @@ public class AchievementView : ViewBase<AchievementView>
             selectGroup.InitCompent(1, 1, OnSelectElenent);
             ItemCount = AchievementDictionary.GetParamList().Count;
 
-            CollectionText.text = SingletonComponent<AchievementControl>.Instance.UnlockCount + "/" + ItemCount;
+            UnlockCountText.text = SingletonComponent<AchievementControl>.Instance.UnlockCount + "/" + ItemCount;
             // The number of items per row comes from the row width minus a 20-unit margin, divided
             // by 260 per item: a width of 1580 gives (1580-20)/260 = 6. A row narrower than 280
             // gives 0, and the division on the next line then fails.
