@@ -16,7 +16,7 @@ public class TipView : ViewBase<TipView>
     private RectTransform HaveTittleUpgradeTransform;
     private Image HaveTittleUpgradeImage;
     private Text HaveTittleUpgradeTitle;
-    private Text HaveTittle;
+    private Text HaveTittleUpgradeText;
     private bool autoClose;
     private Sprite[] tipImages;
     private float closeCount;
@@ -37,7 +37,7 @@ public class TipView : ViewBase<TipView>
         HaveTittleUpgradeTransform = transform.Find("HaveTittleTip_Upgrade").GetComponent<RectTransform>();
         HaveTittleUpgradeImage = HaveTittleUpgradeTransform.transform.Find("Image").GetComponent<Image>();
         HaveTittleUpgradeTitle = HaveTittleUpgradeTransform.Find("Image/Text_Tittle").GetComponent<Text>();
-        HaveTittle = HaveTittleUpgradeTransform.Find("Image/Text").GetComponent<Text>();
+        HaveTittleUpgradeText = HaveTittleUpgradeTransform.Find("Image/Text").GetComponent<Text>();
 
 
         // Sprites TipBox_01 to TipBox_04 go into indexes 0 to 3. Index 2 is also used as the
@@ -78,7 +78,7 @@ public class TipView : ViewBase<TipView>
         NoTittleTip.gameObject.SetActive(true);
         // imageIndex has to be 0 to 3, matching the four sprites loaded in Awake. Any other value
         // throws.
-        NoTittleImage.GetComponent<Image>().sprite = tipImages[imageIndex];
+        NoTittleImage.sprite = tipImages[imageIndex];
         // Resizing the root to the sprite's native size gives the safe-area check the real bounds
         // of the tip.
         NoTittleImage.SetNativeSize();
@@ -90,12 +90,12 @@ public class TipView : ViewBase<TipView>
         NoTittleText.Key = str;
 
         //全局和自定义的UI重合时的处理
-        Vector2 globaladd=Vector2.zero;
+        Vector2 safeShift=Vector2.zero;
         // CalUISafePos returns false when the tip crosses the canvas edges with a (20, 50) margin.
-        // In that case globaladd holds the correction that is added to pos.
-        if (!Utils_Transform.CalUISafePos(NoTittleTip, Utils_Transform.GetCanvasRectTransform(), new Vector2(20, 50),out globaladd))
+        // In that case safeShift holds the correction that is added to pos.
+        if (!Utils_Transform.CalUISafePos(NoTittleTip, Utils_Transform.GetCanvasRectTransform(), new Vector2(20, 50),out safeShift))
         {
-            pos += globaladd;
+            pos += safeShift;
         }
         NoTittleTip.anchoredPosition = pos;
 
@@ -109,7 +109,7 @@ public class TipView : ViewBase<TipView>
             NoTittleArrow.gameObject.SetActive(true);
             // The arrow is moved back by the same offset the panel was shifted. This keeps it
             // pointing at the original spot after the tip is pushed back inside the canvas.
-            NoTittleArrow.transform.localPosition = arrowPos-globaladd;
+            NoTittleArrow.transform.localPosition = arrowPos-safeShift;
             // An arrow above the anchor, where y > 0, is rotated 180 degrees so it points upward.
             // Otherwise it keeps its default rotation.
             if (arrowPos.y > 0)
@@ -166,10 +166,10 @@ public class TipView : ViewBase<TipView>
         HaveTittleText.text = str;
 
         //UI安全区域
-        Vector2 globaladd = Vector2.zero;
-        if (!Utils_Transform.CalUISafePos(HaveTittleTip, Utils_Transform.GetCanvasRectTransform(), new Vector2(20, 50), out globaladd))
+        Vector2 safeShift = Vector2.zero;
+        if (!Utils_Transform.CalUISafePos(HaveTittleTip, Utils_Transform.GetCanvasRectTransform(), new Vector2(20, 50), out safeShift))
         {
-            pos += globaladd;
+            pos += safeShift;
         }
         HaveTittleTip.anchoredPosition = pos;
 
@@ -180,7 +180,7 @@ public class TipView : ViewBase<TipView>
         else
         {
             HaveTittleArrow.gameObject.SetActive(true);
-            HaveTittleArrow.transform.localPosition = arrowPos-globaladd ;
+            HaveTittleArrow.transform.localPosition = arrowPos-safeShift ;
             if (arrowPos.y > 0)
             {
                 HaveTittleArrow.transform.localEulerAngles = new Vector3(0, 0, 180);
@@ -195,7 +195,7 @@ public class TipView : ViewBase<TipView>
         if (upgradeStr != null)
         {
             HaveTittleUpgradeTitle.text = upgradeTitleText;
-            HaveTittle.text = upgradeStr;
+            HaveTittleUpgradeText.text = upgradeStr;
             HaveTittleUpgradeImage.sprite = tipImages[2];
             HaveTittleUpgradeImage.SetNativeSize();
             HaveTittleUpgradeTransform.gameObject.SetActive(true);
@@ -223,7 +223,7 @@ public class TipView : ViewBase<TipView>
     /// <param name="str"></param>
     /// <param name="upgradeTitleText">升级标题</param>
     /// <param name="upgradeStr"></param>
-    public void ShowTip(Vector2 TriggerPos, int imageIndex, Vector2 pos, Vector2 arrowPos, string titleText, string str,int ammo,int[] highactioIDs, string upgradeTitleText, string upgradeStr,int upgradeAmmo, int[] upgradehighactioIDs,bool autoClose = true)
+    public void ShowTip(Vector2 TriggerPos, int imageIndex, Vector2 pos, Vector2 arrowPos, string titleText, string str,int ammo,int[] highActionIDs, string upgradeTitleText, string upgradeStr,int upgradeAmmo, int[] upgradeHighActionIDs,bool autoClose = true)
     {
 
         if (isInit)
@@ -247,10 +247,10 @@ public class TipView : ViewBase<TipView>
         HaveTittleText.text = str;
 
         //UI安全区域
-        Vector2 globaladd = Vector2.zero;
-        if (!Utils_Transform.CalUISafePos(HaveTittleTip, Utils_Transform.GetCanvasRectTransform(), new Vector2(20, 50), out globaladd))
+        Vector2 safeShift = Vector2.zero;
+        if (!Utils_Transform.CalUISafePos(HaveTittleTip, Utils_Transform.GetCanvasRectTransform(), new Vector2(20, 50), out safeShift))
         {
-            pos += globaladd;
+            pos += safeShift;
         }
         HaveTittleTip.anchoredPosition = pos;
 
@@ -261,7 +261,7 @@ public class TipView : ViewBase<TipView>
         else
         {
             HaveTittleArrow.gameObject.SetActive(true);
-            HaveTittleArrow.transform.localPosition = arrowPos-globaladd ;
+            HaveTittleArrow.transform.localPosition = arrowPos-safeShift ;
             if (arrowPos.y > 0)
             {
                 HaveTittleArrow.transform.localEulerAngles = new Vector3(0, 0, 180);
@@ -290,13 +290,13 @@ public class TipView : ViewBase<TipView>
         else
         {
             ammoIcon.gameObject.SetActive(true);
-            string str2 = ammo == 99 ? "X" : ammo.ToString();
-            ammoIcon.transform.Find("Text").GetComponent<Text>().text = str2;
+            string ammoText = ammo == 99 ? "X" : ammo.ToString();
+            ammoIcon.transform.Find("Text").GetComponent<Text>().text = ammoText;
         }
         // A null or empty list of action IDs adds no icons.
-        if (highactioIDs != null && highactioIDs.Length>0)
+        if (highActionIDs != null && highActionIDs.Length>0)
         {
-            foreach (int id in highactioIDs)
+            foreach (int id in highActionIDs)
             {
                 GameObject go = PrefabManager.Instance.GetConditionPrefab(Vector3.zero, Vector3.one, Infoicon);
                 go.transform.Find("Image").GetComponent<Image>().sprite = AssetbundleLoader.Instance.LoadSprite("icons", HighActionDictionary.GetParam(id).IconName);
@@ -308,7 +308,7 @@ public class TipView : ViewBase<TipView>
         if (upgradeStr != null)
         {
             HaveTittleUpgradeTitle.text = upgradeTitleText;
-            HaveTittle.text = upgradeStr;
+            HaveTittleUpgradeText.text = upgradeStr;
             HaveTittleUpgradeImage.sprite = tipImages[2];
             HaveTittleUpgradeImage.SetNativeSize();
             HaveTittleUpgradeTransform.gameObject.SetActive(true);
@@ -332,8 +332,8 @@ public class TipView : ViewBase<TipView>
             else
             {
                 upgradeammoIcon.gameObject.SetActive(true);
-                string upgradestr2 = upgradeAmmo == 99 ? "X" : upgradeAmmo.ToString();
-                upgradeammoIcon.transform.Find("Text").GetComponent<Text>().text = upgradestr2;
+                string upgradeAmmoText = upgradeAmmo == 99 ? "X" : upgradeAmmo.ToString();
+                upgradeammoIcon.transform.Find("Text").GetComponent<Text>().text = upgradeAmmoText;
                 if (upgradeAmmo != ammo)
                 {
                     upgradeammoIcon.transform.Find("Text").GetComponent<Text>().color = Utils_Color.Black_Text;
@@ -344,9 +344,9 @@ public class TipView : ViewBase<TipView>
                 }
             }
 
-            if (upgradehighactioIDs != null && upgradehighactioIDs.Length > 0)
+            if (upgradeHighActionIDs != null && upgradeHighActionIDs.Length > 0)
             {
-                foreach (int id in upgradehighactioIDs)
+                foreach (int id in upgradeHighActionIDs)
                 {
                     GameObject go = PrefabManager.Instance.GetConditionPrefab(Vector3.zero, Vector3.one, upgradeInfoicon);
                     go.transform.Find("Image").GetComponent<Image>().sprite = AssetbundleLoader.Instance.LoadSprite("icons", HighActionDictionary.GetParam(id).IconName);
