@@ -1112,7 +1112,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
                     value1 = Utils_Mathf.StrToInt(baseAction.values[1]);
                     value2 = Utils_Mathf.StrToInt(baseAction.values[2]);
                     value3 = Utils_Mathf.StrToInt(baseAction.values[3]);
-                    // value1 6 means the hand. It uses the on-screen card views, either picked at
+                    // value1 == 6 means the hand. It uses the on-screen card views, either picked at
                     // random (value3 0) or chosen by the player.
                     if (value1 == 6)
                     {
